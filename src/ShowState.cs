@@ -1,0 +1,28 @@
+using WelbeVel.InfoScreens.Api;
+using WelbeVel.States.Impl;
+
+public class ShowState : StateBase
+{
+    private IScreen _screen;
+
+    public ShowState(IScreen screen)
+    {
+        SetScreen(screen);
+    }
+    
+    public void SetScreen(IScreen screen)
+    {
+        _screen = screen;
+    }
+
+    /// <summary>
+    /// Does nothing while no screen is set. SetScreen can supply one later.
+    /// </summary>
+    public override void Enter()
+    {
+        if (_screen != null)
+        {
+            _screen.Show();
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using UnityEngine;
+
+/// <summary>
+/// Declaring Update, even empty, makes Unity call it every frame.
+/// </summary>
+public class TriggerDragEnabler : MonoBehaviour
+{
+
+	// Use this for initialization
+	void Start ()
+    {
+		
+	}
+	
+	// Update is called once per frame
+	void Update ()
+    {
+		
+	}
+
+}

@@ -1,0 +1,45 @@
+using System;
+using System.Collections.Generic;
+using Database = Database;
+using UnityEngine;
+using UnityEngine.UI;
+using WelbeVel;
+using WelbeVel.Analytics;
+using WelbeVel.Garage;
+
+namespace WelbeVel.Hub {
+    /// <summary>
+    /// Sail customisation. It reuses the flag flow with the sail list, the sail save key and the
+    /// sail id.
+    /// </summary>
+    public class SailsCustomize : FlagsCustomize {
+        protected SailsTab _sailsTab;
+
+        protected override BuySelectListItem ListItemPrefab => ListItem;
+        protected override List<Database.Flag> ShopList => Database.Instance.Sails;
+
+        public override string SaveID => "SailsUnlocks";
+
+        protected override void MenuUpdate () {
+            // Refreshes the base only when the menu data has a sails tab.
+            _sailsTab = MenuData.GetMenuTab<SailsTab> ();
+            if (_sailsTab != null) {
+                base.MenuUpdate ();
+            }
+        }
+
+        protected override void AnalyticsEvent (string eventID) {
+            // The event category says flags, although this class handles sails.
+            AnalyticsManager.CreateEvent ("Set Flags/Flags Customization", eventID);
+        }
+
+        protected override void SetID (string ID) {
+            GarageMenu.CurrentItem.ShipSaveStats.SailId = ID;
+        }
+
+        protected override int GetIndex () {
+            // Returns -1 when the equipped sail has not been unlocked.
+            return (_unLockedItem.IndexOf (GarageMenu.CurrentItem.ShipSaveStats.SailId));
+        }
+    }
+}

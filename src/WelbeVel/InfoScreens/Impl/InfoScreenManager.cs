@@ -1,0 +1,75 @@
+using UnityEngine;
+using WelbeVel.InfoScreens.Api;
+using WelbeVel.States.Api;
+using WelbeVel.States.Impl.Unity;
+
+namespace WelbeVel.InfoScreens.Impl
+{
+    /// <summary>
+    /// Responsible to show/hide the panels for the level end and ingame
+    /// </summary>
+    public class InfoScreenManager : StateMachineBase, IShowable
+    {
+        private static InfoScreenManager _instance;
+
+        protected bool _isShowing;
+
+        /// <summary>
+        /// Return InfoScreenManager instance 
+        /// </summary>
+        public static InfoScreenManager Instance { get { return _instance; } }
+
+        public bool IsShowing { get { return _isShowing; } }
+
+        /// <summary>
+        /// The first instance wins. A later duplicate destroys its own GameObject and leaves
+        /// _instance pointing at the first one.
+        /// </summary>
+        protected virtual void Awake()
+        {
+            if (_instance != null)
+            {
+                Destroy(gameObject);
+                return;
+            }
+
+            _instance = this;
+        }
+
+        public void Toggle()
+        {
+            if (!_isShowing)
+            {
+                Show();
+            }
+
+            else
+            {
+                Hide();
+            }
+        }
+
+        public virtual void Show()
+        {
+            _isShowing = true;
+
+            // This re-enters whatever state SetCurrentState last stored. Hide passes null instead.
+            SwitchState(_currentState);
+        }
+
+        public virtual void Hide()
+        {
+            _isShowing = false;
+            
+            SwitchState(null);
+        }
+
+        /// <summary>
+        /// This only stores the state. It takes effect on the next Show, not immediately.
+        /// </summary>
+        public virtual void SetCurrentState(IState state)
+        {
+            _currentState = state;
+        }
+    }
+}
