@@ -92,7 +92,7 @@ public class EquipmentData
         this.ReloadSpeed = saveData.ReloadSpeed; 
         this.Handling = saveData.Handling;
 
-        if (this.ObjID != string.Empty)
+        if (!string.IsNullOrEmpty(this.ObjID))
         {
             // Obj comes from the database entry's Prefab, not from the save file.
             this.Obj = Singleton<Database>.Instance.GetEquipment(this.ObjID).Prefab;

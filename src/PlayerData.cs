@@ -12,7 +12,7 @@ public class PlayerData
 {
     [System.Obsolete("Use Account.Instance.")]
     public static int Crew;
-    public static MissionMap.EnemyShipData CurrentEnemy;
+    public static EnemyShipData CurrentEnemy;
 
     private static Vector3 _mapLocation;
     private static Vector3 _mapRotation;

@@ -90,10 +90,9 @@ public class ShipEquipmentManager : MonoBehaviour
     {
         GetEquipmentData();
 
-        // With nothing equipped both entries are 0, not baseStat.
         if (CurrentEquipment.Count == 0)
         {
-            return new float[2] { 0, 0 };
+            return new float[2] { baseStat, 0 };
         }
         else
         {

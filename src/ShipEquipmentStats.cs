@@ -135,9 +135,10 @@ public class ShipEquipmentStats : MonoBehaviour
             case EquipmentType.SpecialCrew:
                 SelectedBaseStat = BaseCrewStat;
                 break;
-            // SpecialItem and Abilty leave SelectedBaseStat at the value from the previous call.
             case EquipmentType.SpecialItem:
+                SelectedBaseStat = BaseCargoStat;
                 break;
+            // Abilty leaves SelectedBaseStat at the value from the previous call.
             case EquipmentType.Abilty:
                 break;
             default:

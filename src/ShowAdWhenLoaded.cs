@@ -33,6 +33,8 @@ public class ShowAdWhenLoaded : MonoBehaviour, IShowAd
 
 	public void Show()
 	{
+		error = false;
+
 		// With no handler, or with NoAds set, the ad counts as closed successfully right away.
 		if (AdsHandler.Instance == null || AdsHandler.Instance.NoAds)
 			OnClose();
@@ -40,7 +42,6 @@ public class ShowAdWhenLoaded : MonoBehaviour, IShowAd
 		else
 		{
 
-			error = false;
 				// These assignments replace the handler's callbacks rather than adding to them, so
 				// only the latest Show is notified.
 				AdsHandler.Instance.onContinue = OnClose;

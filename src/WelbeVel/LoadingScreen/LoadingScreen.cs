@@ -199,7 +199,9 @@ namespace WelbeVel.LoadingScreen
 			}
 			else
 			{
-				UnscaledInvoke("SafetyClose", 0.1f);
+				// While the cooldown runs no ad shows, but a pending scene load still has to show its
+				// scene; ShowScene closes the overlays as well.
+				UnscaledInvoke(async != null ? "ShowScene" : "SafetyClose", 0.1f);
 			}
 		}
 

@@ -1,0 +1,39 @@
+using System.Collections.Generic;
+using UnityEngine;
+using WelbeVel;
+using WelbeVel.Tools;
+
+/// <summary>
+/// The player's profile: the current ship and its upgrades, and the equipment. The ids are kept
+/// in SecurePlayerPrefs and saved whenever they change.
+/// </summary>
+public class Account : Singleton<Account>
+{
+    public ObservableProperty<string> CurrentShipId = new ObservableProperty<string>(string.Empty);
+    public ObservableProperty<string> CurrentSailUpgradeId = new ObservableProperty<string>(string.Empty);
+    public ObservableProperty<string> CurrentGunUpgradeId = new ObservableProperty<string>(string.Empty);
+
+    public List<EquipmentData> CurrentEquipment = new List<EquipmentData>();
+    public List<EquipmentData> AllOwnedEquipment = new List<EquipmentData>();
+
+    /// <summary>
+    /// The data asset of the current ship (the first ship while none is chosen).
+    /// </summary>
+    public ShipDataObject CurrentPlayerShipData
+    {
+        get { return Singleton<Database>.Instance.GetShipData(CurrentShipId.Property); }
+    }
+
+    protected override void Ini()
+    {
+        Keep(CurrentShipId, "CurrentShipId");
+        Keep(CurrentSailUpgradeId, "CurrentSailUpgradeId");
+        Keep(CurrentGunUpgradeId, "CurrentGunUpgradeId");
+    }
+
+    static void Keep(ObservableProperty<string> property, string key)
+    {
+        property.Property = SecurePlayerPrefs.GetString(key, property.Property);
+        property.OnChanged += () => SecurePlayerPrefs.SetString(key, property.Property);
+    }
+}

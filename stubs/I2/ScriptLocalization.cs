@@ -1,0 +1,41 @@
+// Stand-in for I2 Localization (I2.Loc): terms are looked up in the term table of the current
+// language. The table is filled with AddTerm (a stand-in extra: I2 reads it from its language
+// asset); an unknown term has no translation and gives null.
+using System.Collections.Generic;
+
+namespace I2.Loc
+{
+	public static class LocalizationManager
+	{
+		public static string CurrentLanguage = "English";
+
+		static readonly Dictionary<string, Dictionary<string, string>> terms = new Dictionary<string, Dictionary<string, string>>();
+
+		public static void AddTerm(string language, string term, string translation)
+		{
+			Dictionary<string, string> table;
+			if (!terms.TryGetValue(language, out table))
+				terms[language] = table = new Dictionary<string, string>();
+
+			table[term] = translation;
+		}
+
+		public static string GetTranslation(string term)
+		{
+			Dictionary<string, string> table;
+			string translation;
+			if (term != null && terms.TryGetValue(CurrentLanguage, out table) && table.TryGetValue(term, out translation))
+				return translation;
+
+			return null;
+		}
+	}
+
+	public static class ScriptLocalization
+	{
+		public static string Get(string term)
+		{
+			return LocalizationManager.GetTranslation(term);
+		}
+	}
+}

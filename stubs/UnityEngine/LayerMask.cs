@@ -1,0 +1,60 @@
+// Stand-in for UnityEngine (Unity engine): LayerMask, a bit mask of layers, with Unity's built-in layer names.
+using System;
+
+namespace UnityEngine
+{
+    [Serializable]
+    public struct LayerMask
+    {
+        int m_Mask;
+
+        /// <summary>The built-in layers of a new Unity project; other names are unknown (-1).</summary>
+        static readonly string[] s_LayerNames =
+        {
+            "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI"
+        };
+
+        public int value
+        {
+            get => m_Mask;
+            set => m_Mask = value;
+        }
+
+        public static implicit operator int(LayerMask mask) => mask.m_Mask;
+
+        public static implicit operator LayerMask(int intVal)
+        {
+            LayerMask mask;
+            mask.m_Mask = intVal;
+            return mask;
+        }
+
+        public static int NameToLayer(string layerName)
+        {
+            for (int i = 0; i < s_LayerNames.Length; i++)
+                if (s_LayerNames[i] != null && s_LayerNames[i] == layerName)
+                    return i;
+            return -1;
+        }
+
+        public static string LayerToName(int layer)
+        {
+            if (layer >= 0 && layer < s_LayerNames.Length)
+                return s_LayerNames[layer] ?? string.Empty;
+            return string.Empty;
+        }
+
+        public static int GetMask(params string[] layerNames)
+        {
+            if (layerNames == null) throw new ArgumentNullException(nameof(layerNames));
+            int mask = 0;
+            foreach (string name in layerNames)
+            {
+                int layer = NameToLayer(name);
+                if (layer != -1)
+                    mask |= 1 << layer;
+            }
+            return mask;
+        }
+    }
+}

@@ -1,0 +1,179 @@
+using System;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using WelbeVel.LoadingScreen;
+using Xunit;
+
+public class LoadingTests : EngineTest
+{
+    LoadingScreen loadingScreen;
+
+    void StartLoadingScene()
+    {
+        Scenes.Register();
+        SceneManager.LoadScene(Scenes.Loading);
+        loadingScreen = LoadingScreen.Instance;
+    }
+
+    bool HubShown()
+    {
+        return EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == Scenes.Hub && !loadingScreen.OverLay.activeSelf, 300);
+    }
+
+    [Fact]
+    public void LoadDuringAdCooldownStillShowsTheScene()
+    {
+        StartLoadingScene();
+        loadingScreen.Load(Scenes.Hub);
+        Assert.True(loadingScreen.OverLay.activeSelf);
+
+        EngineLoop.Run(5);
+        Assert.Equal(0.9f, loadingScreen.Progress, 3);
+        Assert.Equal(0.9f, loadingScreen.loadingBar.fillAmount, 3);
+
+        loadingScreen.Load(1);
+        Assert.Equal(0.9f, loadingScreen.Progress, 3);
+
+        Assert.True(HubShown());
+        Assert.False(loadingScreen.BlackOverLay.activeSelf);
+        Assert.Equal(1f, Time.timeScale);
+    }
+
+    [Fact]
+    public void FailedAdAfterCooldownShowsTheSceneByIndex()
+    {
+        StartLoadingScene();
+        Time.timeScale = 0;
+        EngineLoop.Step(181f);
+
+        loadingScreen.Load(1);
+
+        Assert.True(HubShown());
+        Assert.Equal(1f, Time.timeScale);
+    }
+
+    [Fact]
+    public void ClosedAdShowsTheSceneAndASecondLoadWorks()
+    {
+        StartLoadingScene();
+        EngineLoop.Step(181f);
+        AdsHandler.Instance.FillAd();
+
+        loadingScreen.Load(Scenes.Hub);
+        EngineLoop.Run(10);
+        Assert.True(loadingScreen.BlackOverLay.activeSelf);
+        Assert.Equal(Scenes.Loading, SceneManager.GetActiveScene().name);
+
+        AdsHandler.Instance.CloseAd();
+        Assert.True(HubShown());
+
+        loadingScreen.Load(Scenes.Hub);
+        Assert.True(loadingScreen.OverLay.activeSelf);
+        Assert.True(HubShown());
+    }
+
+    [Fact]
+    public void FakeLoadingRunsItsCallbackWhenTheAdFails()
+    {
+        StartLoadingScene();
+        EngineLoop.Step(181f);
+        SceneManager.RegisterScene("FakeLoading", () => new GameObject("Fake").AddComponent<StartFakeLoading>());
+        SceneManager.LoadScene("FakeLoading", LoadSceneMode.Additive);
+        Assert.True(SceneManager.GetSceneByName("FakeLoading").isLoaded);
+
+        EngineLoop.Run(30);
+
+        Assert.False(SceneManager.GetSceneByName("FakeLoading").isLoaded);
+        Assert.False(loadingScreen.OverLay.activeSelf);
+    }
+
+    [Fact]
+    public void ProgressBarShowsFillAndPercent()
+    {
+        StartLoadingScene();
+        ProgressBar bar = loadingScreen.GetComponent<ProgressBar>();
+        loadingScreen.Load(Scenes.Hub);
+
+        EngineLoop.Run(5);
+
+        Assert.Equal(0.9f, bar.Bar.fillAmount, 3);
+        Assert.Equal("90%", bar.Text.text);
+    }
+
+    [Fact]
+    public void LoadingTextAddsADotEveryTwoSeconds()
+    {
+        Text text = Make<Text>();
+        text.text = "Loading";
+        LoadingText loadingText = text.gameObject.AddComponent<LoadingText>();
+        loadingText.textComponent = text;
+
+        EngineLoop.Step(0.1f);
+        Assert.Equal("Loading.", text.text);
+        EngineLoop.Step(2.05f);
+        Assert.Equal("Loading..", text.text);
+        EngineLoop.Step(2.05f);
+        Assert.Equal("Loading...", text.text);
+        EngineLoop.Step(2.05f);
+        Assert.Equal("Loading.", text.text);
+    }
+
+    [Fact]
+    public void AdWhenLoadedReportsCloseOrFail()
+    {
+        ShowAdWhenLoaded ad = Make<ShowAdWhenLoaded>();
+        int closed = 0, failed = 0;
+        ad.OnCloseCallBack += () => closed++;
+        ad.OnFailCallBack += () => failed++;
+
+        ad.Show();
+        Assert.Equal(1, closed);
+
+        AdsHandler handler = Make<AdsHandler>();
+        ad.Show();
+        Assert.Equal(1, failed);
+        Assert.Equal(1, closed);
+
+        handler.NoAds = true;
+        ad.Show();
+        Assert.Equal(2, closed);
+
+        handler.NoAds = false;
+        handler.FillAd();
+        ad.Show();
+        handler.CloseAd();
+        Assert.Equal(3, closed);
+        Assert.Null(handler.onContinue);
+    }
+
+    [Fact]
+    public void MediatedAdClosesOnCloseFailOrTimeout()
+    {
+        AdsHandler handler = Make<AdsHandler>();
+        ShowMediatedAdOnLoad ad = Make<ShowMediatedAdOnLoad>();
+        ad.timeoutLength = 3;
+        int closed = 0, failed = 0;
+        ad.OnCloseCallBack += () => closed++;
+        ad.OnFailCallBack += () => failed++;
+
+        handler.FillAd();
+        ad.Show();
+        handler.CloseAd();
+        Assert.Equal(1, closed);
+
+        handler.FillAd();
+        ad.Show();
+        handler.handleFailed();
+        Assert.Equal(1, failed);
+        Assert.Equal(2, closed);
+
+        handler.NoAds = true;
+        Time.timeScale = 0;
+        ad.Show();
+        EngineLoop.Step(2f);
+        Assert.Equal(2, closed);
+        EngineLoop.Step(2f);
+        Assert.Equal(3, closed);
+    }
+}
