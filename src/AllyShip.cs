@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.AI;
 using WelbeVel;
-using WelbeVel.Database;
 using WelbeVel.Utility;
 using BehaviorDesigner.Runtime;
 

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using WelbeVel;
-using WelbeVel.Database;
 using WelbeVel.Utility;
 using WelbeVel.Audio;
 using System;

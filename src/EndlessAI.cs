@@ -1,7 +1,6 @@
 using BehaviorDesigner.Runtime;
 using UnityEngine;
 using UnityEngine.AI;
-using WelbeVel.Database;
 using WelbeVel.Utility;
 
 // Currently used for Versus Mode

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.AI;
 using WelbeVel;
-using WelbeVel.Database;
 using WelbeVel.Utility;
 
 public class Enemy : EnemyShip

@@ -5,7 +5,6 @@ using WelbeVel.Audio;
 using RotaryHeart.Lib.SerializableDictionary;
 
 using BehaviorDesigner.Runtime;
-using WelbeVel.Database;
 
 /// <summary>
 /// Adds no behaviour; it passes all damage straight through to EnemyHealth.

@@ -1,4 +1,4 @@
-using Database;
+using static Database;
 using UnityEngine;
 using WelbeVel.Hub;
 

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Database;
+using static Database;
 using UnityEngine;
 using UnityEngine.UI;
 

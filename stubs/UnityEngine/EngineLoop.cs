@@ -39,7 +39,8 @@ namespace UnityEngine
 
         /// <summary>
         /// One frame: Time advances by deltaTime (scaled by Time.timeScale), pending async scene
-        /// loads advance, then Start (for behaviours that have not started), FixedUpdate, Update,
+        /// loads advance, destroys asked for outside a frame are done, then Start (for behaviours that
+        /// have not started), FixedUpdate, Update,
         /// due Invoke calls, coroutines, LateUpdate, and finally the pending destroys and scene loads.
         /// </summary>
         public static void Step(float deltaTime = 1f / 60f)
@@ -51,6 +52,9 @@ namespace UnityEngine
             {
                 Time.Advance(deltaTime);
                 SceneManager.AdvanceAsyncOperations();
+                // Objects destroyed outside a frame go before Start, as Unity ends them with the
+                // frame in which Destroy was called.
+                ProcessDestroys();
                 RunStarts();
                 RunMessage(t => t.FixedUpdate);
                 RunMessage(t => t.Update);

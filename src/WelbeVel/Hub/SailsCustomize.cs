@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Database = Database;
 using UnityEngine;
 using UnityEngine.UI;
 using WelbeVel;
