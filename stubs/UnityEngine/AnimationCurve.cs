@@ -29,16 +29,6 @@ namespace UnityEngine
         public float outTangent { get => m_OutTangent; set => m_OutTangent = value; }
     }
 
-    public enum WrapMode
-    {
-        Once = 1,
-        Loop = 2,
-        PingPong = 4,
-        Default = 0,
-        ClampForever = 8,
-        Clamp = 1
-    }
-
     [Serializable]
     public class AnimationCurve
     {
@@ -69,12 +59,6 @@ namespace UnityEngine
 
         public int length => m_Keys.Length;
 
-        public Keyframe this[int index] => m_Keys[index];
-
-        /// <summary>Stored only; evaluation always clamps outside the keys.</summary>
-        public WrapMode preWrapMode { get; set; } = WrapMode.ClampForever;
-        public WrapMode postWrapMode { get; set; } = WrapMode.ClampForever;
-
         public float Evaluate(float time)
         {
             Keyframe[] k = m_Keys;
@@ -101,48 +85,6 @@ namespace UnityEngine
             return h00 * k0.value + h10 * dt * m0 + h01 * k1.value + h11 * dt * m1;
         }
 
-        /// <summary>Adds a key with tangents following its neighbours; returns its index, or -1 if a key is already at that time.</summary>
-        public int AddKey(float time, float value)
-        {
-            int index = AddKey(new Keyframe(time, value));
-            if (index < 0) return index;
-            float slope = 0f;
-            bool hasPrev = index > 0, hasNext = index < m_Keys.Length - 1;
-            if (hasPrev && hasNext)
-                slope = (m_Keys[index + 1].value - m_Keys[index - 1].value) / (m_Keys[index + 1].time - m_Keys[index - 1].time);
-            else if (hasPrev)
-                slope = (value - m_Keys[index - 1].value) / (time - m_Keys[index - 1].time);
-            else if (hasNext)
-                slope = (m_Keys[index + 1].value - value) / (m_Keys[index + 1].time - time);
-            m_Keys[index].inTangent = slope;
-            m_Keys[index].outTangent = slope;
-            return index;
-        }
-
-        /// <summary>Adds a key as given; returns its index, or -1 if a key is already at that time.</summary>
-        public int AddKey(Keyframe key)
-        {
-            foreach (var k in m_Keys)
-                if (k.time == key.time) return -1;
-            var list = new List<Keyframe>(m_Keys) { key };
-            list.Sort((a, b) => a.time.CompareTo(b.time));
-            m_Keys = list.ToArray();
-            return Array.FindIndex(m_Keys, k => k.time == key.time);
-        }
-
-        public int MoveKey(int index, Keyframe key)
-        {
-            RemoveKey(index);
-            return AddKey(key);
-        }
-
-        public void RemoveKey(int index)
-        {
-            var list = new List<Keyframe>(m_Keys);
-            list.RemoveAt(index);
-            m_Keys = list.ToArray();
-        }
-
         /// <summary>A straight line from (timeStart, valueStart) to (timeEnd, valueEnd).</summary>
         public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
         {
@@ -150,19 +92,6 @@ namespace UnityEngine
                 return new AnimationCurve(new Keyframe(timeStart, valueStart));
             float slope = (valueEnd - valueStart) / (timeEnd - timeStart);
             return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, slope), new Keyframe(timeEnd, valueEnd, slope, 0f));
-        }
-
-        /// <summary>An S-shaped curve with flat ends.</summary>
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            if (timeStart == timeEnd)
-                return new AnimationCurve(new Keyframe(timeStart, valueStart));
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
-        }
-
-        public static AnimationCurve Constant(float timeStart, float timeEnd, float value)
-        {
-            return new AnimationCurve(new Keyframe(timeStart, value, 0f, 0f), new Keyframe(timeEnd, value, 0f, 0f));
         }
     }
 }

@@ -15,22 +15,7 @@ namespace UnityEngine
         /// <summary>0 to 1; a scene load stops at 0.9 while allowSceneActivation is false.</summary>
         public float progress { get; internal set; }
 
-        public int priority { get; set; }
-
         public bool allowSceneActivation { get; set; } = true;
-
-        /// <summary>Raised when the operation is done; a handler added afterwards runs at once.</summary>
-        public event Action<AsyncOperation> completed
-        {
-            add
-            {
-                if (isDone)
-                    value?.Invoke(this);
-                else
-                    m_Completed += value;
-            }
-            remove => m_Completed -= value;
-        }
 
         internal void Complete()
         {

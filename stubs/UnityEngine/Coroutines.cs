@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine (Unity engine): coroutines and yield instructions (WaitForSeconds, WaitUntil, ...).
+// Stand-in for UnityEngine (Unity engine): coroutines and yield instructions (WaitForSeconds, WaitForSecondsRealtime).
 // The first step runs in StartCoroutine; the player loop resumes them once a frame.
 using System;
 using System.Collections;
@@ -36,16 +36,6 @@ namespace UnityEngine
         {
             m_Seconds = seconds;
         }
-    }
-
-    /// <summary>Waits until the end of the frame (here: the next frame).</summary>
-    public sealed class WaitForEndOfFrame : YieldInstruction
-    {
-    }
-
-    /// <summary>Waits for the next fixed update (here: the next frame).</summary>
-    public sealed class WaitForFixedUpdate : YieldInstruction
-    {
     }
 
     /// <summary>A yield instruction that waits while keepWaiting is true.</summary>
@@ -92,26 +82,6 @@ namespace UnityEngine
         }
 
         public override void Reset() { m_WaitUntil = -1; }
-    }
-
-    /// <summary>Waits until the predicate is true.</summary>
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> m_Predicate;
-
-        public WaitUntil(Func<bool> predicate) { m_Predicate = predicate; }
-
-        public override bool keepWaiting => !m_Predicate();
-    }
-
-    /// <summary>Waits while the predicate is true.</summary>
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> m_Predicate;
-
-        public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
-
-        public override bool keepWaiting => m_Predicate();
     }
 
     /// <summary>Steps coroutines: the first step at StartCoroutine, later steps in the player loop.</summary>

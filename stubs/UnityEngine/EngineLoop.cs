@@ -163,14 +163,6 @@ namespace UnityEngine
             s_Invokes.RemoveAll(t => t.Cancelled);
         }
 
-        internal static bool IsInvoking(MonoBehaviour target, string methodName)
-        {
-            foreach (InvokeTimer t in s_Invokes)
-                if (!t.Cancelled && ReferenceEquals(t.Target, target) && (methodName == null || t.MethodName == methodName))
-                    return true;
-            return false;
-        }
-
         static void RunInvokes()
         {
             var due = new List<InvokeTimer>();

@@ -8,8 +8,6 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
-    public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
 
     [Serializable]
     public abstract class UnityEventBase
@@ -19,9 +17,6 @@ namespace UnityEngine.Events
         List<Delegate> m_Calls;
 
         List<Delegate> Calls => m_Calls ?? (m_Calls = new List<Delegate>());
-
-        /// <summary>Inspector-set listeners; there are none in the stand-in.</summary>
-        public int GetPersistentEventCount() => 0;
 
         public void RemoveAllListeners() => Calls.Clear();
 
@@ -60,32 +55,6 @@ namespace UnityEngine.Events
         {
             foreach (Delegate call in CallsSnapshot())
                 ((UnityAction<T0>)call)(arg0);
-        }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1> call) => AddCall(call);
-        public void RemoveListener(UnityAction<T0, T1> call) => RemoveCall(call);
-
-        public void Invoke(T0 arg0, T1 arg1)
-        {
-            foreach (Delegate call in CallsSnapshot())
-                ((UnityAction<T0, T1>)call)(arg0, arg1);
-        }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1, T2> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1, T2> call) => AddCall(call);
-        public void RemoveListener(UnityAction<T0, T1, T2> call) => RemoveCall(call);
-
-        public void Invoke(T0 arg0, T1 arg1, T2 arg2)
-        {
-            foreach (Delegate call in CallsSnapshot())
-                ((UnityAction<T0, T1, T2>)call)(arg0, arg1, arg2);
         }
     }
 }

@@ -10,7 +10,6 @@ namespace UnityEngine
     public enum SendMessageOptions
     {
         RequireReceiver = 0,
-        DontRequireReceiver = 1
     }
 
     public sealed class GameObject : Object
@@ -73,8 +72,6 @@ namespace UnityEngine
         }
 
         public bool CompareTag(string tag) => m_Tag == tag;
-
-        public Scene scene => new Scene(m_Scene);
 
         public bool activeSelf => m_ActiveSelf;
 
@@ -232,16 +229,6 @@ namespace UnityEngine
             return null;
         }
 
-        /// <summary>The first component whose type is named so (short or full name), or null.</summary>
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in m_Components)
-                for (Type t = c.GetType(); t != null && t != typeof(Component); t = t.BaseType)
-                    if (t.Name == type || t.FullName == type)
-                        return c;
-            return null;
-        }
-
         public T[] GetComponents<T>()
         {
             var list = new List<T>();
@@ -257,17 +244,6 @@ namespace UnityEngine
                     results.Add(t);
         }
 
-        public Component[] GetComponents(Type type)
-        {
-            var list = new List<Component>();
-            foreach (Component c in m_Components)
-                if (type.IsInstanceOfType(c))
-                    list.Add(c);
-            return list.ToArray();
-        }
-
-        public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
-
         /// <summary>Depth-first search of this object and its children (only active ones unless includeInactive).</summary>
         public T GetComponentInChildren<T>(bool includeInactive)
         {
@@ -282,31 +258,12 @@ namespace UnityEngine
             return default(T);
         }
 
-        public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
-
-        public Component GetComponentInChildren(Type type, bool includeInactive)
-        {
-            foreach (GameObject go in GetSubtree())
-            {
-                if (!includeInactive && !go.activeInHierarchy)
-                    continue;
-                Component found = go.GetComponent(type);
-                if (found != null)
-                    return found;
-            }
-            return null;
-        }
-
-        public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
-
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
             var list = new List<T>();
             GetComponentsInChildren(includeInactive, list);
             return list.ToArray();
         }
-
-        public void GetComponentsInChildren<T>(List<T> results) => GetComponentsInChildren(false, results);
 
         public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
         {
@@ -320,24 +277,6 @@ namespace UnityEngine
                         results.Add(t);
             }
         }
-
-        public Component[] GetComponentsInChildren(Type type) => GetComponentsInChildren(type, false);
-
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive)
-        {
-            var list = new List<Component>();
-            foreach (GameObject go in GetSubtree())
-            {
-                if (!includeInactive && !go.activeInHierarchy)
-                    continue;
-                foreach (Component c in go.m_Components)
-                    if (type.IsInstanceOfType(c))
-                        list.Add(c);
-            }
-            return list.ToArray();
-        }
-
-        public T GetComponentInParent<T>() => GetComponentInParent<T>(false);
 
         /// <summary>Searches this object, then its parents (only active ones unless includeInactive).</summary>
         public T GetComponentInParent<T>(bool includeInactive)
@@ -354,42 +293,9 @@ namespace UnityEngine
             return default(T);
         }
 
-        public Component GetComponentInParent(Type type)
-        {
-            for (Transform t = m_Transform; t != null; t = t.m_Parent)
-            {
-                GameObject go = t.m_GameObject;
-                if (!go.activeInHierarchy)
-                    continue;
-                Component found = go.GetComponent(type);
-                if (found != null)
-                    return found;
-            }
-            return null;
-        }
-
-        public T[] GetComponentsInParent<T>() => GetComponentsInParent<T>(false);
-
-        public T[] GetComponentsInParent<T>(bool includeInactive)
-        {
-            var list = new List<T>();
-            for (Transform t = m_Transform; t != null; t = t.m_Parent)
-            {
-                GameObject go = t.m_GameObject;
-                if (!includeInactive && !go.activeInHierarchy)
-                    continue;
-                foreach (Component c in go.m_Components)
-                    if (c is T found)
-                        list.Add(found);
-            }
-            return list.ToArray();
-        }
-
         // ----- Messages ----------------------------------------------------------------------
 
         public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
 
         /// <summary>Calls the named method (any visibility) on every MonoBehaviour of this object, if the object is active.</summary>
         public void SendMessage(string methodName, object value, SendMessageOptions options)
@@ -399,64 +305,7 @@ namespace UnityEngine
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
 
-        public void BroadcastMessage(string methodName) => BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        public void BroadcastMessage(string methodName, object parameter) => BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver);
-        public void BroadcastMessage(string methodName, SendMessageOptions options) => BroadcastMessage(methodName, null, options);
-
-        /// <summary>SendMessage to this object and every active descendant.</summary>
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-        {
-            bool received = false;
-            foreach (GameObject go in GetSubtree())
-                if (go.activeInHierarchy && Messages.SendToObject(go, methodName, parameter))
-                    received = true;
-            if (!received && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-        }
-
-        public void SendMessageUpwards(string methodName) => SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver);
-        public void SendMessageUpwards(string methodName, object value) => SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver);
-
-        /// <summary>SendMessage to this object and every active ancestor.</summary>
-        public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
-        {
-            bool received = false;
-            for (Transform t = m_Transform; t != null; t = t.m_Parent)
-                if (t.m_GameObject.activeInHierarchy && Messages.SendToObject(t.m_GameObject, methodName, value))
-                    received = true;
-            if (!received && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessageUpwards " + methodName + " has no receiver!");
-        }
-
         // ----- Static finds ------------------------------------------------------------------
-
-        /// <summary>An active object in a loaded scene with that name (or hierarchy path "a/b/c"), or null.</summary>
-        public static GameObject Find(string name)
-        {
-            if (name == null)
-                return null;
-            bool rooted = name.StartsWith("/");
-            string[] parts = name.Trim('/').Split('/');
-            foreach (GameObject go in EngineLoop.LiveSceneObjects())
-            {
-                if (!go.activeInHierarchy || go.name != parts[parts.Length - 1])
-                    continue;
-                Transform t = go.m_Transform;
-                bool match = true;
-                for (int i = parts.Length - 2; i >= 0; i--)
-                {
-                    t = t.m_Parent;
-                    if (t == null || t.m_GameObject.name != parts[i]) { match = false; break; }
-                }
-                if (match && rooted && t.m_Parent != null)
-                    match = false;
-                if (match)
-                    return go;
-            }
-            return null;
-        }
-
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
 
         public static GameObject FindGameObjectWithTag(string tag)
         {
@@ -464,15 +313,6 @@ namespace UnityEngine
                 if (go.activeInHierarchy && go.m_Tag == tag)
                     return go;
             return null;
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            var list = new List<GameObject>();
-            foreach (GameObject go in EngineLoop.LiveSceneObjects())
-                if (go.activeInHierarchy && go.m_Tag == tag)
-                    list.Add(go);
-            return list.ToArray();
         }
     }
 }

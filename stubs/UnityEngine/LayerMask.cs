@@ -14,12 +14,6 @@ namespace UnityEngine
             "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI"
         };
 
-        public int value
-        {
-            get => m_Mask;
-            set => m_Mask = value;
-        }
-
         public static implicit operator int(LayerMask mask) => mask.m_Mask;
 
         public static implicit operator LayerMask(int intVal)
@@ -35,26 +29,6 @@ namespace UnityEngine
                 if (s_LayerNames[i] != null && s_LayerNames[i] == layerName)
                     return i;
             return -1;
-        }
-
-        public static string LayerToName(int layer)
-        {
-            if (layer >= 0 && layer < s_LayerNames.Length)
-                return s_LayerNames[layer] ?? string.Empty;
-            return string.Empty;
-        }
-
-        public static int GetMask(params string[] layerNames)
-        {
-            if (layerNames == null) throw new ArgumentNullException(nameof(layerNames));
-            int mask = 0;
-            foreach (string name in layerNames)
-            {
-                int layer = NameToLayer(name);
-                if (layer != -1)
-                    mask |= 1 << layer;
-            }
-            return mask;
         }
     }
 }

@@ -92,10 +92,7 @@ namespace UnityEngine
             EngineLoop.AddInvoke(this, methodName, time, repeatRate > 0f ? repeatRate : -1f);
         }
 
-        public void CancelInvoke() => EngineLoop.CancelInvokes(this, null);
         public void CancelInvoke(string methodName) => EngineLoop.CancelInvokes(this, methodName);
-        public bool IsInvoking() => EngineLoop.IsInvoking(this, null);
-        public bool IsInvoking(string methodName) => EngineLoop.IsInvoking(this, methodName);
 
         // ----- Coroutines --------------------------------------------------------------------
 
@@ -124,19 +121,6 @@ namespace UnityEngine
             return CoroutineRunner.Start(this, routine, methodName);
         }
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null && ReferenceEquals(routine.m_Owner, this))
-                CoroutineRunner.Stop(routine);
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine c in m_Coroutines.ToArray())
-                if (ReferenceEquals(c.m_Root, routine))
-                    CoroutineRunner.Stop(c);
-        }
-
         public void StopCoroutine(string methodName)
         {
             foreach (Coroutine c in m_Coroutines.ToArray())
@@ -149,8 +133,6 @@ namespace UnityEngine
             foreach (Coroutine c in m_Coroutines.ToArray())
                 CoroutineRunner.Stop(c);
         }
-
-        public static void print(object message) => Debug.Log(message);
     }
 
     /// <summary>Finds and calls Unity messages by reflection.</summary>

@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine (Unity engine): Object: destroyed-equals-null, Instantiate, Destroy, FindObjectOfType.
 using System;
-using System.Collections.Generic;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine
@@ -33,8 +32,6 @@ namespace UnityEngine
 
         internal virtual string GetObjectName() => m_Name;
         internal virtual void SetObjectName(string value) => m_Name = value;
-
-        public int GetInstanceID() => m_InstanceID;
 
         public override int GetHashCode() => m_InstanceID;
 
@@ -125,13 +122,6 @@ namespace UnityEngine
             EngineLoop.ScheduleDestroy(obj, Time.s_Time + Math.Max(0f, t));
         }
 
-        public static void DestroyImmediate(Object obj) => DestroyImmediate(obj, false);
-
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
-        {
-            EngineLoop.DestroyNow(obj, true);
-        }
-
         /// <summary>Moves the object's root GameObject to the DontDestroyOnLoad scene.</summary>
         public static void DontDestroyOnLoad(Object target)
         {
@@ -163,7 +153,5 @@ namespace UnityEngine
                 result[i] = (T)found[i];
             return result;
         }
-
-        public static Object[] FindObjectsOfType(Type type) => EngineLoop.FindObjects(type, false).ToArray();
     }
 }

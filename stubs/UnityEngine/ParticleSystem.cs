@@ -6,13 +6,8 @@ namespace UnityEngine
     {
         bool m_Playing;
         bool m_Paused;
-        int m_ParticleCount;
 
         public bool isPlaying => m_Playing && !m_Paused;
-        public bool isPaused => m_Paused;
-        public bool isStopped => !m_Playing && !m_Paused;
-        public bool isEmitting => m_Playing && !m_Paused;
-        public int particleCount => m_ParticleCount;
 
         ParticleSystem[] Systems(bool withChildren)
         {
@@ -39,29 +34,6 @@ namespace UnityEngine
                 ps.m_Playing = false;
                 ps.m_Paused = false;
             }
-        }
-
-        public void Pause() => Pause(true);
-
-        public void Pause(bool withChildren)
-        {
-            foreach (ParticleSystem ps in Systems(withChildren))
-                if (ps.m_Playing)
-                    ps.m_Paused = true;
-        }
-
-        public void Clear() => Clear(true);
-
-        public void Clear(bool withChildren)
-        {
-            foreach (ParticleSystem ps in Systems(withChildren))
-                ps.m_ParticleCount = 0;
-        }
-
-        public void Emit(int count)
-        {
-            if (count > 0)
-                m_ParticleCount += count;
         }
     }
 }

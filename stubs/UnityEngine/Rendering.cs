@@ -63,28 +63,14 @@ namespace UnityEngine
             set => SetTexture("_MainTex", value);
         }
 
-        /// <summary>Every property is taken to exist on the stand-in shader.</summary>
-        public bool HasProperty(string name) => true;
-
         public void SetTexture(string name, Texture value) => m_Textures[name] = value;
         public Texture GetTexture(string name) => m_Textures.TryGetValue(name, out Texture t) ? t : null;
 
         public void SetFloat(string name, float value) => m_Floats[name] = value;
-        public float GetFloat(string name) => m_Floats.TryGetValue(name, out float f) ? f : 0f;
-
-        public void SetInt(string name, int value) => m_Floats[name] = value;
-        public int GetInt(string name) => (int)GetFloat(name);
 
         /// <summary>The colour set under name; white when none was set (as a fresh material's main colour).</summary>
         public void SetColor(string name, Color value) => m_Colors[name] = value;
         public Color GetColor(string name) => m_Colors.TryGetValue(name, out Color c) ? c : Color.white;
-
-        public void SetVector(string name, Vector4 value) => m_Vectors[name] = value;
-        public Vector4 GetVector(string name) => m_Vectors.TryGetValue(name, out Vector4 v) ? v : Vector4.zero;
-
-        public void EnableKeyword(string keyword) => m_Keywords.Add(keyword);
-        public void DisableKeyword(string keyword) => m_Keywords.Remove(keyword);
-        public bool IsKeywordEnabled(string keyword) => m_Keywords.Contains(keyword);
 
         public void CopyPropertiesFromMaterial(Material mat)
         {
@@ -111,8 +97,6 @@ namespace UnityEngine
             this.width = width;
             this.height = height;
         }
-
-        public void Apply() { }
     }
 
     public sealed class Sprite : Object
@@ -139,33 +123,12 @@ namespace UnityEngine
         }
     }
 
-    public sealed class Mesh : Object
-    {
-        public Vector3[] vertices { get; set; } = new Vector3[0];
-        public int[] triangles { get; set; } = new int[0];
-        public int vertexCount => vertices.Length;
-    }
-
-    public sealed class MeshFilter : Component
-    {
-        public Mesh sharedMesh { get; set; }
-
-        public Mesh mesh
-        {
-            get => sharedMesh;
-            set => sharedMesh = value;
-        }
-    }
-
     public class Renderer : Component
     {
         Material[] m_SharedMaterials = new Material[0];
         [NonSerialized] bool m_OwnsMaterials;
 
         public bool enabled { get; set; } = true;
-        public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
-        public bool isVisible => false;
 
         public Material sharedMaterial
         {
@@ -199,20 +162,6 @@ namespace UnityEngine
             }
         }
 
-        public Material[] materials
-        {
-            get
-            {
-                OwnMaterials();
-                return sharedMaterials;
-            }
-            set
-            {
-                sharedMaterials = value;
-                m_OwnsMaterials = true;
-            }
-        }
-
         void OwnMaterials()
         {
             if (m_OwnsMaterials) return;
@@ -230,19 +179,6 @@ namespace UnityEngine
     {
     }
 
-    public class SkinnedMeshRenderer : Renderer
-    {
-        public Mesh sharedMesh { get; set; }
-    }
-
-    public sealed class SpriteRenderer : Renderer
-    {
-        public Sprite sprite { get; set; }
-        public Color color { get; set; } = Color.white;
-        public bool flipX { get; set; }
-        public bool flipY { get; set; }
-    }
-
     public sealed class LineRenderer : Renderer
     {
         Vector3[] m_Positions = new Vector3[0];
@@ -258,30 +194,10 @@ namespace UnityEngine
             }
         }
 
-        public void SetPosition(int index, Vector3 position) => m_Positions[index] = position;
-        public Vector3 GetPosition(int index) => m_Positions[index];
-
         public void SetPositions(Vector3[] positions)
         {
             positionCount = positions.Length;
             Array.Copy(positions, m_Positions, positions.Length);
         }
-
-        public float startWidth { get; set; } = 1f;
-        public float endWidth { get; set; } = 1f;
-        public float widthMultiplier { get; set; } = 1f;
-        public Color startColor { get; set; } = Color.white;
-        public Color endColor { get; set; } = Color.white;
-        public bool useWorldSpace { get; set; } = true;
-        public bool loop { get; set; }
-    }
-
-    public sealed class TrailRenderer : Renderer
-    {
-        public float time { get; set; } = 5f;
-        public float startWidth { get; set; } = 1f;
-        public float endWidth { get; set; } = 1f;
-        public bool emitting { get; set; } = true;
-        public void Clear() { }
     }
 }

@@ -54,8 +54,6 @@ namespace UnityEngine
                         mb.ResetLifecycleSilently();
         }
 
-        public static Object Load(string path) => Load(path, typeof(Object));
-
         public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
 
         /// <summary>The first asset registered at path of that type (a component of a registered prefab counts), else a placeholder for display-only art, else null.</summary>
@@ -122,10 +120,6 @@ namespace UnityEngine
             return result;
         }
 
-        public static Object[] LoadAll(string path) => FindAll(path, typeof(Object)).ToArray();
-
-        public static Object[] LoadAll(string path, Type systemTypeInstance) => FindAll(path, systemTypeInstance).ToArray();
-
         /// <summary>Everything registered at path or below it ("path/..."), of that type, in registration order.</summary>
         static List<Object> FindAll(string path, Type type)
         {
@@ -147,8 +141,6 @@ namespace UnityEngine
 
         /// <summary>Nothing to free here: returns a finished operation.</summary>
         public static AsyncOperation UnloadUnusedAssets() => AsyncOperation.Done();
-
-        public static void UnloadAsset(Object assetToUnload) { }
 
         internal static void ResetAll()
         {

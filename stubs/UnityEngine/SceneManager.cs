@@ -33,22 +33,7 @@ namespace UnityEngine.SceneManagement
 
         public int handle => m_Data?.handle ?? 0;
         public string name => m_Data?.name;
-        public int buildIndex => m_Data?.buildIndex ?? -1;
         public bool isLoaded => m_Data != null && m_Data.isLoaded;
-        public bool IsValid() => m_Data != null && m_Data.isLoaded;
-        public int rootCount => m_Data?.roots.Count ?? 0;
-
-        public GameObject[] GetRootGameObjects()
-        {
-            return m_Data == null ? new GameObject[0] : m_Data.roots.ToArray();
-        }
-
-        public void GetRootGameObjects(List<GameObject> rootGameObjects)
-        {
-            rootGameObjects.Clear();
-            if (m_Data != null)
-                rootGameObjects.AddRange(m_Data.roots);
-        }
 
         public static bool operator ==(Scene lhs, Scene rhs) => ReferenceEquals(lhs.m_Data, rhs.m_Data);
         public static bool operator !=(Scene lhs, Scene rhs) => !ReferenceEquals(lhs.m_Data, rhs.m_Data);
@@ -99,44 +84,12 @@ namespace UnityEngine.SceneManagement
                 s_Registered.Add(new Registration { Name = name, Build = build });
         }
 
-        /// <summary>Number of loaded scenes (the DontDestroyOnLoad scene not counted).</summary>
-        public static int sceneCount
-        {
-            get { EnsureActive(); return s_Loaded.Count; }
-        }
-
-        public static int sceneCountInBuildSettings => s_Registered.Count;
-
         public static Scene GetActiveScene() => new Scene(EnsureActive());
-
-        public static bool SetActiveScene(Scene scene)
-        {
-            if (scene.m_Data == null || !scene.m_Data.isLoaded || !s_Loaded.Contains(scene.m_Data))
-                return false;
-            SetActive(scene.m_Data);
-            return true;
-        }
-
-        public static Scene GetSceneAt(int index)
-        {
-            EnsureActive();
-            if (index < 0 || index >= s_Loaded.Count)
-                throw new ArgumentException("Invalid scene index: " + index);
-            return new Scene(s_Loaded[index]);
-        }
 
         public static Scene GetSceneByName(string name)
         {
             foreach (SceneData s in s_Loaded)
                 if (NameMatches(s.name, name))
-                    return new Scene(s);
-            return new Scene(null);
-        }
-
-        public static Scene GetSceneByBuildIndex(int buildIndex)
-        {
-            foreach (SceneData s in s_Loaded)
-                if (s.buildIndex == buildIndex)
                     return new Scene(s);
             return new Scene(null);
         }
@@ -155,18 +108,6 @@ namespace UnityEngine.SceneManagement
                 return;
             }
             LoadSceneNowOrAtEndOfFrame(index, mode);
-        }
-
-        public static void LoadScene(int sceneBuildIndex) => LoadScene(sceneBuildIndex, LoadSceneMode.Single);
-
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode)
-        {
-            if (sceneBuildIndex < 0 || sceneBuildIndex >= s_Registered.Count)
-            {
-                Debug.LogError("Scene with build index " + sceneBuildIndex + " couldn't be loaded because it has not been added to the build settings.");
-                return;
-            }
-            LoadSceneNowOrAtEndOfFrame(sceneBuildIndex, mode);
         }
 
         static void LoadSceneNowOrAtEndOfFrame(int index, LoadSceneMode mode)
@@ -218,17 +159,6 @@ namespace UnityEngine.SceneManagement
         /// <summary>Destroys the objects of the loaded scene of that name; false if none is loaded.</summary>
         [Obsolete("Use SceneManager.UnloadSceneAsync. This function is not safe to use during triggers and under other circumstances. See Scripting reference for more details.")]
         public static bool UnloadScene(string sceneName) => Unload(FindLoaded(sceneName));
-
-        [Obsolete("Use SceneManager.UnloadSceneAsync. This function is not safe to use during triggers and under other circumstances. See Scripting reference for more details.")]
-        public static bool UnloadScene(int sceneBuildIndex) => Unload(GetSceneByBuildIndex(sceneBuildIndex).m_Data);
-
-        [Obsolete("Use SceneManager.UnloadSceneAsync. This function is not safe to use during triggers and under other circumstances. See Scripting reference for more details.")]
-        public static bool UnloadScene(Scene scene) => Unload(scene.m_Data);
-
-        /// <summary>Unloads at once and returns a finished operation; null if no such scene is loaded.</summary>
-        public static AsyncOperation UnloadSceneAsync(string sceneName) => Unload(FindLoaded(sceneName)) ? AsyncOperation.Done() : null;
-        public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex) => Unload(GetSceneByBuildIndex(sceneBuildIndex).m_Data) ? AsyncOperation.Done() : null;
-        public static AsyncOperation UnloadSceneAsync(Scene scene) => Unload(scene.m_Data) ? AsyncOperation.Done() : null;
 
         static bool Unload(SceneData scene)
         {

@@ -25,8 +25,6 @@ namespace UnityEngine
 
         public static float unscaledDeltaTime { get; private set; }
 
-        public static float smoothDeltaTime => deltaTime;
-
         public static float fixedDeltaTime { get; set; } = 0.02f;
 
         public static int frameCount { get; private set; }

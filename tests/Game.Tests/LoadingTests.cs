@@ -74,6 +74,35 @@ public class LoadingTests : EngineTest
     }
 
     [Fact]
+    public void WithoutAnAdComponentTheSceneShowsWithoutTheBlackOverlay()
+    {
+        Scenes.Register();
+        SceneManager.RegisterScene("NoAd", () =>
+        {
+            LoadingScreen screen = Make<LoadingScreen>();
+            screen.OverLay = new GameObject("OverLay");
+            screen.BlackOverLay = new GameObject("BlackOverLay");
+            screen.BlackOverLay.SetActive(false);
+            screen.loadingBar = Make<Image>();
+            UnityEngine.Object.DontDestroyOnLoad(screen.gameObject);
+        });
+        SceneManager.LoadScene("NoAd");
+        loadingScreen = LoadingScreen.Instance;
+        bool blackShown = false;
+
+        loadingScreen.Load(Scenes.Hub);
+        for (int frame = 0; frame < 300 && SceneManager.GetActiveScene().name != Scenes.Hub; frame++)
+        {
+            EngineLoop.Step();
+            blackShown |= loadingScreen.BlackOverLay.activeSelf;
+        }
+
+        Assert.Equal(Scenes.Hub, SceneManager.GetActiveScene().name);
+        Assert.False(blackShown);
+        Assert.False(loadingScreen.OverLay.activeSelf);
+    }
+
+    [Fact]
     public void FakeLoadingRunsItsCallbackWhenTheAdFails()
     {
         StartLoadingScene();
