@@ -4,8 +4,7 @@ using WelbeVel;
 using WelbeVel.Tools;
 
 /// <summary>
-/// The player's profile: the current ship and its upgrades, and the equipment. The ids are kept
-/// in SecurePlayerPrefs and saved whenever they change.
+/// The player's profile: the current ship and its upgrades, and the equipment.
 /// </summary>
 public class Account : Singleton<Account>
 {
@@ -22,18 +21,5 @@ public class Account : Singleton<Account>
     public ShipDataObject CurrentPlayerShipData
     {
         get { return Singleton<Database>.Instance.GetShipData(CurrentShipId.Property); }
-    }
-
-    protected override void Ini()
-    {
-        Keep(CurrentShipId, "CurrentShipId");
-        Keep(CurrentSailUpgradeId, "CurrentSailUpgradeId");
-        Keep(CurrentGunUpgradeId, "CurrentGunUpgradeId");
-    }
-
-    static void Keep(ObservableProperty<string> property, string key)
-    {
-        property.Property = SecurePlayerPrefs.GetString(key, property.Property);
-        property.OnChanged += () => SecurePlayerPrefs.SetString(key, property.Property);
     }
 }

@@ -34,9 +34,7 @@ public static class RewardManager
     public static float CalcUpgrade(UpgradeSlotType type, PlayerShipData shipData, ShipStats shipStats)
     {
         ShipUpgrade range = shipData.GetShipStats(type);
-        float level = shipStats.GetUpgrade(type).Level01;
-        AnimationCurve curve = Stats.UpgradeCurve;
-        float progress = curve != null && curve.length > 0 ? curve.Evaluate(level) : level;
+        float progress = Stats.UpgradeCurve.Evaluate(shipStats.GetUpgrade(type).Level01);
 
         return GetStatScale(type) * Mathf.Lerp(range.Min, range.Max, progress);
     }

@@ -18,7 +18,7 @@ static class Catalogue
             new ShipStatistics { Type = UpgradeSlotType.Damage, Value = 200, CommanderBoost = 0.2f },
             new ShipStatistics { Type = UpgradeSlotType.Speed, Value = 50, CommanderBoost = 0.3f },
         };
-        stats.UpgradeCurve = AnimationCurve.Linear(0, 0, 1, 1);
+        stats.UpgradeCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.5f, 1));
 
         Frigate = Ship("Frigate", UnlockType.Unlocked);
         Galleon = Ship("Galleon", UnlockType.Gems);

@@ -103,7 +103,7 @@ public class EquipmentTests : EngineTest
         Assert.Equal(100f, panel.BaseDamageStat, 3);
         Assert.Equal(20f, panel.BaseCargoStat, 3);
         Assert.Equal(0f, panel.BaseCrewStat);
-        Assert.Equal(400f, panel.UpgradedHullStat, 3);
+        Assert.Equal(600f, panel.UpgradedHullStat, 3);
         Assert.Equal(100f, panel.UpgradedDamageStat, 3);
         Assert.Equal(1.8f, panel.BoostedSpeedStat, 3);
         Assert.Equal(2.2f, panel.BoostedDamageStat, 3);
