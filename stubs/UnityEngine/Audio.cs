@@ -5,4 +5,13 @@ namespace UnityEngine
     public sealed class AudioClip : Object
     {
     }
+
+    public class AudioSource : Behaviour
+    {
+        public float pitch = 1f;
+
+        public void PlayOneShot(AudioClip clip, float volumeScale)
+        {
+        }
+    }
 }

@@ -67,6 +67,7 @@ namespace UnityEngine
         public Texture GetTexture(string name) => m_Textures.TryGetValue(name, out Texture t) ? t : null;
 
         public void SetFloat(string name, float value) => m_Floats[name] = value;
+        public float GetFloat(string name) => m_Floats.TryGetValue(name, out float f) ? f : 0f;
 
         /// <summary>The colour set under name; white when none was set (as a fresh material's main colour).</summary>
         public void SetColor(string name, Color value) => m_Colors[name] = value;
