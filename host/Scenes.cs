@@ -18,11 +18,13 @@ public static class Scenes
     }
 
     /// <summary>
-    /// The first scene: the ad service and the loading screen, which stays across scene loads.
+    /// The first scene: the ad service and the loading screen, which both stay across scene loads.
     /// </summary>
     static void BuildLoading()
     {
-        new GameObject("AdsHandler").AddComponent<AdsHandler>();
+        GameObject adsHandler = new GameObject("AdsHandler");
+        adsHandler.AddComponent<AdsHandler>();
+        Object.DontDestroyOnLoad(adsHandler);
 
         GameObject root = new GameObject("LoadingScreen");
         Object.DontDestroyOnLoad(root);

@@ -126,6 +126,7 @@ public class ShowAdWhenLoaded : MonoBehaviour, IShowAd
 
 	public void InvokeClose()
 	{
-		
+		if (OnCloseCallBack != null)
+			OnCloseCallBack();
 	}
 }

@@ -51,6 +51,7 @@ public class LoadingTests : EngineTest
 
         Assert.True(HubShown());
         Assert.Equal(1f, Time.timeScale);
+        Assert.True(AdsHandler.Instance != null);
     }
 
     [Fact]
@@ -102,19 +103,33 @@ public class LoadingTests : EngineTest
         Assert.False(loadingScreen.OverLay.activeSelf);
     }
 
-    [Fact]
-    public void FakeLoadingRunsItsCallbackWhenTheAdFails()
+    [Theory]
+    [InlineData(181f)]
+    [InlineData(1f)]
+    public void FakeLoadingRunsItsCallbackOnceWhenTheAdFailsOrInTheCooldown(float startTime)
     {
         StartLoadingScene();
-        EngineLoop.Step(181f);
+        EngineLoop.Step(startTime);
         SceneManager.RegisterScene("FakeLoading", () => new GameObject("Fake").AddComponent<StartFakeLoading>());
-        SceneManager.LoadScene("FakeLoading", LoadSceneMode.Additive);
-        Assert.True(SceneManager.GetSceneByName("FakeLoading").isLoaded);
+        System.IO.TextWriter console = Console.Out;
+        System.IO.StringWriter log = new System.IO.StringWriter();
+        Console.SetOut(log);
+        try
+        {
+            SceneManager.LoadScene("FakeLoading", LoadSceneMode.Additive);
+            Assert.True(SceneManager.GetSceneByName("FakeLoading").isLoaded);
 
-        EngineLoop.Run(30);
+            EngineLoop.Run(30);
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
 
+        Assert.Single(log.ToString().Split('\n'), line => line.Trim() == "StartFakeLoading - UnLoadLevel");
         Assert.False(SceneManager.GetSceneByName("FakeLoading").isLoaded);
         Assert.False(loadingScreen.OverLay.activeSelf);
+        Assert.False(loadingScreen.BlackOverLay.activeSelf);
     }
 
     [Fact]

@@ -200,8 +200,12 @@ namespace WelbeVel.LoadingScreen
 			else
 			{
 				// While the cooldown runs no ad shows, but a pending scene load still has to show its
-				// scene; ShowScene closes the overlays as well.
-				UnscaledInvoke(async != null ? "ShowScene" : "SafetyClose", 0.1f);
+				// scene (ShowScene closes the overlays as well), and a fake load ends as it does when
+				// no ad is shown: through the ad's close callbacks.
+				if (async == null && ad != null)
+					ad.InvokeClose();
+				else
+					UnscaledInvoke(async != null ? "ShowScene" : "SafetyClose", 0.1f);
 			}
 		}
 
