@@ -13,6 +13,16 @@ public static class EventManager
 	public static event Event OnLoadScene;
 	public static event GenericDelegate<float> OnTimeScaleChanged;
 
+	// Slot-and-key UI: a key of a drag menu is picked up (true) or let go (false).
+	public static event GenericDoubleDelegate<string, bool> OnKeyDrag;
+	public static event Event OnKeyPoolRefresh;
+
+	public static void KeyDrag(string dragMenuId, bool drag)
+	{
+		if (OnKeyDrag != null)
+			OnKeyDrag(dragMenuId, drag);
+	}
+
 	/// <summary>
 	/// Sets Time.timeScale; raises OnTimeScaleChanged only when raiseEvent is set.
 	/// </summary>

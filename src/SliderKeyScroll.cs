@@ -251,8 +251,10 @@ public class SliderKeyScroll : MonoBehaviour
             for (int i = 0; i < _activeElements.Count; i++)
             {
                 Destroy(_activeElements[i].gameObject);
+                Destroy(_activeKeys[i].gameObject);
             }
             _activeElements.Clear();
+            _activeKeys.Clear();
 
             // Stops at the end of the data, so near the end fewer widgets than requested can be
             // made.
@@ -266,12 +268,12 @@ public class SliderKeyScroll : MonoBehaviour
                     var key = Instantiate(KeyPrefab);
                     key.transform.SetParent(KeyParent, false);
 
-                    key.keyItem = _scrollListData[i];
+                    key.keyItem = _scrollListData[i + numElementsCulledAbove];
 
                     key.CurSlot = element;
 
                     Debug.Log("No item has been added.");
-                    element.InitialSetup(i + numElementsCulledAbove, _scrollListData, KeyPrefab, ElementSize, _scrollRect);
+                    element.InitialSetup(i + numElementsCulledAbove, _scrollListData, key, ElementSize, _scrollRect);
                     element.SetCallback(OnSelected);
 
                     _activeElements.Add(element);
@@ -319,6 +321,15 @@ public class SliderKeyScroll : MonoBehaviour
 
                 break;
         }
+    }
+
+    /// <summary>
+    /// Puts an item dropped on one of the list's slots into the list at that index.
+    /// </summary>
+    public void AddItem<T>(T item, int index)
+    {
+        _scrollListData.Insert(index, (KeyItem)(object)item);
+        UpdateElements(_scrollListData);
     }
 
     public void StopMovement()

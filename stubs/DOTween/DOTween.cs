@@ -141,6 +141,9 @@ namespace DG.Tweening
         /// <summary>Stops the tween; with complete, it first jumps to its end and runs its callback.</summary>
         public static void Kill(this Tween t, bool complete = false)
         {
+            // As in DOTween, a null tween is ignored (Kill, Pause and Play).
+            if (t == null)
+                return;
             if (t.active && complete)
             {
                 t.Apply(1);
@@ -153,12 +156,13 @@ namespace DG.Tweening
 
         public static void Pause(this Tween t)
         {
-            t.playing = false;
+            if (t != null)
+                t.playing = false;
         }
 
         public static void Play(this Tween t)
         {
-            if (t.active)
+            if (t != null && t.active)
                 t.playing = true;
         }
 
@@ -180,6 +184,11 @@ namespace DG.Tweening
         {
             Vector3 start = target.localScale;
             return new Tweener(t => target.localScale = Vector3.LerpUnclamped(start, endValue, t), duration);
+        }
+
+        public static Tweener DOScale(this Transform target, float endValue, float duration)
+        {
+            return target.DOScale(new Vector3(endValue, endValue, endValue), duration);
         }
 
         /// <summary>Moves to endValue while hopping numJumps times, jumpPower high.</summary>

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI (Unity UI package): Graphic, Image, Text, Button, Slider, ScrollRect, Outline, Shadow, LayoutElement.
+// Stand-in for UnityEngine.UI (Unity UI package) and the PointerEventData of UnityEngine.EventSystems: Graphic, Image, Text, Button, Slider, ScrollRect, Outline, Shadow, LayoutElement.
 // They hold their state and raise their events (Button.onClick, Slider.onValueChanged); nothing
 // is drawn.
 using System;
@@ -10,6 +10,12 @@ namespace UnityEngine.EventSystems
     /// <summary>Base of the UI components.</summary>
     public abstract class UIBehaviour : MonoBehaviour
     {
+    }
+
+    /// <summary>The pointer as the input module hands it to the UI handlers; the same object is updated while the pointer is held.</summary>
+    public class PointerEventData
+    {
+        public Vector2 position { get; set; }
     }
 }
 
@@ -136,6 +142,7 @@ namespace UnityEngine.UI
         }
     }
 
+    [RequireComponent(typeof(RectTransform))]
     public class ScrollRect : UIBehaviour
     {
         [Serializable]
@@ -148,16 +155,25 @@ namespace UnityEngine.UI
         public Vector2 velocity { get; set; }
         public ScrollRectEvent onValueChanged { get; set; } = new ScrollRectEvent();
 
+        /// <summary>Scrolling to another position raises onValueChanged with the new normalized position.</summary>
         public float horizontalNormalizedPosition
         {
             get => m_NormalizedPosition.x;
-            set => m_NormalizedPosition = new Vector2(value, m_NormalizedPosition.y);
+            set => Scroll(new Vector2(value, m_NormalizedPosition.y));
         }
 
         public float verticalNormalizedPosition
         {
             get => m_NormalizedPosition.y;
-            set => m_NormalizedPosition = new Vector2(m_NormalizedPosition.x, value);
+            set => Scroll(new Vector2(m_NormalizedPosition.x, value));
+        }
+
+        void Scroll(Vector2 position)
+        {
+            if (position == m_NormalizedPosition)
+                return;
+            m_NormalizedPosition = position;
+            onValueChanged?.Invoke(position);
         }
     }
 

@@ -31,7 +31,7 @@ namespace WelbeVel.UI.SK
 		public UnityEvent onReset;
 		public UnityEvent onSwitch;
 		public UnityEvent onRefresh;
-		[Registration.RegistrationID]
+		[RegistrationID]
 		[SerializeField]
 		public string DragMenuID;
 		public Vector2 myCollOffset;

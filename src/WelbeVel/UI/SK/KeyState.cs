@@ -1,0 +1,9 @@
+namespace WelbeVel.UI.SK
+{
+	public enum KeyState
+	{
+		Idle,
+		Dragging,
+		TweenMoving
+	}
+}
