@@ -203,6 +203,46 @@ public class SlotAndKeyTests : EngineTest
         Assert.Equal(2, drags);
     }
 
+    [Fact]
+    public void KeyLetGoOffTheSlotsGoesBackLastInItsSlotsOrder()
+    {
+        Menu();
+        SlotDrag<KeyItem> slot = Slot(0, 2);
+        slot.MultiplePlacementOffset = new Vector3(0, 50, 0);
+        Food first = Key(slot), second = Key(slot);
+        EngineLoop.Run(20);
+        Assert.Equal(new Vector3(0, 50, 0), second.transform.position);
+
+        Drag(first, 300);
+
+        Assert.Equal(new List<KeyDrag<KeyItem>> { second, first }, slot.GetKeys());
+        Assert.Equal(new Vector3(0, 50, 0), first.transform.position);
+        Assert.Equal(new Vector3(0, 0, 0), second.transform.position);
+    }
+
+    [Fact]
+    public void KeyWithoutASlotGoesBackToItsStartAndWithoutDragControlsStays()
+    {
+        Menu();
+        var go = new GameObject("Food");
+        go.AddComponent<Image>().sprite = Art();
+        Food key = go.AddComponent<Food>();
+        key.SetupKey("Food");
+        key.transform.position = new Vector3(100, 0, 0);
+        int resets = 0;
+        key.onReset = new UnityEvent();
+        key.onReset.AddListener(() => resets++);
+
+        Drag(key, 400);
+        Assert.Equal(1, resets);
+        Assert.Equal(new Vector3(100, 0, 0), key.transform.position);
+
+        key.SetupDragControls(false);
+        Drag(key, 400);
+        Assert.Equal(new Vector3(100, 0, 0), key.transform.position);
+        Assert.Equal(KeyState.Idle, key.GetKeyState());
+    }
+
     static void AssertShows(SliderKeyScroll list, List<KeyItem> items, int first)
     {
         Assert.Equal(6, list.ActiveElements.Count);
