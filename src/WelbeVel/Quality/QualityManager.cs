@@ -26,8 +26,8 @@ namespace WelbeVel.Quality
                 Instance.qualityData.AntiAliasing = value;
 
                 // Level 1 maps to 2 samples and any other value maps to its square, so 2 gives 4.
-                // The result is not applied anywhere.
                 int aaLevel = value == 1 ? 2 : (value * value);
+                QualitySettings.antiAliasing = aaLevel;
             }
 
             get
@@ -85,9 +85,9 @@ namespace WelbeVel.Quality
             Instance.qualityData = SerializeToString.XmlDeserializeFromString<QualityData>(PlayerPrefs.GetString("QualityData", string.Empty))
                                 ?? new QualityData();
 
-            // Only the texture limit is applied when loading. The anti-aliasing value is stored
-            // but never applied.
+            // Both the texture limit and the anti-aliasing level are applied when loading.
             QualitySettings.masterTextureLimit = Instance.qualityData.TextureQuality;
+            AntiAliasing = Instance.qualityData.AntiAliasing;
         }
 
         protected void LoadIfNotLoaded()

@@ -15,6 +15,14 @@ namespace WelbeVel.InfoScreens.Impl
         protected bool _isShowing;
 
         /// <summary>
+        /// The panel that the show and hide states show and hide.
+        /// </summary>
+        public InfoScreen Screen;
+
+        protected IState _showState;
+        protected IState _hideState;
+
+        /// <summary>
         /// Return InfoScreenManager instance 
         /// </summary>
         public static InfoScreenManager Instance { get { return _instance; } }
@@ -34,6 +42,8 @@ namespace WelbeVel.InfoScreens.Impl
             }
 
             _instance = this;
+            _showState = new ShowState(Screen);
+            _hideState = new HideState(Screen);
         }
 
         public void Toggle()
@@ -53,15 +63,15 @@ namespace WelbeVel.InfoScreens.Impl
         {
             _isShowing = true;
 
-            // This re-enters whatever state SetCurrentState last stored. Hide passes null instead.
-            SwitchState(_currentState);
+            // This enters whatever state SetCurrentState last stored, the show state of Screen by default.
+            SwitchState(_showState);
         }
 
         public virtual void Hide()
         {
             _isShowing = false;
             
-            SwitchState(null);
+            SwitchState(_hideState);
         }
 
         /// <summary>
@@ -69,7 +79,7 @@ namespace WelbeVel.InfoScreens.Impl
         /// </summary>
         public virtual void SetCurrentState(IState state)
         {
-            _currentState = state;
+            _showState = state;
         }
     }
 }

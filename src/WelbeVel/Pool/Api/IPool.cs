@@ -1,0 +1,7 @@
+namespace WelbeVel.Pool.Api
+{
+    public interface IPool
+    {
+        void Push(IPoolableItem item);
+    }
+}
