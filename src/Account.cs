@@ -22,4 +22,53 @@ public class Account : Singleton<Account>
     {
         get { return Singleton<Database>.Instance.GetShipData(CurrentShipId.Property); }
     }
+
+    // Level, quests and inventories
+    public int Level;
+    public int Experience;
+    public int CurrentMainQuestIndex;
+    public List<Quest> Quests = new List<Quest>();
+    public Quest MainQuest;
+    public Quest StoryQuest;
+    public Inventory HubInventory = new Inventory();
+    public Inventory ShipInventory = new Inventory();
+
+    /// <summary>
+    /// Each read hands out a new quest id. The last one is saved, so ids stay unique across sessions.
+    /// </summary>
+    public int NewQuestID
+    {
+        get
+        {
+            int id = PlayerPrefs.GetInt("LastQuestID") + 1;
+            SecurePlayerPrefs.SetInt("LastQuestID", id);
+            return id;
+        }
+    }
+
+    public Inventory GetInventory(InventoryType type)
+    {
+        return type == InventoryType.HubInventory ? HubInventory : ShipInventory;
+    }
+
+    public void AddItem(InventoryType inventory, ItemType item, int amount)
+    {
+        GetInventory(inventory).AddItem(item, amount);
+        HubEvents.ItemAmountChanged(inventory, item);
+        HubEvents.InventoryUpdated();
+    }
+
+    public int GetItemCount(InventoryType inventory, ItemType item)
+    {
+        return GetInventory(inventory).GetItemCount(item);
+    }
+
+    /// <summary>
+    /// space is the free room of the inventory; true when amount fits in it.
+    /// </summary>
+    public bool InventoryHasSpace(InventoryType inventory, ItemType item, int amount, out int space)
+    {
+        space = GetInventory(inventory).Space;
+        return space >= amount;
+    }
 }

@@ -189,3 +189,13 @@ public enum MainQuestID
 public enum ShipType
 {
 }
+
+public enum StoryQuestID
+{
+    None
+}
+
+public enum CameraTarget
+{
+    Player
+}

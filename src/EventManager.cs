@@ -9,6 +9,8 @@ public static class EventManager
 	public delegate void GenericDelegate<T>(T value);
 	public delegate void GenericDoubleDelegate<T1, T2>(T1 value1, T2 value2);
 	public delegate void GenericTripleDelegate<T1, T2, T3>(T1 value1, T2 value2, T3 value3);
+	public delegate T GenericReturn<T>();
+	public delegate TResult ReturnDelegate<TResult, T>(T value);
 
 	public static event Event OnLoadScene;
 	public static event GenericDelegate<float> OnTimeScaleChanged;
@@ -22,5 +24,18 @@ public static class EventManager
 
 		if (raiseEvent && OnTimeScaleChanged != null)
 			OnTimeScaleChanged(timeScale);
+	}
+
+	// Quests
+	public static event Event OnLanguageChanged;
+	public static event GenericDelegate<RectTransform> OnPlayQuestCompleteEffect;
+
+	/// <summary>
+	/// Asks for the quest-complete effect over the claimed quest's slot.
+	/// </summary>
+	public static void PlayQuestCompleteEffect(RectTransform questSlot)
+	{
+		if (OnPlayQuestCompleteEffect != null)
+			OnPlayQuestCompleteEffect(questSlot);
 	}
 }

@@ -138,7 +138,7 @@ public class QuestGiver : QuestPage {
                     // throws.
                     if (QuestSlots[i] != null && quests[i] != null && i < maxQuestAmount) {
                         QuestSlots[i].gameObject.SetActive (true);
-                        QuestSlots[i].SetReceivableQuest (quests[i], true);
+                        QuestSlots[i].SetReceivableQuest (quests[i], true, isDaily);
                         QuestSlots[i].OnAccept += AcceptQuest;
                     }
                 }

@@ -74,9 +74,9 @@ public class QuestPage : MonoBehaviour, IMenuData {
             if (QuestSlots != null && QuestSlots[i].OldQuest != null) {
                 quests[i] = QuestSlots[i].OldQuest;
             } else {
-                // Empty slots are filled with a placeholder quest, so callers always get six
+                // Empty slots are filled with a new settlement offer, so callers always get six
                 // entries.
-                quests[i] = new Quest (null, true);
+                quests[i] = QuestGenerator.GenerateQuest (true, false);
             }
         }
 
