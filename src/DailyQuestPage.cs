@@ -54,13 +54,18 @@ public class DailyQuestPage : QuestGiver
         closedAt = Time.realtimeSinceStartup;
     }
 
-    protected override void AcceptQuest(QuestObjectiveUI quest)
+    /// <summary>
+    /// The slot lets go of the accepted quest before it shows again, so it does not follow that
+    /// quest in the log.
+    /// </summary>
+    protected override void AcceptQuest(QuestObjectiveUI slot)
     {
-        base.AcceptQuest(quest);
-        quest.gameObject.SetActive(true);
-        quest.SetTimerActive(TimeForNextQuest);
-        quest.OnTimerGoing += CountDown;
-        waitingSlots.Add(quest);
+        base.AcceptQuest(slot);
+        slot.ResetQuest();
+        slot.SetTimerActive(TimeForNextQuest);
+        slot.gameObject.SetActive(true);
+        slot.OnTimerGoing += CountDown;
+        waitingSlots.Add(slot);
     }
 
     void CountDown(QuestObjectiveUI slot)

@@ -105,14 +105,16 @@ public static class QuestManager
         InventoryType inventory = quest.QuestType != QuestType.Deliver && Account.Instance.InventoryHasSpace(InventoryType.HubInventory, quest.RewardType, reward, out space)
             ? InventoryType.HubInventory : InventoryType.ShipInventory;
 
-        quest.RewardClaimed = true;
+        // The reward goes in while the quest is still in the log, so the inventory refresh it
+        // raises does not put a quest slot back after the removal has cleared it.
+        Account.Instance.AddItem(inventory, quest.RewardType, reward);
         Account.Instance.Experience += (int)quest.Experience;
+        quest.RewardClaimed = true;
         if (quest.MainQuestID != MainQuestID.None)
         {
             Account.Instance.CurrentMainQuestIndex++;
         }
         Remove(quest);
-        Account.Instance.AddItem(inventory, quest.RewardType, reward);
         HubEvents.QuestCompleted();
     }
 

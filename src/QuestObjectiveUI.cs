@@ -433,7 +433,7 @@ public class QuestObjectiveUI : MonoBehaviour
     private void OnLanguageChanged()
     {
 
-        if (quest != null)
+        if (quest != null && quest.MainQuestID == MainQuestID.None)
         {
             questObjectiveText.text = quest.GetLocalisedDescription();
         }
