@@ -4,19 +4,20 @@ using WelbeVel.Hub;
 
 namespace MissionMap {
 	/// <summary>
-	/// Base for map popups: opening raises OpenMenu, both answers just hide the root.
+	/// Base for map popups: opening raises OpenMenu, both answers hide the root and raise CloseMenu.
 	/// </summary>
 	public class MissionMapMenu : MonoBehaviour {
 
 		public GameObject MenuRoot;
 		
 		public virtual void OnMenuYes() {
-			// Closing here does not raise CloseMenu; subclasses must do that if listeners need it.
 			MenuRoot.SetActive(false);
+			MissionMapEvents.CloseMenu();
 		}
 
 		public virtual void OnMenuNo() {
 			MenuRoot.SetActive(false);
+			MissionMapEvents.CloseMenu();
 		}
 
 		protected virtual void OnOpenMenu(Transform item) {

@@ -37,4 +37,8 @@ namespace UnityEngine
         UpperLeft = 0,
         UpperCenter = 1,
     }
+
+    public enum HorizontalWrapMode { Wrap = 0, Overflow = 1 }
+
+    public enum VerticalWrapMode { Truncate = 0, Overflow = 1 }
 }
