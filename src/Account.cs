@@ -12,6 +12,9 @@ public class Account : Singleton<Account>
     public ObservableProperty<string> CurrentSailUpgradeId = new ObservableProperty<string>(string.Empty);
     public ObservableProperty<string> CurrentGunUpgradeId = new ObservableProperty<string>(string.Empty);
 
+    public CurrencyProperty IapCurrencyProperty = new CurrencyProperty(0);
+    public CurrencyProperty HardCurrencyProperty = new CurrencyProperty(0);
+
     public List<EquipmentData> CurrentEquipment = new List<EquipmentData>();
     public List<EquipmentData> AllOwnedEquipment = new List<EquipmentData>();
 

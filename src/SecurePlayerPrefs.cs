@@ -5,6 +5,11 @@ using UnityEngine;
 /// </summary>
 public static class SecurePlayerPrefs
 {
+	/// <summary>
+	/// Raised when all save data is deleted.
+	/// </summary>
+	public static event EventManager.Event OnDeleteAllSaveData;
+
 	public static void SetString(string key, string value)
 	{
 		PlayerPrefs.SetString(key, value);

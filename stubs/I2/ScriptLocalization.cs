@@ -1,13 +1,33 @@
 // Stand-in for I2 Localization (I2.Loc): terms are looked up in the term table of the current
 // language. The table is filled with AddTerm (a stand-in extra: I2 reads it from its language
-// asset); an unknown term has no translation and gives null.
+// asset); an unknown term has no translation and gives null. Changing the language raises
+// OnLocalizeEvent.
 using System.Collections.Generic;
 
 namespace I2.Loc
 {
 	public static class LocalizationManager
 	{
-		public static string CurrentLanguage = "English";
+		public delegate void OnLocalizeCallback();
+
+		/// <summary>Raised when the current language changes.</summary>
+		public static event OnLocalizeCallback OnLocalizeEvent;
+
+		static string currentLanguage = "English";
+
+		public static string CurrentLanguage
+		{
+			get { return currentLanguage; }
+			set
+			{
+				if (currentLanguage == value)
+					return;
+
+				currentLanguage = value;
+				if (OnLocalizeEvent != null)
+					OnLocalizeEvent();
+			}
+		}
 
 		static readonly Dictionary<string, Dictionary<string, string>> terms = new Dictionary<string, Dictionary<string, string>>();
 

@@ -7,6 +7,9 @@ namespace UnityEngine
     {
         /// <summary>Always false: the game runs as a player, not in the editor.</summary>
         public static bool isEditor => false;
+
+        /// <summary>The product name of the player settings.</summary>
+        public static string productName => "Game";
     }
 
     public static class Screen

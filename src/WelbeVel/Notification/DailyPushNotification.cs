@@ -1,8 +1,6 @@
 using System;
 using DG.Tweening;
 using SA.Android.Notifications;
-using SA.Common.Models;
-using SA.Common.Pattern;
 using SA.Common.Util;
 using UnityEngine;
 

@@ -1,7 +1,5 @@
 using System;
 using SA.Android.Notifications;
-using SA.Common.Models;
-using SA.Common.Pattern;
 using SA.Common.Util;
 using UnityEngine;
 
