@@ -269,7 +269,7 @@ namespace WelbeVel.Hub
 
             // The save data's Time is an end time in ticks; the TimeInfo is rebuilt here so
             // changes from collecting or activating are picked up.
-            _timeInfo = new TimeInfo(_gemMineSaveData.Time, MaxHours);
+            _timeInfo = new TimeInfo(_gemMineSaveData.Time, MenuData.GetMenuTab<GemMineTab>().MaxHours);
             GemMineSaveData.Save(_gemMineSaveData);
             if (CollectGemsButton != null)
             {
@@ -282,8 +282,6 @@ namespace WelbeVel.Hub
 
             _gemMineTab = MenuData.GetMenuTab<GemMineTab>();
             MaxGems = _gemMineTab.GemAmount;
-            // This takes effect only for the next TimeInfo, because the one built above already
-            // captured the old MaxHours.
             MaxHours = _gemMineTab.MaxHours;
             _currentPos = 0;
             if (_product.IsPurchased)

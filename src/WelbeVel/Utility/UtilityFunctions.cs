@@ -25,6 +25,16 @@ namespace WelbeVel.Utility
 		}
 
 		/// <summary>
+		/// Puts the rect at its parent's origin, unrotated and unscaled.
+		/// </summary>
+		public static void ResetLocalRectTransform(this RectTransform rect)
+		{
+			rect.localPosition = Vector3.zero;
+			rect.localRotation = Quaternion.identity;
+			rect.localScale = Vector3.one;
+		}
+
+		/// <summary>
 		/// Puts go and all its children on layer, except those already on exceptLayer.
 		/// </summary>
 		public static void SetLayerRecursively(GameObject go, int layer, int exceptLayer = -1)
