@@ -2,6 +2,7 @@
 // language. As I2 reads its language asset, the first look-up reads the game's term table,
 // Resources/I2Languages.tsv beside the program (a "Key" column, then one column per language);
 // AddTerm (a stand-in extra) adds a term by hand. An unknown term has no translation and gives null.
+// Changing the language raises OnLocalizeEvent.
 using System;
 using System.Collections.Generic;
 using System.IO;
