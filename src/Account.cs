@@ -18,6 +18,10 @@ public class Account : Singleton<Account>
     public List<EquipmentData> CurrentEquipment = new List<EquipmentData>();
     public List<EquipmentData> AllOwnedEquipment = new List<EquipmentData>();
 
+    // Treasures: maps held and treasures found
+    public ObservableProperty<List<TreasureID>> CollectedTreasures = new ObservableProperty<List<TreasureID>>(new List<TreasureID>());
+    public ObservableProperty<List<TreasureID>> ActiveTreasureMaps = new ObservableProperty<List<TreasureID>>(new List<TreasureID>());
+
     /// <summary>
     /// The data asset of the current ship (the first ship while none is chosen).
     /// </summary>

@@ -12,6 +12,12 @@ public static class EventManager
 	public delegate T GenericReturn<T>();
 	public delegate TResult ReturnDelegate<TResult, T>(T value);
 
+	// The language is changed through I2; its change is handed on as OnLanguageChanged.
+	static EventManager()
+	{
+		I2.Loc.LocalizationManager.OnLocalizeEvent += LanguageChanged;
+	}
+
 	public static event Event OnLoadScene;
 	public static event GenericDelegate<float> OnTimeScaleChanged;
 
@@ -39,6 +45,12 @@ public static class EventManager
 	// Quests
 	public static event Event OnLanguageChanged;
 	public static event GenericDelegate<RectTransform> OnPlayQuestCompleteEffect;
+
+	static void LanguageChanged()
+	{
+		if (OnLanguageChanged != null)
+			OnLanguageChanged();
+	}
 
 	/// <summary>
 	/// Asks for the quest-complete effect over the claimed quest's slot.

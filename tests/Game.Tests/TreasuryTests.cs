@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using SA.Android.Notifications;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -261,5 +262,95 @@ public class TreasuryTests : EngineTest
         Assert.Equal(10, Scheduled.Count);
         Assert.Empty(Scheduled.Select(n => n.Id).Intersect(first));
         Assert.Contains("<int>" + Scheduled[9].Id + "</int>", PlayerPrefs.GetString("DailyPushNotification"));
+    }
+
+    static void Set(object target, string field, object value)
+    {
+        target.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
+    }
+
+    static Sprite Picture()
+    {
+        return Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
+    }
+
+    [Fact]
+    public void TheMapBookShowsEachTreasureFromTheAccountAndPausesTheMapWhileOpen()
+    {
+        Make<Account>().CollectedTreasures.Property.Add((TreasureID)1);
+        Account.Instance.ActiveTreasureMaps.Property.AddRange(new[] { (TreasureID)1, (TreasureID)2 });
+        Database database = Make<Database>();
+        GameObject go = new GameObject("TreasureBook");
+        go.SetActive(false);
+        TreasureInfoUI book = go.AddComponent<TreasureInfoUI>();
+        TreasureButton[] slots = new TreasureButton[3];
+        for (int i = 0; i < 3; i++)
+        {
+            TreasureData treasure = ScriptableObject.CreateInstance<TreasureData>();
+            treasure.TreasureName = "T" + i;
+            treasure.RewardSprite = Picture();
+            treasure.MapSprite = Picture();
+            database.TreasureQuests.Add(new Database.TreasureQuest { TreasureID = (TreasureID)(i + 1), TreasureData = treasure });
+            TreasureButton slot = slots[i] = Child<TreasureButton>(book);
+            slot.TreasureID = (TreasureID)(i + 1);
+            slot.LockedButton = Button(slot);
+            slot.MapButton = Button(slot);
+            slot.TreasureImage = Child<Image>(slot);
+            slot.TreasureFoundIcon = Child<Transform>(slot).gameObject;
+            slot.SelectedImage = Child<Transform>(slot).gameObject;
+        }
+        Text title = Child<Text>(book);
+        Image map = Child<Image>(book);
+        TreasureSpin spin = Child<TreasureSpin>(book);
+        spin.TreasureImage = Child<Image>(spin);
+        GameObject[] pages = { Child<Transform>(book).gameObject, Child<Transform>(book).gameObject, Child<Transform>(book).gameObject };
+        foreach (string field in new[] { "treasureDescription", "treasureRewardDescription" })
+            Set(book, field, Child<Text>(book));
+        Set(book, "treasureTitle", title);
+        Set(book, "mapImage", map);
+        Set(book, "treasureSpin", spin);
+        Set(book, "treasureButtons", slots);
+        Set(book, "TreasurePage", pages[0]);
+        Set(book, "MapPage", pages[1]);
+        Set(book, "LockedPage", pages[2]);
+        I2.Loc.LocalizationManager.AddTerm("English", "Treasure/T0", "Pearl");
+        I2.Loc.LocalizationManager.AddTerm("Deutsch", "Treasure/T0", "Perle");
+        int menusOpen = 0;
+        EventManager.Event opened = () => menusOpen++, closed = () => menusOpen--;
+        MissionMap.MissionMapEvents.OnOpenMenu += opened;
+        MissionMap.MissionMapEvents.OnCloseMenu += closed;
+        try
+        {
+            go.SetActive(true);
+            Assert.Equal(1, menusOpen);
+            Assert.Equal(new[] { true, true, false }, slots.Select(s => s.MapButton.gameObject.activeSelf));
+            Assert.Equal(new[] { false, false, true }, slots.Select(s => s.LockedButton.gameObject.activeSelf));
+            Assert.Equal(new[] { true, false, false }, slots.Select(s => s.TreasureFoundIcon.activeSelf));
+            Assert.Same(database.TreasureQuests[0].TreasureData.RewardSprite, slots[0].TreasureImage.sprite);
+            Assert.Same(database.TreasureQuests[1].TreasureData.MapSprite, slots[1].TreasureImage.sprite);
+            Assert.Equal(new[] { true, false, false }, pages.Select(p => p.activeSelf));
+            Assert.Equal("Pearl", title.text);
+            Assert.Same(slots[0].TreasureImage.sprite, spin.TreasureImage.sprite);
+
+            slots[1].MapButton.onClick.Invoke();
+            Assert.Equal(new[] { false, true, false }, pages.Select(p => p.activeSelf));
+            Assert.Same(slots[1].TreasureImage.sprite, map.sprite);
+            Assert.Equal(new[] { false, true, false }, slots.Select(s => s.SelectedImage.activeSelf));
+            Assert.False(spin.gameObject.activeSelf);
+            slots[2].LockedButton.onClick.Invoke();
+            Assert.Equal(new[] { false, false, true }, pages.Select(p => p.activeSelf));
+
+            slots[0].MapButton.onClick.Invoke();
+            I2.Loc.LocalizationManager.CurrentLanguage = "Deutsch";
+            Assert.Equal("Perle", title.text);
+            go.SetActive(false);
+            Assert.Equal(0, menusOpen);
+        }
+        finally
+        {
+            I2.Loc.LocalizationManager.CurrentLanguage = "English";
+            MissionMap.MissionMapEvents.OnOpenMenu -= opened;
+            MissionMap.MissionMapEvents.OnCloseMenu -= closed;
+        }
     }
 }
