@@ -12,8 +12,15 @@ public class Account : Singleton<Account>
     public ObservableProperty<string> CurrentSailUpgradeId = new ObservableProperty<string>(string.Empty);
     public ObservableProperty<string> CurrentGunUpgradeId = new ObservableProperty<string>(string.Empty);
 
+    public CurrencyProperty IapCurrencyProperty = new CurrencyProperty(0);
+    public CurrencyProperty HardCurrencyProperty = new CurrencyProperty(0);
+
     public List<EquipmentData> CurrentEquipment = new List<EquipmentData>();
     public List<EquipmentData> AllOwnedEquipment = new List<EquipmentData>();
+
+    // Treasures: maps held and treasures found
+    public ObservableProperty<List<TreasureID>> CollectedTreasures = new ObservableProperty<List<TreasureID>>(new List<TreasureID>());
+    public ObservableProperty<List<TreasureID>> ActiveTreasureMaps = new ObservableProperty<List<TreasureID>>(new List<TreasureID>());
 
     /// <summary>
     /// The data asset of the current ship (the first ship while none is chosen).
