@@ -90,11 +90,15 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Forgets everything, without running any message: every object is destroyed, scenes and their
-        /// registrations, Resources registrations, PlayerPrefs, coroutines, Invoke timers and Time are cleared.
+        /// Ends every object as Unity does when the player quits (OnDisable, OnDestroy), so static events
+        /// lose their listeners; then forgets everything: scenes and their registrations, Resources
+        /// registrations, PlayerPrefs, coroutines, Invoke timers and Time are cleared.
         /// </summary>
         public static void Reset()
         {
+            foreach (GameObject go in s_GameObjects.ToArray())
+                if (go.transform.parent == null)
+                    DestroyNow(go, true);
             foreach (GameObject go in s_GameObjects)
             {
                 foreach (Component c in go.m_Components)
