@@ -16,6 +16,11 @@ public class Account : Singleton<Account>
     public List<EquipmentData> AllOwnedEquipment = new List<EquipmentData>();
 
     /// <summary>
+    /// How far the player is in the story questline (0: the first quest).
+    /// </summary>
+    public int CurrentStoryQuestIndex;
+
+    /// <summary>
     /// The data asset of the current ship (the first ship while none is chosen).
     /// </summary>
     public ShipDataObject CurrentPlayerShipData

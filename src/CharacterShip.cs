@@ -6,8 +6,6 @@ using WelbeVel.Utility;
 using WelbeVel.Audio;
 using System;
 using BehaviorDesigner.Runtime;
-using GameSparks.Api.Responses;
-using GameSparks.Core;
 
 /// <summary>
 /// This is the shared ship base. It spawns the hull prefab from the database, builds one Fireable

@@ -27,6 +27,7 @@ public class PathShell : Projectile
 		base.SetProjectile(start, target, dam, useDamageRadius, callback);
 
 		startpos = start.position;
+		EndPostion = target;
 
 		startTime = Time.time;
 		startRotationInertia = 20;

@@ -60,7 +60,7 @@ public class SailFX : MonoBehaviour {
 
 	protected virtual void OnShipInitialize()
 	{
-
+		_sailsDamageCurve = _characterShip != null && _characterShip.Data != null ? _characterShip.Data.SailsDamageCurve : DamageCurve;
     }
 	public virtual void OnShipStatsChanged()
 	{
@@ -97,8 +97,7 @@ public class SailFX : MonoBehaviour {
 		// Skips ships with no material yet and dead ships, so the death tween is not overwritten.
 		if (_health != null && SailDamageMat != null && _health.IsAlive())
 		{
-			// Uses _sailsDamageCurve, which is never assigned in this class, so a subclass must
-			// set it before the first hit.
+			// The ship's sail damage curve, taken in OnShipInitialize.
 			SailDamageMat.SetFloat("_Dissolve", Mathf.Clamp01(_sailsDamageCurve.Evaluate(_health.CurrentHealth01)));
 		}
 	}

@@ -62,6 +62,7 @@ public class SpecialFireableMortar : Fireable
         Gravity = Mathf.Abs(Physics.gravity.y);
     
         lr = Guns[0].GetComponent<LineRenderer>();
+        SpecialCannonGun = Guns[0];
         touch = FindObjectOfType<TouchPanel>();
     }
 
@@ -262,7 +263,8 @@ public class SpecialFireableMortar : Fireable
 
     private void AimSpecial()
     {
-      
+        MortarFireZone.transform.position = target;
+        targetLocal = transform.InverseTransformPoint(target);
     }
     
     protected override GameObject SpawnProjectile()

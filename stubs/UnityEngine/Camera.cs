@@ -51,6 +51,17 @@ namespace UnityEngine
             return orthographic ? orthographicSize : distance * (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
         }
 
+        /// <summary>The ray from the camera through a screen point (pixels).</summary>
+        public Ray ScreenPointToRay(Vector3 pos)
+        {
+            float x = (pos.x / Screen.width - 0.5f) * 2f, y = (pos.y / Screen.height - 0.5f) * 2f;
+            float halfH = HalfHeightAt(1f);
+            Vector3 offset = new Vector3(x * halfH * aspect, y * halfH, orthographic ? 0f : 1f);
+            return orthographic
+                ? new Ray(transform.position + transform.rotation * offset, transform.forward)
+                : new Ray(transform.position, transform.rotation * offset);
+        }
+
         /// <summary>Viewport (0..1 across the view, z = distance along the view) of a world point.</summary>
         public Vector3 WorldToViewportPoint(Vector3 position)
         {

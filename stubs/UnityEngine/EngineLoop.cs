@@ -40,7 +40,7 @@ namespace UnityEngine
         /// <summary>
         /// One frame: Time advances by deltaTime (scaled by Time.timeScale), pending async scene
         /// loads advance, destroys asked for outside a frame are done, then Start (for behaviours that
-        /// have not started), FixedUpdate, Update,
+        /// have not started), FixedUpdate, the physics step, Update,
         /// due Invoke calls, coroutines, LateUpdate, and finally the pending destroys and scene loads.
         /// </summary>
         public static void Step(float deltaTime = 1f / 60f)
@@ -57,6 +57,7 @@ namespace UnityEngine
                 ProcessDestroys();
                 RunStarts();
                 RunMessage(t => t.FixedUpdate);
+                Physics.Simulate(Time.deltaTime);
                 RunMessage(t => t.Update);
                 RunInvokes();
                 CoroutineRunner.ResumeAll();
@@ -112,6 +113,7 @@ namespace UnityEngine
             Resources.ResetAll();
             PlayerPrefs.DeleteAll();
             Time.ResetAll();
+            Physics.ResetAll();
             GUIUtility.systemCopyBuffer = string.Empty;
             s_InFrame = false;
         }

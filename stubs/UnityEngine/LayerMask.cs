@@ -8,10 +8,11 @@ namespace UnityEngine
     {
         int m_Mask;
 
-        /// <summary>The built-in layers of a new Unity project; other names are unknown (-1).</summary>
+        /// <summary>The built-in layers of a new Unity project, then the game's own layers (from 8); other names are unknown (-1).</summary>
         static readonly string[] s_LayerNames =
         {
-            "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI"
+            "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null,
+            "Enemy", "Ally", "Guns", "PlayerFire", "SpecialPower", "EnemyDetection", "PlayerTriggers"
         };
 
         public static implicit operator int(LayerMask mask) => mask.m_Mask;
