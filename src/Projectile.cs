@@ -125,9 +125,8 @@ public class Projectile : MonoBehaviour {
 
 	protected void RadialDamage(Health healthHitObj)
 	{
-		// The layer index is passed as the layer mask. For example, layer 3 gives mask 3, which
-		// covers layers 0 and 1.
-		Collider[] cols = Physics.OverlapSphere(transform.position, DamageRadius, gameObject.layer);
+		// Every layer around the hit is searched.
+		Collider[] cols = Physics.OverlapSphere(transform.position, DamageRadius);
 
 		var healthsDamaged = new System.Collections.Generic.List<Health>();
 
