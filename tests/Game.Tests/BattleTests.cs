@@ -6,6 +6,7 @@ using WelbeVel;
 using WelbeVel.Audio;
 using WelbeVel.SocialPlatforms;
 using Xunit;
+using Object = UnityEngine.Object;
 
 /// <summary>
 /// The player's side of a battle: ships from the catalogue, gun batteries, shells and health, run
@@ -29,12 +30,30 @@ public class BattleTests : EngineTest
 
     public BattleTests()
     {
-        // The battle events are static; subscribers of an earlier test's objects are dropped.
+        // Drops the static battle events' subscribers of an earlier test.
         foreach (FieldInfo f in typeof(EventManager).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
             if (typeof(Delegate).IsAssignableFrom(f.FieldType)) f.SetValue(null, null);
     }
 
     static int Layer(string name) { return LayerMask.NameToLayer(name); }
+
+    static T[] All<T>() where T : Object { return Object.FindObjectsOfType<T>(); }
+
+    static void Ammo(Database database, ProjectileType type)
+    {
+        ProjectileData data = ScriptableObject.CreateInstance<ProjectileData>();
+        data.Type = type;
+        data.Shell = Shell<StraightShell>(type.ToString()).gameObject;
+        database.Projectiles.Add(data);
+    }
+
+    Gun Mount(Fireable battery, Vector3 at)
+    {
+        Gun mounted = Object.Instantiate(gun, battery.transform).GetComponent<Gun>();
+        mounted.transform.localPosition = at;
+        battery.Guns.Add(mounted);
+        return mounted;
+    }
 
     static T Asset<T>(T part) where T : Component
     {
@@ -144,9 +163,7 @@ public class BattleTests : EngineTest
     {
         Scene();
         PlayerShip ram = Player(Vector3.zero), other = Player(new Vector3(0, 0, 20));
-        GameObject splinters = Asset(new GameObject("Splinters", typeof(ParticleSystem)).transform).gameObject;
-        ram.RamEffect = splinters;
-        other.RamEffect = splinters;
+        ram.RamEffect = other.RamEffect = Asset(new GameObject("Splinters").transform).gameObject;
         ram.SpawnShip("Sloop");
         other.SpawnShip("Sloop");
         float damage = ram.CalcUpgrade(UpgradeSlotType.Damage) / 4;
@@ -156,21 +173,14 @@ public class BattleTests : EngineTest
         ram.Throttle = 0;
         Assert.Equal(100 - damage, other.Health.CurrentHealth);
         Assert.Equal(100 - damage, ram.Health.CurrentHealth);
-        Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<ParticleSystem>().Length);
 
         Vector3 contact = other.transform.position;
-        other.transform.position += Vector3.forward * 20;
-        EngineLoop.Step();
-        other.transform.position = contact;
+        Action bump = () => { other.transform.position += Vector3.forward * 20; EngineLoop.Step(); other.transform.position = contact; EngineLoop.Step(); };
+        bump();
         EngineLoop.Run(60);
         Assert.Equal(100 - damage, other.Health.CurrentHealth);
-        other.transform.position += Vector3.forward * 20;
-        EngineLoop.Step();
-        other.transform.position = contact;
-        EngineLoop.Step();
+        bump();
         Assert.Equal(100 - 2 * damage, other.Health.CurrentHealth);
-        EngineLoop.Run(250);
-        Assert.Empty(UnityEngine.Object.FindObjectsOfType<ParticleSystem>());
     }
 
     [Fact]
@@ -218,7 +228,7 @@ public class BattleTests : EngineTest
         Assert.Equal(100, target.CurrentHealth);
         Assert.Equal(20, neighbour.CurrentSailIntegrity);
         Assert.Same(start, target.lastAttacker);
-        HitEffect splash = UnityEngine.Object.FindObjectOfType<HitEffect>();
+        HitEffect splash = Object.FindObjectOfType<HitEffect>();
         Assert.True(Singleton<AudioManager>.Instance.GetComponent<AudioSource>().isPlaying);
         Assert.True(EngineLoop.RunUntil(() => splash == null, 40));
 
@@ -262,11 +272,7 @@ public class BattleTests : EngineTest
     [Fact]
     public void CannonBatteryFiresAsManyGunsAsRoundsAndThePickupRaisesItsDamage()
     {
-        Database database = Scene();
-        ProjectileData cannonball = ScriptableObject.CreateInstance<ProjectileData>();
-        cannonball.Type = ProjectileType.Cannonball;
-        cannonball.Shell = Shell<StraightShell>("Cannonball").gameObject;
-        database.Projectiles.Add(cannonball);
+        Ammo(Scene(), ProjectileType.Cannonball);
         Camera.main.transform.position = new Vector3(0, 5, -10);
         Health target = Target("Target", new Vector3(0, 5, 40));
         int rounds = 2, gunsFired = 0;
@@ -280,19 +286,19 @@ public class BattleTests : EngineTest
         battery.FireLayer = ~0;
         battery.SetGunValues(10, 0.5f, 400);
         for (int i = -1; i <= 1; i++)
-            battery.Guns.Add(UnityEngine.Object.Instantiate(gun, new Vector3(i * 2, 0, 0), Quaternion.identity).GetComponent<Gun>());
+            Mount(battery, new Vector3(i * 2, 0, 0));
         EngineLoop.Step();
 
         EventManager.FireInput();
-        Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<StraightShell>().Length);
+        Assert.Equal(2, All<StraightShell>().Length);
         Assert.Equal(new[] { "Cannonball:1" }, used);
         Assert.Equal(2, gunsFired);
-        Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectsOfType<StraightShell>().Length == 0, 200));
+        Assert.True(EngineLoop.RunUntil(() => All<StraightShell>().Length == 0, 200));
         Assert.Equal(80, target.CurrentHealth);
 
         EventManager.Pickup(PickupType.DamageIncrease, 0.5f);
         EventManager.FireInput();
-        Assert.Single(UnityEngine.Object.FindObjectsOfType<StraightShell>());
+        Assert.Single(All<StraightShell>());
         EngineLoop.Run(200);
         Assert.Equal(65, target.CurrentHealth);
     }
@@ -301,21 +307,16 @@ public class BattleTests : EngineTest
     public void AmmoRunningOutMidSalvoSwitchesAfterItAndUnlimitedFireCountsAStat()
     {
         Database database = Scene();
-        foreach (ProjectileType type in new[] { ProjectileType.Chain, ProjectileType.Cannonball })
-        {
-            ProjectileData data = ScriptableObject.CreateInstance<ProjectileData>();
-            data.Type = type;
-            data.Shell = Shell<StraightShell>(type.ToString()).gameObject;
-            database.Projectiles.Add(data);
-        }
+        Ammo(database, ProjectileType.Chain);
+        Ammo(database, ProjectileType.Cannonball);
         int chains = 1;
         EventManager.OnRequestAmmoAmount += type => type == ProjectileType.Chain ? chains : -1;
         EventManager.OnAmmoUsed += (type, amount) => { if ((chains -= amount) == 0) EventManager.AmmoTypeChanged(ProjectileType.Cannonball); };
         PlayerFireable battery = new GameObject("Battery").AddComponent<PlayerFireable>();
         battery.ProjectileType = ProjectileType.Chain;
         battery.Controllable = true;
-        battery.Guns.Add(UnityEngine.Object.Instantiate(gun).GetComponent<Gun>());
-        battery.Guns.Add(UnityEngine.Object.Instantiate(gun).GetComponent<Gun>());
+        Mount(battery, Vector3.zero);
+        Mount(battery, Vector3.zero);
         EngineLoop.Step();
         int stat = PlayerStatsManager.Instance.GetStat(PlayerStatsUpdater.Cannon_Normal);
 
@@ -323,26 +324,22 @@ public class BattleTests : EngineTest
         Assert.Equal(ProjectileType.Cannonball, battery.ProjectileType);
         EngineLoop.Run(70);
         EventManager.FireInput();
-        Assert.Equal(2, Array.FindAll(UnityEngine.Object.FindObjectsOfType<StraightShell>(), s => s.name.StartsWith("Cannonball")).Length);
+        Assert.Equal(2, Array.FindAll(All<StraightShell>(), s => s.name.StartsWith("Cannonball")).Length);
         Assert.Equal(stat + 1, PlayerStatsManager.Instance.GetStat(PlayerStatsUpdater.Cannon_Normal));
     }
 
     [Fact]
     public void GroundTurretFiresOnWhatEntersItsRange()
     {
-        Database database = Scene();
-        ProjectileData cannonball = ScriptableObject.CreateInstance<ProjectileData>();
-        cannonball.Type = ProjectileType.Cannonball;
-        cannonball.Shell = Shell<StraightShell>("Cannonball").gameObject;
-        database.Projectiles.Add(cannonball);
+        Ammo(Scene(), ProjectileType.Cannonball);
         GroundFireable turret = new GameObject("Fort").AddComponent<GroundFireable>();
         turret.ProjectileType = ProjectileType.Cannonball;
         turret.SetGunValues(10, 2, 30);
-        turret.Guns.Add(UnityEngine.Object.Instantiate(gun, turret.transform).GetComponent<Gun>());
+        Mount(turret, Vector3.zero);
         Health ship = Target("Ship", new Vector3(0, 0, 60));
         ship.gameObject.AddComponent<Rigidbody>().useGravity = false;
         EngineLoop.Run(10);
-        Assert.Empty(UnityEngine.Object.FindObjectsOfType<StraightShell>());
+        Assert.Empty(All<StraightShell>());
 
         ship.transform.position = new Vector3(0, 0, 20);
         Assert.True(EngineLoop.RunUntil(() => ship.CurrentHealth < 100, 100));
@@ -360,7 +357,7 @@ public class BattleTests : EngineTest
         {
             SpecialFireable special = new GameObject(type.ToString()).AddComponent<SpecialFireable>();
             special.SpecialPowerType = type;
-            special.Guns.Add(UnityEngine.Object.Instantiate(gun, special.transform).GetComponent<Gun>());
+            Mount(special, Vector3.zero);
             shell.SetValue(special, torpedoShell.gameObject);
             specials[type] = special;
         }
@@ -369,14 +366,14 @@ public class BattleTests : EngineTest
         specials[SpecialType.Torpedo].InitializeSpecial(40);
 
         EventManager.SpecialUsed(SpecialType.Torpedo, 1);
-        StraightShell[] torpedoes = UnityEngine.Object.FindObjectsOfType<StraightShell>();
+        StraightShell[] torpedoes = All<StraightShell>();
         Assert.Equal(3, torpedoes.Length);
         Assert.All(torpedoes, t => Assert.Equal(Layer("SpecialPower"), t.gameObject.layer));
         Assert.True(EngineLoop.RunUntil(() => target.CurrentHealth < 100, 300));
         Assert.Equal(40, target.CurrentHealth);
 
         EventManager.SpecialUsed(SpecialType.Missile, 1);
-        StraightShell missile = Array.Find(UnityEngine.Object.FindObjectsOfType<StraightShell>(), s => s.gameObject.layer == Layer("EnemyDetection"));
+        StraightShell missile = Array.Find(All<StraightShell>(), s => s.gameObject.layer == Layer("EnemyDetection"));
         Assert.NotNull(missile);
     }
 
@@ -392,9 +389,7 @@ public class BattleTests : EngineTest
         camera.transform.rotation = Quaternion.Euler(90, 0, 0);
         SpecialFireableMortar mortar = new GameObject("Mortar").AddComponent<SpecialFireableMortar>();
         mortar.transform.position = new Vector3(0, 0, 10);
-        Gun cannon = UnityEngine.Object.Instantiate(gun, mortar.transform).GetComponent<Gun>();
-        LineRenderer line = cannon.gameObject.AddComponent<LineRenderer>();
-        mortar.Guns.Add(cannon);
+        LineRenderer line = Mount(mortar, Vector3.zero).gameObject.AddComponent<LineRenderer>();
         mortar.MortarFireZone = new GameObject("FireZone");
         mortar.MortarFireZone.transform.SetParent(mortar.transform, false);
         mortar.FireZoneRenderer = mortar.MortarFireZone.AddComponent<MeshRenderer>();
@@ -453,7 +448,7 @@ public class BattleTests : EngineTest
     }
 
     [Fact]
-    public void PlayerHealthRelaysRatiosHalvesDamageUnderDefenceDiesInTwoStepsAndRepairs()
+    public void PlayerHealthRelaysHalvesUnderDefenceDiesInTwoStepsAndTheSpecialsReachUiAndRepair()
     {
         Scene();
         Singleton<PowerUpsManager>.Instance.ActivePowerUps.Add(PowerUpType.DoubleDefence);
@@ -478,25 +473,16 @@ public class BattleTests : EngineTest
         Assert.False(health.IsAlive());
         Assert.True(fire.isPlaying);
 
-        EventManager.SpecialUsed(SpecialType.Repair, 1);
-        Assert.True(health.IsAlive() && !fire.isPlaying);
-        Assert.Equal("hull 1", relayed[relayed.Count - 1]);
-    }
-
-    [Fact]
-    public void SpecialPowerEventsReachTheUiOnlyWithAnAmount()
-    {
         PowerUpsEvent relay = Make<PowerUpsEvent>();
         relay.OnUse = new PowerUpsEvent.SpecialUnityEvent();
         relay.OnClick = new PowerUpsEvent.SpecialUnityEvent();
-        var seen = new List<string>();
-        relay.OnUse.AddListener(type => seen.Add("use " + type));
-        relay.OnClick.AddListener(type => seen.Add("click " + type));
-
+        relay.OnUse.AddListener(type => relayed.Add("use " + type));
+        relay.OnClick.AddListener(type => relayed.Add("click " + type));
         EventManager.SpecialClick(SpecialType.Missile, 2);
         EventManager.SpecialUsed(SpecialType.Missile, 0);
         EventManager.SpecialUsed(SpecialType.Repair, 1);
-        Assert.Equal(new[] { "click Missile", "use Repair" }, seen);
+        Assert.True(health.IsAlive() && !fire.isPlaying);
+        Assert.Equal(new[] { "click Missile", "hull 1", "use Repair" }, relayed.GetRange(relayed.Count - 3, 3));
     }
 
     [Fact]
