@@ -10,10 +10,26 @@ public static class EventManager
 	public delegate void GenericDoubleDelegate<T1, T2>(T1 value1, T2 value2);
 	public delegate void GenericTripleDelegate<T1, T2, T3>(T1 value1, T2 value2, T3 value3);
 	public delegate T GenericReturn<T>();
-	public delegate R ReturnDelegate<R, A>(A value);
+	public delegate TResult ReturnDelegate<TResult, T>(T value);
+
+	// The language is changed through I2; its change is handed on as OnLanguageChanged.
+	static EventManager()
+	{
+		I2.Loc.LocalizationManager.OnLocalizeEvent += LanguageChanged;
+	}
 
 	public static event Event OnLoadScene;
 	public static event GenericDelegate<float> OnTimeScaleChanged;
+
+	// Slot-and-key UI: a key of a drag menu is picked up (true) or let go (false).
+	public static event GenericDoubleDelegate<string, bool> OnKeyDrag;
+	public static event Event OnKeyPoolRefresh;
+
+	public static void KeyDrag(string dragMenuId, bool drag)
+	{
+		if (OnKeyDrag != null)
+			OnKeyDrag(dragMenuId, drag);
+	}
 
 	/// <summary>
 	/// Sets Time.timeScale; raises OnTimeScaleChanged only when raiseEvent is set.
@@ -24,6 +40,25 @@ public static class EventManager
 
 		if (raiseEvent && OnTimeScaleChanged != null)
 			OnTimeScaleChanged(timeScale);
+	}
+
+	// Quests
+	public static event Event OnLanguageChanged;
+	public static event GenericDelegate<RectTransform> OnPlayQuestCompleteEffect;
+
+	static void LanguageChanged()
+	{
+		if (OnLanguageChanged != null)
+			OnLanguageChanged();
+	}
+
+	/// <summary>
+	/// Asks for the quest-complete effect over the claimed quest's slot.
+	/// </summary>
+	public static void PlayQuestCompleteEffect(RectTransform questSlot)
+	{
+		if (OnPlayQuestCompleteEffect != null)
+			OnPlayQuestCompleteEffect(questSlot);
 	}
 
 	#region Battle

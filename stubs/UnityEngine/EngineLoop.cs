@@ -40,7 +40,7 @@ namespace UnityEngine
         /// <summary>
         /// One frame: Time advances by deltaTime (scaled by Time.timeScale), pending async scene
         /// loads advance, destroys asked for outside a frame are done, then Start (for behaviours that
-        /// have not started), FixedUpdate, the physics step, Update,
+        /// have not started), FixedUpdate, the physics step, 2D triggers, Update,
         /// due Invoke calls, coroutines, LateUpdate, and finally the pending destroys and scene loads.
         /// </summary>
         public static void Step(float deltaTime = 1f / 60f)
@@ -58,6 +58,7 @@ namespace UnityEngine
                 RunStarts();
                 RunMessage(t => t.FixedUpdate);
                 Physics.Simulate(Time.deltaTime);
+                Physics2DTriggers.Step();
                 RunMessage(t => t.Update);
                 RunInvokes();
                 CoroutineRunner.ResumeAll();
@@ -114,6 +115,7 @@ namespace UnityEngine
             PlayerPrefs.DeleteAll();
             Time.ResetAll();
             Physics.ResetAll();
+            Physics2DTriggers.Reset();
             GUIUtility.systemCopyBuffer = string.Empty;
             s_InFrame = false;
         }
