@@ -28,13 +28,6 @@ public class BattleTests : EngineTest
 
     GameObject gun;
 
-    public BattleTests()
-    {
-        // Drops the static battle events' subscribers of an earlier test.
-        foreach (FieldInfo f in typeof(EventManager).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
-            if (typeof(Delegate).IsAssignableFrom(f.FieldType)) f.SetValue(null, null);
-    }
-
     static int Layer(string name) { return LayerMask.NameToLayer(name); }
 
     static T[] All<T>() where T : Object { return Object.FindObjectsOfType<T>(); }
