@@ -1,6 +1,5 @@
 using System;using UnityEngine;
 using BehaviorDesigner.Runtime;
-using BehaviorDesigner.Runtime.Tasks;
 using UnityEngine.AI;
 
 

@@ -199,3 +199,14 @@ public enum CameraTarget
 {
     Player
 }
+
+/// <summary>
+/// What a story enemy's script last told it to do; None while it runs its own tree.
+/// </summary>
+public enum StoryEnemyState
+{
+    None,
+    Waiting,
+    Moving,
+    Hostile
+}

@@ -20,6 +20,7 @@ public static class EventManager
 
 	public static event Event OnLoadScene;
 	public static event GenericDelegate<float> OnTimeScaleChanged;
+	public static event GenericDelegate<Transform> OnEnemyKilled;
 
 	// Slot-and-key UI: a key of a drag menu is picked up (true) or let go (false).
 	public static event GenericDoubleDelegate<string, bool> OnKeyDrag;
@@ -40,6 +41,12 @@ public static class EventManager
 
 		if (raiseEvent && OnTimeScaleChanged != null)
 			OnTimeScaleChanged(timeScale);
+	}
+
+	public static void EnemyKilled(Transform enemy)
+	{
+		if (OnEnemyKilled != null)
+			OnEnemyKilled(enemy);
 	}
 
 	// Quests
@@ -180,5 +187,43 @@ public static class EventManager
 
 	public static event GenericDoubleDelegate<float, int> OnPlayerCrewChanged;
 	public static void PlayerCrewChanged(float crew01, int startCrew) { if (OnPlayerCrewChanged != null) OnPlayerCrewChanged(crew01, startCrew); }
+
+	// Enemies, allies and waves
+	/// <summary>With no answer, a new instance of the prefab.</summary>
+	public static event ReturnDelegate<GameObject, GameObject> OnRequestEnemy;
+	public static GameObject RequestEnemy(GameObject prefab)
+	{
+		if (OnRequestEnemy != null) return OnRequestEnemy(prefab);
+		return Object.Instantiate(prefab);
+	}
+
+	/// <summary>The battle's difficulty modifier; with no answer, 1.</summary>
+	public static event GenericReturn<float> OnRequestDifficulty;
+	public static float RequestDifficulty()
+	{
+		if (OnRequestDifficulty != null) return OnRequestDifficulty();
+		return 1f;
+	}
+
+	public static event GenericDelegate<Transform> OnRegisterEnemy;
+	public static void RegisterEnemy(Transform enemy) { if (OnRegisterEnemy != null) OnRegisterEnemy(enemy); }
+
+	public static event GenericDelegate<Transform> OnRegisterAlly;
+	public static void RegisterAlly(Transform ally) { if (OnRegisterAlly != null) OnRegisterAlly(ally); }
+
+	public static event GenericDoubleDelegate<bool, Health> OnBoardingTriggered;
+	public static void BoardingTriggered(bool boarding, Health ship) { if (OnBoardingTriggered != null) OnBoardingTriggered(boarding, ship); }
+
+	public static event GenericDelegate<int> OnWaveClear;
+	public static void WaveClear(int wave) { if (OnWaveClear != null) OnWaveClear(wave); }
+
+	public static event GenericDelegate<int> OnWaveFailed;
+	public static void WaveFailed(int wave) { if (OnWaveFailed != null) OnWaveFailed(wave); }
+
+	public static event Event OnWaveClearAnimationFinished;
+	public static void WaveClearAnimationFinished() { if (OnWaveClearAnimationFinished != null) OnWaveClearAnimationFinished(); }
+
+	public static event Event OnWaveFailAnimationFinished;
+	public static void WaveFailAnimationFinished() { if (OnWaveFailAnimationFinished != null) OnWaveFailAnimationFinished(); }
 	#endregion
 }

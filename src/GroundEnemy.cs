@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using WelbeVel;
 using WelbeVel.Utility;
 
 public class GroundEnemy : CharacterShip

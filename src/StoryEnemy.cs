@@ -44,6 +44,7 @@ public class StoryEnemy : Enemy
             
        
         behaviorTree.enabled = false;
+        state = StoryEnemyState.Waiting;
     }
 
     /// <summary>
@@ -71,6 +72,7 @@ public class StoryEnemy : Enemy
             return;
         
         behaviorTree.ExternalBehavior = AttackBehaviour;
+        behaviorTree.enabled = true;
 
         FiringCones.SetActive(true);  
 

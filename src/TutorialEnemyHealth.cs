@@ -2,7 +2,6 @@ using UnityEngine;
 
 using WelbeVel;
 using WelbeVel.Audio;
-using RotaryHeart.Lib.SerializableDictionary;
 
 using BehaviorDesigner.Runtime;
 
