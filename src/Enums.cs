@@ -158,6 +158,13 @@ public enum DifficultyType
 }
 
 /// <summary>
+/// Which ObjectiveConditionData fields build the condition.
+/// </summary>
+public enum ConditionType
+{
+}
+
+/// <summary>
 /// Hub buildings, in the order of HubManager.buildings.
 /// </summary>
 public enum BuildingType

@@ -12,6 +12,7 @@ public static class EventManager
 
 	public static event Event OnLoadScene;
 	public static event GenericDelegate<float> OnTimeScaleChanged;
+	public static event GenericDelegate<Transform> OnEnemyKilled;
 
 	/// <summary>
 	/// Sets Time.timeScale; raises OnTimeScaleChanged only when raiseEvent is set.
@@ -22,5 +23,11 @@ public static class EventManager
 
 		if (raiseEvent && OnTimeScaleChanged != null)
 			OnTimeScaleChanged(timeScale);
+	}
+
+	public static void EnemyKilled(Transform enemy)
+	{
+		if (OnEnemyKilled != null)
+			OnEnemyKilled(enemy);
 	}
 }
