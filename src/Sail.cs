@@ -15,7 +15,7 @@ public class Sail : Flag
             if (save == "Default" || string.IsNullOrEmpty(save))
                 mat.mainTexture = Default;
             else
-                mat.mainTexture = Singleton<Database>.Instance.GetFlag(save).Texture;
+                mat.mainTexture = Singleton<Database>.Instance.GetSail(save).Texture;
 
             rend.material = mat;
         }

@@ -50,6 +50,10 @@ namespace WelbeVel.Garage {
                 _shopCamera = Array.Find (Camera.allCameras, a => a.CompareTag ("MainCamera")).GetComponent<ShopCamera> ();
             }
 
+            if (_garageMenu == null) {
+                _garageMenu = ItemSelect<GaragePlayer>.GetInstance ("Shop") as GarageMenu;
+            }
+
             _initialized = true;
         }
 
@@ -58,8 +62,6 @@ namespace WelbeVel.Garage {
                 Initialize ();
             }
 
-            // Nothing in this class assigns _garageMenu, so it must be set from elsewhere or this
-            // always returns.
             if (_garageMenu == null || _garageMenu.CurrentItem == null) {
                 return;
             }
