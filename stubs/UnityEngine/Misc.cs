@@ -7,6 +7,9 @@ namespace UnityEngine
     {
         /// <summary>Always false: the game runs as a player, not in the editor.</summary>
         public static bool isEditor => false;
+
+        /// <summary>The product name of the player settings.</summary>
+        public static string productName => "Game";
     }
 
     public static class Screen
@@ -37,4 +40,8 @@ namespace UnityEngine
         UpperLeft = 0,
         UpperCenter = 1,
     }
+
+    public enum HorizontalWrapMode { Wrap = 0, Overflow = 1 }
+
+    public enum VerticalWrapMode { Truncate = 0, Overflow = 1 }
 }
