@@ -40,7 +40,7 @@ namespace UnityEngine
         /// <summary>
         /// One frame: Time advances by deltaTime (scaled by Time.timeScale), pending async scene
         /// loads advance, destroys asked for outside a frame are done, then Start (for behaviours that
-        /// have not started), FixedUpdate, 2D triggers, Update,
+        /// have not started), FixedUpdate, the physics step, 2D triggers, Update,
         /// due Invoke calls, coroutines, LateUpdate, and finally the pending destroys and scene loads.
         /// </summary>
         public static void Step(float deltaTime = 1f / 60f)
@@ -57,6 +57,7 @@ namespace UnityEngine
                 ProcessDestroys();
                 RunStarts();
                 RunMessage(t => t.FixedUpdate);
+                Physics.Simulate(Time.deltaTime);
                 Physics2DTriggers.Step();
                 RunMessage(t => t.Update);
                 RunInvokes();
@@ -90,11 +91,15 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Forgets everything, without running any message: every object is destroyed, scenes and their
-        /// registrations, Resources registrations, PlayerPrefs, coroutines, Invoke timers and Time are cleared.
+        /// Ends every object as Unity does when the player quits (OnDisable, OnDestroy), so static events
+        /// lose their listeners; then forgets everything: scenes and their registrations, Resources
+        /// registrations, PlayerPrefs, coroutines, Invoke timers and Time are cleared.
         /// </summary>
         public static void Reset()
         {
+            foreach (GameObject go in s_GameObjects.ToArray())
+                if (go.transform.parent == null)
+                    DestroyNow(go, true);
             foreach (GameObject go in s_GameObjects)
             {
                 foreach (Component c in go.m_Components)
@@ -113,6 +118,7 @@ namespace UnityEngine
             Resources.ResetAll();
             PlayerPrefs.DeleteAll();
             Time.ResetAll();
+            Physics.ResetAll();
             Physics2DTriggers.Reset();
             GUIUtility.systemCopyBuffer = string.Empty;
             s_InFrame = false;
