@@ -27,6 +27,9 @@ public class Account : Singleton<Account>
     /// </summary>
     public int CurrentStoryQuestIndex;
 
+    // Garage: the camera distance of the ship shown
+    public ObservableProperty<int> CameraZoomDistance = new ObservableProperty<int>(0);
+
     /// <summary>
     /// The data asset of the current ship (the first ship while none is chosen).
     /// </summary>

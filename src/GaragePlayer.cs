@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using WelbeVel;
 using WelbeVel.Utility;
 using DG.Tweening;
 using WelbeVel.Garage;
