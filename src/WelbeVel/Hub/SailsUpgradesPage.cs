@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using WelbeVel;
 using WelbeVel.Analytics;
 using WelbeVel.Garage;
-using WelbeVel.Rewards;
 
 namespace WelbeVel.Hub {
     /// <summary>

@@ -109,6 +109,7 @@ namespace WelbeVel.Hub {
             //Set the old skin back when exiting the customize menu without equipping
             if (GarageMenu.CurrentItem != null && _unlockedSkins != null && _unlockedSkins.Count > 0 && equippedItem != -1) {
                 SetID(_unlockedSkins[equippedItem].ID);
+                GarageMenu.CurrentItem.ShipStatsChanged();
             }
 
             GarageMenu.OnItemChanged -= OnItemChanged;
@@ -172,8 +173,8 @@ namespace WelbeVel.Hub {
         }
 
         protected virtual int GetIndex() {
-            // Returns -1 when the saved skin is not in the unlocked list for this ship class.
-            return (_unlockedSkins.IndexOf(_unlockedSkins.Find(x => x.ID == GarageMenu.CurrentItem.ShipSaveStats.SkinId)));
+            // Returns -1 when the saved skin is not in the unlocked list for this ship class; an empty id is "Default".
+            return (_unlockedSkins.IndexOf(_unlockedSkins.Find(x => x.ID == GarageMenu.CurrentItem.ShipSaveStats.SkinId || (x.ID == "Default" && string.IsNullOrEmpty(GarageMenu.CurrentItem.ShipSaveStats.SkinId)))));
         }
 
         private void SetUnlockedSkinList() {
