@@ -24,4 +24,11 @@ public abstract class EngineTest : IDisposable
     {
         return new GameObject(name ?? typeof(T).Name).AddComponent<T>();
     }
+
+    protected static T Child<T>(Component parent, string name = null) where T : Component
+    {
+        GameObject go = new GameObject(name ?? typeof(T).Name);
+        go.transform.SetParent(parent == null ? null : parent.transform);
+        return go.AddComponent<T>();
+    }
 }

@@ -15,13 +15,6 @@ public class GemMineTests : EngineTest
     IAPManager iap;
     GemMineUI mine;
 
-    static T Child<T>(Component parent, string name = null) where T : Component
-    {
-        GameObject go = new GameObject(name ?? typeof(T).Name);
-        go.transform.SetParent(parent == null ? null : parent.transform);
-        return go.AddComponent<T>();
-    }
-
     static UIButton Button(Component parent)
     {
         UIButton button = Child<UIButton>(parent);

@@ -12,13 +12,6 @@ public class HubShopTests : EngineTest
     Material hull = new Material((Shader)null);
     Material gold = new Material((Shader)null);
 
-    static T Child<T>(Component parent) where T : Component
-    {
-        GameObject go = new GameObject(typeof(T).Name);
-        go.transform.SetParent(parent.transform);
-        return go.AddComponent<T>();
-    }
-
     static T Row<T>() where T : BuySelectListItem
     {
         T row = Make<T>();
