@@ -23,6 +23,14 @@ public class Account : Singleton<Account>
     public ObservableProperty<List<TreasureID>> ActiveTreasureMaps = new ObservableProperty<List<TreasureID>>(new List<TreasureID>());
 
     /// <summary>
+    /// How far the player is in the story questline (0: the first quest).
+    /// </summary>
+    public int CurrentStoryQuestIndex;
+
+    // Garage: the camera distance of the ship shown
+    public ObservableProperty<int> CameraZoomDistance = new ObservableProperty<int>(0);
+
+    /// <summary>
     /// The data asset of the current ship (the first ship while none is chosen).
     /// </summary>
     public ShipDataObject CurrentPlayerShipData
