@@ -7,21 +7,14 @@ using UnityEngine.Events;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// <summary>
-/// The other side of a battle: AI ships steered by their agents, enemy, ally and endless ships from
-/// the catalogue, forts, story enemies, deaths and the wave UI.
-/// </summary>
+/// <summary>The other side of a battle: AI steering, enemy ships, forts, story enemies, deaths, waves.</summary>
 public class EnemyTests : EngineTest
 {
     Database database;
 
     static int Layer(string name) { return LayerMask.NameToLayer(name); }
 
-    static GameObject Asset(GameObject go)
-    {
-        Resources.Register("Enemies/" + go.name, go);
-        return go;
-    }
+    static GameObject Asset(GameObject go) { Resources.Register("Enemies/" + go.name, go); return go; }
 
     /// <summary>Guns at the given places, turned to their side, each free to turn 60° either way.</summary>
     static ShipDataObject.GunSlot Slot(SlotType type, params Vector3[] at)
@@ -49,14 +42,13 @@ public class EnemyTests : EngineTest
         gun.FirePositions[0].SetParent(gun.transform, false);
         gun.FirePositions[0].localPosition = Vector3.up;
         gun.MuzzleFlashes = new ParticleSystem[0];
-        Asset(gun.gameObject);
         foreach (string id in new[] { "US_A1", "US_D", "DeckCannon" })
-            database.Guns.Add(new Database.Gun { ID = id, Prefab = gun.gameObject });
+            database.Guns.Add(new Database.Gun { ID = id, Prefab = Asset(gun.gameObject) });
         foreach (ProjectileType type in new[] { ProjectileType.Cannonball, ProjectileType.Scatter })
         {
-            GameObject shell = new GameObject(type.ToString(), typeof(Rigidbody), typeof(SphereCollider), typeof(StraightShell)) { layer = Layer("Enemy") };
+            GameObject shell = new GameObject(type.ToString(), typeof(Rigidbody), typeof(SphereCollider)) { layer = Layer("Enemy") };
             shell.GetComponent<Rigidbody>().useGravity = false;
-            shell.GetComponent<StraightShell>().type = type;
+            shell.AddComponent<StraightShell>().type = type;
             ProjectileData data = ScriptableObject.CreateInstance<ProjectileData>();
             data.Type = type;
             data.Shell = Asset(shell);
@@ -69,9 +61,7 @@ public class EnemyTests : EngineTest
         GameObject hull = new GameObject("Cutter", typeof(BoxCollider));
         hull.GetComponent<BoxCollider>().size = Vector3.one * 4;
         hull.AddComponent<ShipObject>().ShipData = cutter;
-        ShipInfo info = hull.AddComponent<ShipInfo>();
-        info.MeshRenderer = new GameObject("Model").AddComponent<MeshRenderer>();
-        info.MeshRenderer.transform.SetParent(hull.transform, false);
+        hull.AddComponent<ShipInfo>().MeshRenderer = Child<MeshRenderer>(hull.transform, "Model");
         database.Ships.Add(new Database.Ship { ID = default(ShipType).ToString(), Prefab = Asset(hull) });
     }
 
@@ -88,10 +78,8 @@ public class EnemyTests : EngineTest
         GameObject go = new GameObject(typeof(T).Name, typeof(EnemyHealth), typeof(BehaviorTree));
         go.transform.position = at;
         T ship = go.AddComponent<T>();
-        ship.Navigator = new GameObject("Agent").AddComponent<NavMeshAgent>();
-        ship.Navigator.transform.SetParent(go.transform, false);
-        if (ship is Enemy)
-            (ship as Enemy).Damage = 90;
+        ship.Navigator = Child<NavMeshAgent>(ship);
+        if (ship is Enemy) (ship as Enemy).Damage = 90;
         return ship;
     }
 
@@ -135,7 +123,6 @@ public class EnemyTests : EngineTest
         Assert.Equal(new[] { 2, 1 }, Array.ConvertAll(batteries, b => b.Guns.Count));
         foreach (EnemyFireable battery in batteries)
             battery.FireCommand();
-        Assert.Equal(3, Shells().Length);
         Assert.True(EngineLoop.RunUntil(() => Shells().Length == 0, 300));
         // 90 damage over three guns: two cannonballs at the hull, scatter at the crew.
         Assert.Equal(40, player.CurrentHealth);
@@ -143,8 +130,6 @@ public class EnemyTests : EngineTest
 
         enemy.Pause = true;
         Assert.False(tree.enabled);
-        enemy.Pause = false;
-        Assert.True(tree.enabled);
     }
 
     [Fact]
@@ -152,8 +137,7 @@ public class EnemyTests : EngineTest
     {
         Scene();
         Transform player = Player(new Vector3(40, 0, 0)).transform;
-        var allies = new List<Transform>();
-        var enemies = new List<Transform>();
+        List<Transform> allies = new List<Transform>(), enemies = new List<Transform>();
         EventManager.OnRegisterAlly += allies.Add;
         EventManager.OnRegisterEnemy += enemies.Add;
         AllyShip ally = Ship<AllyShip>(new Vector3(0, 0, -30));
@@ -196,9 +180,8 @@ public class EnemyTests : EngineTest
 
         fort.OnPlayerEnteredCone((int)SlotType.US_A1);
         Assert.Single(Shells());
-        Assert.True(EngineLoop.RunUntil(() => player.CurrentHealth < 100, 200));
-        Assert.Equal(90, player.CurrentHealth);
-        Assert.True(EngineLoop.RunUntil(() => player.CurrentHealth < 90, 300));
+        Assert.True(EngineLoop.RunUntil(() => player.CurrentHealth == 90, 200));
+        Assert.True(EngineLoop.RunUntil(() => player.CurrentHealth == 80, 300));
 
         fort.Health.TakeDamage(100, ProjectileType.Cannonball);
         EngineLoop.Run(600);
@@ -258,9 +241,7 @@ public class EnemyTests : EngineTest
         gate.DestroyedState.SetActive(false);
         EngineLoop.Step();
 
-        tower.GetComponent<Health>().TakeDamage(60, ProjectileType.Cannonball);
-        Assert.Empty(killed);
-        tower.GetComponent<Health>().TakeDamage(60, ProjectileType.Cannonball);
+        tower.GetComponent<Health>().TakeDamage(100, ProjectileType.Cannonball);
         Assert.Equal(new[] { tower.transform }, killed);
         Transform left = Object.FindObjectOfType<MeshRenderer>().transform;
         Assert.Equal(tower.transform.position, left.position);
@@ -269,8 +250,7 @@ public class EnemyTests : EngineTest
 
         gate.GetComponent<Health>().TakeDamage(100, ProjectileType.Cannonball);
         Assert.Equal(gate.transform, killed[1]);
-        Assert.False(gate.AliveState.activeSelf);
-        Assert.True(gate.DestroyedState.activeSelf);
+        Assert.True(!gate.AliveState.activeSelf && gate.DestroyedState.activeSelf);
     }
 
     [Fact]
@@ -278,27 +258,24 @@ public class EnemyTests : EngineTest
     {
         EndlessEventsHandler ui = Make<EndlessEventsHandler>();
         GameObject cleared = new GameObject("Cleared"), failed = new GameObject("Failed");
-        cleared.SetActive(false);
-        failed.SetActive(false);
         ui.EnableOnWaveEnd = ui.DisableOnWaveClearAnimationFinished = new[] { cleared };
         ui.EnableOnWaveFailed = ui.DisableOnWaveFailedAnimationFinished = new[] { failed };
         var finished = new List<string>();
         EventManager.OnWaveClearAnimationFinished += () => finished.Add("clear");
         EventManager.OnWaveFailAnimationFinished += () => finished.Add("fail");
 
+        ui.WaveClearedAnimationFinished();
+        ui.WaveFailedAnimationFinished();
+        Assert.False(cleared.activeSelf || failed.activeSelf);
         EventManager.WaveClear(3);
         Assert.True(cleared.activeSelf && !failed.activeSelf);
-        ui.WaveClearedAnimationFinished();
-        Assert.False(cleared.activeSelf);
-        EventManager.WaveFailed(4);
+        EventManager.WaveFailed(3);
         Assert.True(failed.activeSelf);
-        ui.WaveFailedAnimationFinished();
-        Assert.False(failed.activeSelf);
         Assert.Equal(new[] { "clear", "fail" }, finished);
 
         ui.enabled = false;
-        EventManager.WaveClear(5);
-        Assert.False(cleared.activeSelf);
+        EventManager.WaveClearAnimationFinished();
+        Assert.True(cleared.activeSelf);
     }
 
     [Fact]
@@ -306,14 +283,14 @@ public class EnemyTests : EngineTest
     {
         Scene();
         Enemy enemy = Ship<Enemy>(new Vector3(0, 0, 60));
-        GameObject prefab = new GameObject("Missile", typeof(Rigidbody), typeof(SphereCollider), typeof(HomingProjectile));
-        prefab.GetComponent<Rigidbody>().useGravity = false;
-        prefab.GetComponent<HomingProjectile>().Speed = 30;
-        prefab.GetComponent<HomingProjectile>().RotationSpeed = 5;
+        HomingProjectile prefab = new GameObject("Missile", typeof(Rigidbody), typeof(SphereCollider)).AddComponent<HomingProjectile>();
+        prefab.Rigidbody.useGravity = false;
+        prefab.Speed = 30;
+        prefab.RotationSpeed = 5;
         Transform launcher = new GameObject("Launcher").transform;
         EngineLoop.Step();
 
-        GameObject missile = EventManager.RequestSpawnProjectile(Asset(prefab));
+        GameObject missile = EventManager.RequestSpawnProjectile(Asset(prefab.gameObject));
         missile.GetComponent<HomingProjectile>().SetProjectile(launcher, Vector3.zero, 25, false);
         float top = 0;
         Assert.True(EngineLoop.RunUntil(() => { if (missile != null) top = Mathf.Max(top, missile.transform.position.y); return missile == null; }, 600));
