@@ -11,10 +11,11 @@ public class GarageTests : EngineTest
     Material goldSkin = new Material((Shader)null);
     Texture defaultFlag = new Texture2D(1, 1);
     Texture jollyFlag = new Texture2D(1, 1);
+    Texture redSail = new Texture2D(1, 1);
 
     /// <summary>
     /// The catalogue with both ships in the shop (Galleon first), each with a hull model; the
-    /// Frigate carries two US_A1 guns and a flag (the Jolly flag is in the database). The player's ship is the Frigate.
+    /// Frigate carries two US_A1 guns, a flag and a sail (the Jolly flag and the Red sail are in the database). The player's ship is the Frigate.
     /// </summary>
     GarageMenu OpenGarage(bool clamp = false)
     {
@@ -44,6 +45,12 @@ public class GarageTests : EngineTest
         flag.GetComponent<Flag>().Default = defaultFlag;
         flag.GetComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
         database.Flags.Add(new Database.Flag { ID = "Jolly", Texture = jollyFlag });
+        GameObject sail = new GameObject("Sail");
+        sail.transform.SetParent(database.GetShip("Frigate").Prefab.transform);
+        sail.AddComponent<Sail>().rend = sail.AddComponent<MeshRenderer>();
+        sail.GetComponent<Sail>().Default = defaultFlag;
+        sail.GetComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
+        database.Sails.Add(new Database.Flag { ID = "Red", Texture = redSail });
         Make<Account>().CurrentShipId.Property = "Frigate";
 
         GameObject template = new GameObject("GaragePlayer");
@@ -143,17 +150,21 @@ public class GarageTests : EngineTest
     }
 
     [Fact]
-    public void FlagOnTheShownShipShowsTheSavedFlagOrTheDefault()
+    public void FlagAndSailOnTheShownShipShowTheSavedOnesOrTheDefault()
     {
-        PlayerPrefs.SetString("Frigate_Stats", "<ShipStats><FlagId>Jolly</FlagId></ShipStats>");
+        PlayerPrefs.SetString("Frigate_Stats", "<ShipStats><FlagId>Jolly</FlagId><SailId>Red</SailId></ShipStats>");
         GaragePlayer frigate = OpenGarage().CurrentItem;
         EngineLoop.Step();
         Renderer flag = frigate.GetComponentInChildren<Flag>().rend;
+        Renderer sail = frigate.GetComponentInChildren<Sail>().rend;
 
         Assert.Same(jollyFlag, flag.sharedMaterial.mainTexture);
+        Assert.Same(redSail, sail.sharedMaterial.mainTexture);
         frigate.ShipSaveStats.FlagId = "Unknown";
+        frigate.ShipSaveStats.SailId = "Default";
         frigate.ShipStatsChanged();
         Assert.Same(defaultFlag, flag.sharedMaterial.mainTexture);
+        Assert.Same(defaultFlag, sail.sharedMaterial.mainTexture);
     }
 
     [Fact]
