@@ -433,9 +433,9 @@ public class QuestObjectiveUI : MonoBehaviour
     private void OnLanguageChanged()
     {
 
-        if (quest != null && quest.MainQuestID == MainQuestID.None)
+        if (quest != null)
         {
-            questObjectiveText.text = quest.GetLocalisedDescription();
+            questObjectiveText.text = quest.MainQuestID == MainQuestID.None ? quest.GetLocalisedDescription() : Singleton<Database>.Instance.MainQuestline.GetLogDescription(quest.MainQuestID);
         }
     }
 

@@ -116,7 +116,9 @@ namespace WelbeVel.Hub
         /// </summary>
         protected virtual int GetIndex()
         {
-            return _unLockedItem.IndexOf(GarageMenu.CurrentItem.ShipSaveStats.FlagId);
+            // An empty id is "Default".
+            string id = GarageMenu.CurrentItem.ShipSaveStats.FlagId;
+            return _unLockedItem.IndexOf(string.IsNullOrEmpty(id) ? "Default" : id);
         }
 
         // A picker, not a list: no list items.
