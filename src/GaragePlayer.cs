@@ -451,13 +451,19 @@ public class GaragePlayer : CharacterShip, IGarageItem
 
     protected override GameObject GetGunForSlot(SlotType slot, bool controllable)
     {
+        return GetGunForSlot(slot, PlayerShipData);
+    }
+
+    /// <summary>The gun prefab the garage shows in a slot of the ship; the battle's player ship takes the same.</summary>
+    public static GameObject GetGunForSlot(SlotType slot, PlayerShipData data)
+    {
 		GameObject prefab = null;
-		ShipDataObject.GunSlot gunSlot = Data.GunSlots.Find(x => x.SlotType == slot);
+		ShipDataObject.GunSlot gunSlot = data.GunSlots.Find(x => x.SlotType == slot);
         int index = 0;
         string str = string.Empty;
         // Golden ships use the Gold variants for Japanese slots other than A2. Index is always 0
         // here, so the first variant name is chosen.
-        bool golden =  PlayerShipData.Ability == PlayerShipData.SpecialAbility.Golden;
+        bool golden =  data.Ability == PlayerShipData.SpecialAbility.Golden;
 
 		switch(slot)
 		{

@@ -12,7 +12,7 @@ namespace UnityEngine
         static readonly string[] s_LayerNames =
         {
             "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null,
-            "Enemy", "Ally", "Guns", "PlayerFire", "SpecialPower", "EnemyDetection", "PlayerTriggers"
+            "Enemy", "Ally", "Guns", "PlayerFire", "SpecialPower", "EnemyDetection", "PlayerTriggers", "Player"
         };
 
         public static implicit operator int(LayerMask mask) => mask.m_Mask;

@@ -14,21 +14,15 @@ using Object = UnityEngine.Object;
 /// </summary>
 public class BattleTests : EngineTest
 {
-    /// <summary>The battle scene's player ship: every gun slot gets the test gun.</summary>
-    class PlayerShip : CharacterShip
-    {
-        public GameObject Gun;
-        public override bool IsPlayerController { get { return true; } }
-        public Fireable[] Fireables { get { return fireables; } }
-        public float Throttle { set { throttleInput = value; } }
-        public GameObject RamEffect { set { RamHitEffectPrefab = value; } }
-        protected override GameObject GetGunForSlot(SlotType slot, bool controllable) { return Gun; }
-        protected override void InitializeShip(ShipObject obj) { InitHealth(0, 0); base.InitializeShip(obj); }
-    }
-
     GameObject gun;
 
     static int Layer(string name) { return LayerMask.NameToLayer(name); }
+
+    /// <summary>Sets a field that the scene or the player's input would set.</summary>
+    static void Set(Type type, object target, string field, object value)
+    {
+        type.GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
+    }
 
     static T[] All<T>() where T : Object { return Object.FindObjectsOfType<T>(); }
 
@@ -76,11 +70,15 @@ public class BattleTests : EngineTest
         Database database = Catalogue.Build();
         new GameObject("Audio").AddComponent<AudioManager>();
         new GameObject("PowerUps").AddComponent<PowerUpsManager>();
-        new GameObject("Account").AddComponent<Account>().CurrentStoryQuestIndex = 1;
+        Account account = new GameObject("Account").AddComponent<Account>();
+        account.CurrentStoryQuestIndex = 1;
+        account.CurrentShipId.Property = "Sloop";
         new GameObject("Camera", typeof(Camera)).tag = "MainCamera";
-        // The project's collision matrix: a salvo's shells pass each other.
+        // The project's collision matrix: a salvo's shells pass each other and the player's ship.
         Physics.IgnoreLayerCollision(Layer("PlayerFire"), Layer("PlayerFire"));
         Physics.IgnoreLayerCollision(Layer("SpecialPower"), Layer("SpecialPower"));
+        Physics.IgnoreLayerCollision(Layer("PlayerFire"), Layer("Player"));
+        Physics.IgnoreLayerCollision(Layer("SpecialPower"), Layer("Player"));
 
         Transform muzzle = new GameObject("Muzzle").transform;
         muzzle.localPosition = Vector3.up;
@@ -89,6 +87,8 @@ public class BattleTests : EngineTest
         g.FirePositions = new[] { muzzle };
         g.MuzzleFlashes = new ParticleSystem[0];
         gun = Asset(g).gameObject;
+        database.Guns.Add(new Database.Gun { ID = "US_A1", Prefab = gun });
+        database.Guns.Add(new Database.Gun { ID = "US_B1", Prefab = gun });
 
         GameObject sloop = new GameObject("Sloop");
         sloop.AddComponent<ShipObject>().ShipData = Catalogue.Frigate;
@@ -102,12 +102,10 @@ public class BattleTests : EngineTest
 
     PlayerShip Player(Vector3 at)
     {
-        GameObject go = new GameObject("Player", typeof(Rigidbody), typeof(Health)) { tag = "Player" };
+        GameObject go = new GameObject("Player", typeof(Rigidbody), typeof(PlayerHealth)) { tag = "Player" };
         go.GetComponent<Rigidbody>().useGravity = false;
         go.transform.position = at;
-        PlayerShip ship = go.AddComponent<PlayerShip>();
-        ship.Gun = gun;
-        return ship;
+        return go.AddComponent<PlayerShip>();
     }
 
     static ShipDataObject.GunSlot Slot(SlotType type, Vector3 at, float yaw, Vector2 limit)
@@ -120,30 +118,49 @@ public class BattleTests : EngineTest
     }
 
     [Fact]
-    public void SpawnBuildsTheHullOneBatteryPerSlotTypeAndHealthAndSavesItsStats()
+    public void PlayerShipSpawnsTheAccountsShipWithTheGaragesGunsThatFireAndTakesHitsThroughPlayerHealth()
     {
-        Scene();
+        Ammo(Scene(), ProjectileType.Cannonball);
         Catalogue.Frigate.GunSlots.Add(Slot(SlotType.US_A1, new Vector3(2, 1, 0), 90, new Vector2(-45, 45)));
         Catalogue.Frigate.GunSlots.Add(Slot(SlotType.US_B, new Vector3(0, 1, 3), 0, new Vector2(-90, 90)));
         Catalogue.Frigate.GunSlots.Add(Slot(SlotType.US_A1, new Vector3(-2, 1, 0), 270, new Vector2(-45, 45)));
         PlayerShip ship = Player(Vector3.zero);
+        SpecialFireable torpedo = Child<SpecialFireable>(ship, "Torpedo");
+        torpedo.SpecialPowerType = SpecialType.Torpedo;
+        Mount(torpedo, Vector3.zero);
+        Set(typeof(Fireable), torpedo, "shell", Shell<StraightShell>("Torpedo").gameObject);
         int statsChanged = 0;
+        float hull = 1;
         ship.OnShipStatsChanged += () => statsChanged++;
-
-        ship.SpawnShip("Sloop");
+        EventManager.OnPlayerHealthChanged += ratio => hull = ratio;
+        Health target = Target("Target", new Vector3(0, 0, 60));
         EngineLoop.Step();
 
-        Assert.NotNull(ship.ShipInfo);
-        Assert.Equal(new[] { SlotType.US_A1, SlotType.US_B }, Array.ConvertAll(ship.Fireables, f => f.SlotType));
-        Assert.Equal(2, ship.Fireables[0].Guns.Count);
-        Gun starboard = ship.Fireables[0].Guns[0];
+        PlayerFireable[] batteries = ship.GetComponents<PlayerFireable>();
+        Assert.Equal(Layer("Player"), ship.ShipInfo.gameObject.layer);
+        Assert.Equal(new[] { SlotType.US_A1, SlotType.US_B }, Array.ConvertAll(batteries, f => f.SlotType));
+        Assert.Equal(2, batteries[0].Guns.Count);
+        Gun starboard = batteries[0].Guns[0];
         Assert.Equal(new Vector3(2, 1, 0), starboard.transform.localPosition);
         starboard.Rotate(180);
         Assert.False(starboard.CanAttack(0));
         starboard.Rotate(100);
-        Assert.True(starboard.CanAttack(0));
-        Assert.Equal(2f, ship.totalDPS);
-        Assert.Equal(ship.Health.StartHealth, ship.Health.CurrentHealth);
+        EventManager.SpecialUsed(SpecialType.Torpedo, 1);
+        float damage = ship.CalcUpgrade(UpgradeSlotType.Damage) / 3;
+        Assert.True(EngineLoop.RunUntil(() => target.CurrentHealth < 100, 300));
+        Assert.Equal(100 - 1.5f * damage, target.CurrentHealth, 3);
+        Object.Destroy(target.gameObject);
+        EngineLoop.Step();
+
+        EventManager.FireInput();
+        Assert.Equal(3, Array.FindAll(All<StraightShell>(), s => s.gameObject.layer == Layer("PlayerFire")).Length);
+        Assert.Equal(2 * 4 * damage, ship.totalDPS, 3);
+
+        ship.Health.TakeDamage(50, ProjectileType.Cannonball);
+        Set(typeof(Ship), ship, "throttleInput", 1f);
+        EngineLoop.Run(60);
+        Assert.Equal(0.5f, hull);
+        Assert.Equal(8, ship.transform.position.z, 1);
 
         ship.ShipSaveStats.SailId = "Red";
         ship.Save();
@@ -156,14 +173,15 @@ public class BattleTests : EngineTest
     {
         Scene();
         PlayerShip ram = Player(Vector3.zero), other = Player(new Vector3(0, 0, 20));
-        ram.RamEffect = other.RamEffect = Asset(new GameObject("Splinters").transform).gameObject;
-        ram.SpawnShip("Sloop");
-        other.SpawnShip("Sloop");
+        GameObject splinters = Asset(new GameObject("Splinters").transform).gameObject;
+        Set(typeof(CharacterShip), ram, "RamHitEffectPrefab", splinters);
+        Set(typeof(CharacterShip), other, "RamHitEffectPrefab", splinters);
+        EngineLoop.Step();
         float damage = ram.CalcUpgrade(UpgradeSlotType.Damage) / 4;
 
-        ram.Throttle = 1;
+        Set(typeof(Ship), ram, "throttleInput", 1f);
         Assert.True(EngineLoop.RunUntil(() => other.Health.CurrentHealth < 100, 200));
-        ram.Throttle = 0;
+        Set(typeof(Ship), ram, "throttleInput", 0f);
         Assert.Equal(100 - damage, other.Health.CurrentHealth);
         Assert.Equal(100 - damage, ram.Health.CurrentHealth);
 
@@ -181,8 +199,7 @@ public class BattleTests : EngineTest
     {
         Scene();
         PlayerShip ship = Player(Vector3.zero);
-        ship.SpawnShip("Sloop");
-        ship.Throttle = 1;
+        Set(typeof(Ship), ship, "throttleInput", 1f);
         EngineLoop.Run(60);
         Assert.Equal(10, ship.transform.position.z, 1);
 
@@ -344,14 +361,13 @@ public class BattleTests : EngineTest
     {
         Scene();
         StraightShell torpedoShell = Shell<StraightShell>("Torpedo");
-        FieldInfo shell = typeof(Fireable).GetField("shell", BindingFlags.NonPublic | BindingFlags.Instance);
         var specials = new Dictionary<SpecialType, SpecialFireable>();
         foreach (SpecialType type in new[] { SpecialType.Torpedo, SpecialType.Missile })
         {
             SpecialFireable special = new GameObject(type.ToString()).AddComponent<SpecialFireable>();
             special.SpecialPowerType = type;
             Mount(special, Vector3.zero);
-            shell.SetValue(special, torpedoShell.gameObject);
+            Set(typeof(Fireable), special, "shell", torpedoShell.gameObject);
             specials[type] = special;
         }
         Health target = Target("Target", new Vector3(0, 0, 60));
@@ -488,7 +504,6 @@ public class BattleTests : EngineTest
         SailFX sails = ship.gameObject.AddComponent<SailFX>();
         sails.DefaultDamageMat = new Material(Shader.Find("Sails"));
         ship.gameObject.SetActive(true);
-        ship.SpawnShip("Sloop");
         EngineLoop.Step();
 
         ship.Health.TakeDamage(25, ProjectileType.Cannonball);
