@@ -12,27 +12,23 @@ using Xunit;
 
 public class MissionMapTests : EngineTest, IDisposable
 {
-    static readonly LocationID Port = (LocationID)1;
+    static readonly LocationID Port = (LocationID)1, Isle = (LocationID)2;
 
     readonly List<bool> pauses = new List<bool>();
-    Transform player;
 
     public MissionMapTests()
     {
         Database db = Make<Database>();
         db.Locations.Add(new Database.Location { LocationID = LocationID.Hub, LocationType = LocationType.Hub, IconSize = (MapIconSize)40, SpriteIcon = Sprite.Create(null, new Rect(0, 0, 1, 1), Vector2.zero) });
         db.Locations.Add(new Database.Location { LocationID = Port, LocationType = LocationType.Settlement, IconSize = (MapIconSize)20 });
+        db.Locations.Add(new Database.Location { LocationID = Isle, LocationType = LocationType.Island, IconSize = (MapIconSize)30 });
         Make<Account>();
         MissionMapEvents.OnMapPaused += pauses.Add;
-        MissionMapEvents.OnRequestPlayer += Player;
     }
-
-    Transform Player() => player;
 
     void IDisposable.Dispose()
     {
         MissionMapEvents.OnMapPaused -= pauses.Add;
-        MissionMapEvents.OnRequestPlayer -= Player;
         foreach (MonoBehaviour behaviour in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
             behaviour.gameObject.SetActive(false);
         Dispose();
@@ -70,21 +66,39 @@ public class MissionMapTests : EngineTest, IDisposable
         return new Quest(type, 1, default(FactionType), ItemType.None, location, 10, ItemType.None, 0, InventoryType.HubInventory, 0, MainQuestID.None, story);
     }
 
-    /// <summary>A camera showing 1066 x 600 world units, a 800 x 600 canvas and the icon layer on it.</summary>
-    MissionMapIcons Icons()
+    static string Log(Action action)
+    {
+        TextWriter console = Console.Out;
+        StringWriter log = new StringWriter();
+        Console.SetOut(log);
+        try
+        {
+            action();
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        return log.ToString();
+    }
+
+    /// <summary>A map camera showing 1066 x 600 world units at zoom 0.2, a 800 x 600 canvas, the icon layer on it and the player's ship.</summary>
+    static MissionMapIcons Icons()
     {
         Camera cam = Make<Camera>();
         cam.gameObject.tag = "MainCamera";
         cam.orthographic = true;
         cam.orthographicSize = 300;
         cam.transform.position = new Vector3(0, 0, -10);
+        MapCamera zoom = cam.gameObject.AddComponent<MapCamera>();
+        zoom.NearestSize = 200;
+        zoom.FarthestSize = 700;
         GameObject canvas = new GameObject("Canvas", typeof(RectTransform));
         canvas.GetComponent<RectTransform>().sizeDelta = new Vector2(800, 600);
         MissionMapIcons icons = Inactive<MissionMapIcons>(Vector3.zero);
         icons.transform.SetParent(canvas.transform, false);
         icons.gameObject.SetActive(true);
-        player = new GameObject("Player").transform;
-        player.position = new Vector3(0, 100, 0);
+        Make<MapPlayerShip>().transform.position = new Vector3(0, 100, 0);
         return icons;
     }
 
@@ -140,12 +154,13 @@ public class MissionMapTests : EngineTest, IDisposable
         Account.Instance.Quests.Add(NewQuest(QuestType.Deliver, Port));
         MapLocation hub = Location(LocationID.Hub, new Vector3(0, 150, 0), new Vector2(0, 20));
         Location(Port, new Vector3(266.6667f, -150, 0));
-        MissionMapEvents.CameraZoom(0.2f);
-        EngineLoop.Step(1f);
+        Location(Isle, new Vector3(-266.6667f, 0, 0));
+        string log = Log(() => EngineLoop.Run(2, 1f));
 
         Transform[] roots = IconRoots(icons);
-        Assert.Equal(2, roots.Length);
-        RectTransform hubRect = (RectTransform)roots[0], portRect = (RectTransform)roots[1];
+        Assert.Equal(3, roots.Length);
+        RectTransform hubRect = (RectTransform)roots[0], portRect = (RectTransform)roots[1], isleRect = (RectTransform)roots[2];
+        Assert.DoesNotContain("Error", log);
         Assert.Same(Database.Instance.Locations[0].SpriteIcon, hubRect.GetComponent<Image>().sprite);
         Assert.False(portRect.GetComponent<Image>().enabled);
         Assert.Equal(new Vector2(36, 36), hubRect.sizeDelta);
@@ -153,6 +168,7 @@ public class MissionMapTests : EngineTest, IDisposable
         Assert.Equal(168f, hubRect.anchoredPosition.y, 3);
         Assert.Equal(200f, portRect.anchoredPosition.x, 2);
         Assert.Equal(-150f, portRect.anchoredPosition.y, 3);
+        Assert.Equal(-200f, isleRect.anchoredPosition.x, 2);
         Assert.Equal(0.5f, hubRect.GetComponent<Image>().color.a);
         Assert.Equal(1f, portRect.GetComponent<Image>().color.a);
 
@@ -161,6 +177,11 @@ public class MissionMapTests : EngineTest, IDisposable
         Assert.Equal(22, name.fontSize);
         Assert.False(QuestMarker(hubRect).activeSelf);
         Assert.True(QuestMarker(portRect).activeSelf);
+
+        Camera.main.orthographicSize = 700;
+        EngineLoop.Step();
+        Assert.Equal(new[] { 20f, 10f, 15f }, roots.Select(x => ((RectTransform)x).sizeDelta.x));
+        Assert.Equal(18, name.fontSize);
 
         hub.gameObject.SetActive(false);
         Assert.False(hubRect.gameObject.activeSelf);
@@ -288,18 +309,7 @@ public class MissionMapTests : EngineTest, IDisposable
     public void TimeSliderLogsAPanicWhenMoreMenusCloseThanOpened()
     {
         TimeSlider();
-        TextWriter console = Console.Out;
-        StringWriter log = new StringWriter();
-        Console.SetOut(log);
-        try
-        {
-            MissionMapEvents.CloseMenu();
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-        Assert.Contains("PANIC ERROR: Something went wrong with the pause menu counter", log.ToString());
+        Assert.Contains("PANIC ERROR: Something went wrong with the pause menu counter", Log(MissionMapEvents.CloseMenu));
         Assert.Empty(pauses);
     }
 }

@@ -125,24 +125,28 @@ public class QuestTests : EngineTest, IDisposable
     }
 
     [Fact]
-    public void SettlementBoardShowsItsOffersByQuestTabAndLevelAndFillsEmptySlots()
+    public void SettlementBoardsShowTheirOwnOffersByQuestTabAndLevelAndFillEmptySlots()
     {
         Account.Instance.Level = 25;
         MenuBaseData market = Make<MenuBaseData>();
         market.gameObject.AddComponent<QuestTab>().MinQuestAmount = 3;
-        Quest[] offers = Enumerable.Range(0, 6).Select(i => QuestGenerator.GenerateQuest(true, false)).ToArray();
-        EventManager.ReturnDelegate<Quest[], LocationID> answer = id => id == Port ? offers : null;
-        MissionMapEvents.OnRequestSettlementQuests += answer;
-        QuestGiver board = Board<QuestGiver>(Port);
+        Make<SettlementQuests>();
+        QuestGiver board = Board<QuestGiver>(Port), other = Board<QuestGiver>((LocationID)2);
 
         board.SetLocationID(Port, market);
-        MissionMapEvents.OnRequestSettlementQuests -= answer;
-        QuestObjectiveUI[] slots = Get<QuestObjectiveUI[]>(board, "QuestSlots");
+        other.SetLocationID((LocationID)2, market);
         Quest[] kept = board.GetQuests();
+        board.gameObject.SetActive(false);
+        board.gameObject.SetActive(true);
+        board.SetLocationID(Port, market);
+        Quest[] offers = MissionMapEvents.RequestSettlementQuests(Port);
+        QuestObjectiveUI[] slots = Get<QuestObjectiveUI[]>(board, "QuestSlots");
         slots[3].AcceptQuest();
 
         Assert.Equal(offers.Take(4), kept.Take(4));
+        Assert.Equal(offers.Take(4), slots.Take(4).Select(slot => slot.OldQuest));
         Assert.Equal(2, kept.Skip(4).Except(offers).Count());
+        Assert.Empty(other.GetQuests().Take(4).Intersect(offers));
         Assert.Equal(new[] { true, true, true, false, false, false }, slots.Select(slot => slot.gameObject.activeSelf));
         Assert.Same(offers[3], QuestManager.Quests.Single());
     }
