@@ -57,7 +57,7 @@ public class QuestGiver : QuestPage {
             QuestSlots[i].gameObject.SetActive (true);
 
             for (int j = 0; j < acceptedQuests.Count; j++) {
-                if (QuestSlots[i].OldQuest.QuestID == acceptedQuests[j]) {
+                if (QuestSlots[i].OldQuest != null && QuestSlots[i].OldQuest.QuestID == acceptedQuests[j]) {
                     QuestSlots[i].gameObject.SetActive (false);
                 }
 

@@ -119,10 +119,8 @@ public class QuestObjectiveUI : MonoBehaviour
             OnClaim();
         }
         EventManager.PlayQuestCompleteEffect(GetComponent<RectTransform>());
+        // The quest's removal event runs QuestComplete, which clears and hides the slot.
         QuestManager.ClaimQuest(quest.QuestID, transform.position);
-        // The quest is cleared but stays subscribed; its removal event then runs QuestComplete,
-        // which hides the slot.
-        ResetQuest();
     }
     
     public void AcceptQuest()
@@ -147,6 +145,8 @@ public class QuestObjectiveUI : MonoBehaviour
     public void SetQuest(Quest _quest, bool _claimable, bool isHQ)
     {
         receivable = false;
+        // Stops listening to the quest the slot held before.
+        UnsubscribeQuest();
         quest = _quest;
         // OldQuest keeps the last quest after ResetQuest clears quest.
         OldQuest = quest;

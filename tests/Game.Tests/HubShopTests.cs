@@ -120,7 +120,9 @@ public class HubShopTests : EngineTest
 
         page.PreviousButton.onClick.Invoke();
         Assert.Equal("Blue", Frigate.ShipSaveStats.SailId);
-        page.NextButton.onClick.Invoke();
+        page.gameObject.SetActive(false);
+        Assert.Equal("Default", Frigate.ShipSaveStats.SailId);
+        page.gameObject.SetActive(true);
         page.NextButton.onClick.Invoke();
         Assert.Equal("Red", Frigate.ShipSaveStats.SailId);
         Assert.True(page.EquipButton.gameObject.activeSelf);

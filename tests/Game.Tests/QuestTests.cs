@@ -140,6 +140,8 @@ public class QuestTests : EngineTest, IDisposable
         QuestObjectiveUI[] slots = Get<QuestObjectiveUI[]>(board, "QuestSlots");
         Quest[] kept = board.GetQuests();
         slots[3].AcceptQuest();
+        board.gameObject.SetActive(false);
+        board.gameObject.SetActive(true);
 
         Assert.Equal(offers.Take(4), kept.Take(4));
         Assert.Equal(2, kept.Skip(4).Except(offers).Count());
@@ -178,6 +180,7 @@ public class QuestTests : EngineTest, IDisposable
     public void ClaimGivesTheRewardAndAbandonRemovesTheQuest()
     {
         Quest kill = QuestManager.CreateQuest(Kill());
+        Quest next = QuestManager.CreateQuest(Kill());
         Quest other = QuestManager.CreateQuest(Kill());
         QuestLogUI log = Log();
         EngineLoop.Step();
@@ -186,11 +189,14 @@ public class QuestTests : EngineTest, IDisposable
         kill.SetCurrentAmount(2);
         Assert.True(Get<GameObject[]>(slots[0], "questCompleteUI")[0].activeSelf);
         slots[0].Claim();
+        next.SetCurrentAmount(2);
+        slots[1].Claim();
+        Assert.Same(other, slots[1].Quest);
         Get<UIButton>(slots[1], "abandonQuestButton").onClick.Invoke();
         Assert.True(slots[1].abandonQuestPanel.activeSelf);
         Get<UIButton>(slots[1], "confirmAbandonButton").onClick.Invoke();
 
-        Assert.Equal(new[] { 30, 10 }, new[] { Account.Instance.GetItemCount(InventoryType.HubInventory, Gold), Account.Instance.Experience });
+        Assert.Equal(new[] { 60, 20 }, new[] { Account.Instance.GetItemCount(InventoryType.HubInventory, Gold), Account.Instance.Experience });
         Assert.False(slots[0].gameObject.activeSelf);
         Assert.False(slots[1].gameObject.activeSelf);
         Assert.Empty(QuestManager.Quests);

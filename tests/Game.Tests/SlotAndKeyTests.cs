@@ -145,6 +145,11 @@ public class SlotAndKeyTests : EngineTest
         var original = (UIKeySlider)listSlot.GetKeys()[0];
         SlotDrag<KeyItem> target = Slot(600, 1);
 
+        Drag(original, -600);
+        Assert.Single(items);
+        Assert.True(original.enabled);
+        Assert.Equal(KeyState.Idle, original.GetKeyState());
+
         Drag(original, 600);
 
         KeyDrag<KeyItem> copy = target.GetKeys()[0];
@@ -169,9 +174,14 @@ public class SlotAndKeyTests : EngineTest
         key.onDrag = new UnityEvent();
         key.onDrag.AddListener(() => drags++);
 
+        // A tap that jitters 4 px, then 3 px, stays a tap.
         var pointer = new PointerEventData { position = Vector2.zero };
         key.OnPointerDown(pointer);
-        EngineLoop.Run(3);
+        EngineLoop.Step();
+        pointer.position = new Vector2(4, 0);
+        EngineLoop.Step();
+        pointer.position = new Vector2(4, 3);
+        EngineLoop.Step();
         key.OnPointerUp(pointer);
         EngineLoop.Run(20);
         Assert.Equal(0, drags);

@@ -37,8 +37,9 @@ namespace WelbeVel.Hub {
         }
 
         protected override int GetIndex () {
-            // Returns -1 when the equipped sail has not been unlocked.
-            return (_unLockedItem.IndexOf (GarageMenu.CurrentItem.ShipSaveStats.SailId));
+            // Returns -1 when the equipped sail has not been unlocked; an empty id is "Default".
+            string id = GarageMenu.CurrentItem.ShipSaveStats.SailId;
+            return (_unLockedItem.IndexOf (string.IsNullOrEmpty (id) ? "Default" : id));
         }
     }
 }

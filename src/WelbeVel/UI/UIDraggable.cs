@@ -6,10 +6,10 @@ using UnityEngine.UI;
 namespace WelbeVel.UI
 {
 	/// <summary>
-	/// A button that can be dragged. While the pointer is held, Target follows it, keeping the point
-	/// where it was grabbed, and DragUpdate runs once a frame with the pointer; DragInitiate and
-	/// DragEnd run on press and release. Subclasses decide when the press counts as a drag and raise
-	/// the drag events.
+	/// A button that can be dragged. While the pointer is held, DragUpdate runs once a frame with the
+	/// pointer and, once IsDragging, Target follows it, keeping the point where it was grabbed;
+	/// DragInitiate and DragEnd run on press and release. Subclasses decide when the press counts as
+	/// a drag and raise the drag events.
 	/// </summary>
 	public class UIDraggable : UIButton
 	{
@@ -79,8 +79,15 @@ namespace WelbeVel.UI
 		{
 			if (_pointer == null)
 				return;
-			Target.position = (Vector3)_pointer.position + _grabOffset;
 			DragUpdate(_pointer);
+			if (IsDragging)
+				Target.position = (Vector3)_pointer.position + _grabOffset;
+		}
+
+		/// <summary>Whether the press counts as a drag yet; a plain draggable always follows.</summary>
+		protected virtual bool IsDragging
+		{
+			get { return true; }
 		}
 
 		protected virtual void DragInitiate()

@@ -739,9 +739,9 @@ namespace WelbeVel.UI.SK
 
 		public virtual void SolveAttachToSlot(SlotDrag<T> p_slotToAttachTo)
 		{
-			// A tile that sits in a scroll slot is never moved out. A copy is attached instead,
-			// and this tile is disabled in place.
-			if (CurSlot != null && CurSlot.SlotScroll != null) {
+			// A tile that sits in a scroll slot is never moved out. A copy is attached to another
+			// slot instead, and this tile is disabled in place.
+			if (CurSlot != null && CurSlot.SlotScroll != null && p_slotToAttachTo != CurSlot) {
 
 				SolveAttachToScrollSlot(p_slotToAttachTo);
 				return;
@@ -1167,6 +1167,11 @@ namespace WelbeVel.UI.SK
 				}
             }
 			prevPos = eventData.position;
+		}
+
+		protected override bool IsDragging
+		{
+			get { return _keyState == KeyState.Dragging; }
 		}
 
 		protected override void DragEnd()
