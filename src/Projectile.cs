@@ -125,7 +125,7 @@ public class Projectile : MonoBehaviour {
 
 	protected void RadialDamage(Health healthHitObj)
 	{
-		// Every layer around the hit is searched.
+		// Every layer around the hit is searched; trigger colliders (range spheres) do not count.
 		Collider[] cols = Physics.OverlapSphere(transform.position, DamageRadius);
 
 		var healthsDamaged = new System.Collections.Generic.List<Health>();
@@ -138,7 +138,7 @@ public class Projectile : MonoBehaviour {
 		{
 			Health h = c.transform.GetComponentInParent<Health>();
 
-			if(h == null || healthsDamaged.Contains(h))
+			if(h == null || c.isTrigger || healthsDamaged.Contains(h))
 			{
 				continue;
 			}

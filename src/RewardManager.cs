@@ -29,12 +29,12 @@ public static class RewardManager
     }
 
     /// <summary>
-    /// The stat of the ship at its saved upgrade level of that slot.
+    /// The stat of the ship at its saved upgrade level of that slot (level 0 with no saved stats).
     /// </summary>
     public static float CalcUpgrade(UpgradeSlotType type, PlayerShipData shipData, ShipStats shipStats)
     {
         ShipUpgrade range = shipData.GetShipStats(type);
-        float progress = Stats.UpgradeCurve.Evaluate(shipStats.GetUpgrade(type).Level01);
+        float progress = Stats.UpgradeCurve.Evaluate(shipStats == null ? 0 : shipStats.GetUpgrade(type).Level01);
 
         return GetStatScale(type) * Mathf.Lerp(range.Min, range.Max, progress);
     }

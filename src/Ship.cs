@@ -2,13 +2,14 @@ using UnityEngine;
 
 /// <summary>
 /// Movement base of the ships. Each fixed step the ship turns by its steer input and sails ahead by
-/// its throttle input at Speed, scaled by speedModifier (damage lowers it, down to a stop).
+/// its throttle input at Speed, scaled by speedModifier (damage lowers it, down to a stop) and by
+/// torqueMultiplier (a lower value gives a tighter turn).
 /// </summary>
 public class Ship : MonoBehaviour
 {
     [Header("Ship Movement")]
     public float Speed = 10f;
-    /// <summary>Degrees per second at full steer input and a torque multiplier of 1.</summary>
+    /// <summary>Degrees per second at full steer input.</summary>
     public float TurnSpeed = 30f;
     [SerializeField]
     protected float torqueMultiplier = 1f;
@@ -44,8 +45,8 @@ public class Ship : MonoBehaviour
 
     protected virtual void FixedUpdate()
     {
-        _transform.Rotate(new Vector3(0f, steerInput * torqueMultiplier * TurnSpeed * Time.deltaTime, 0f));
-        Vector3 velocity = _transform.forward * (Speed * throttleInput * speedModifier);
+        _transform.Rotate(new Vector3(0f, steerInput * TurnSpeed * Time.deltaTime, 0f));
+        Vector3 velocity = _transform.forward * (Speed * throttleInput * speedModifier * torqueMultiplier);
         if (_rigidbody != null)
             _rigidbody.velocity = velocity;
         else

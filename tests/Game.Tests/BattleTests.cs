@@ -211,6 +211,10 @@ public class BattleTests : EngineTest
         Health target = Target("Target", new Vector3(0, 0, 20));
         Health neighbour = Target("Neighbour", new Vector3(4, 0, 20));
         neighbour.GetComponentInChildren<BoxCollider>().gameObject.AddComponent<SphereCollider>();
+        // A fort 30 units off, whose turret's 40-unit range sphere (a trigger) reaches into the splash.
+        SphereCollider range = Target("Fort", new Vector3(30, 0, 20)).gameObject.AddComponent<SphereCollider>();
+        range.radius = 40;
+        range.isTrigger = true;
         Transform start = new GameObject("Ship").transform;
         EngineLoop.Step();
 
@@ -220,6 +224,7 @@ public class BattleTests : EngineTest
         Assert.Equal(20, target.CurrentSailIntegrity);
         Assert.Equal(100, target.CurrentHealth);
         Assert.Equal(20, neighbour.CurrentSailIntegrity);
+        Assert.Equal(50, range.GetComponent<Health>().CurrentSailIntegrity);
         Assert.Same(start, target.lastAttacker);
         HitEffect splash = Object.FindObjectOfType<HitEffect>();
         Assert.True(Singleton<AudioManager>.Instance.GetComponent<AudioSource>().isPlaying);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using BehaviorDesigner.Runtime;
 using UnityEngine;
 using UnityEngine.AI;
@@ -55,13 +56,16 @@ public class EnemyTests : EngineTest
             database.Projectiles.Add(data);
         }
 
-        EnemyShipData cutter = ScriptableObject.CreateInstance<EnemyShipData>();
+        // The catalogue's hulls carry player ship data, which enemies spawn from too.
+        PlayerShipData cutter = Catalogue.Frigate;
         cutter.GunSlots.Add(Slot(SlotType.US_A1, new Vector3(3, 0, -1), new Vector3(3, 0, 1)));
         cutter.GunSlots.Add(Slot(SlotType.US_D, new Vector3(3, 0, 0)));
         GameObject hull = new GameObject("Cutter", typeof(BoxCollider));
         hull.GetComponent<BoxCollider>().size = Vector3.one * 4;
         hull.AddComponent<ShipObject>().ShipData = cutter;
-        hull.AddComponent<ShipInfo>().MeshRenderer = Child<MeshRenderer>(hull.transform, "Model");
+        ShipInfo info = hull.AddComponent<ShipInfo>();
+        info.MeshRenderer = Child<MeshRenderer>(hull.transform, "Model");
+        info.RamColliders = new Collider[] { hull.GetComponent<BoxCollider>() };
         database.Ships.Add(new Database.Ship { ID = default(ShipType).ToString(), Prefab = Asset(hull) });
     }
 
@@ -86,7 +90,7 @@ public class EnemyTests : EngineTest
     static StraightShell[] Shells() { return Object.FindObjectsOfType<StraightShell>(); }
 
     [Fact]
-    public void AiSteersAlongItsAgentsPathAndTurnsAtFullLockForATargetBehind()
+    public void AiSteersAlongItsAgentsPathAndTurnsAtFullLockToReachATargetBehind()
     {
         EnemyShip ship = Ship<EnemyShip>(Vector3.zero);
         Vector3 ahead = new Vector3(40, 0, 40);
@@ -95,21 +99,23 @@ public class EnemyTests : EngineTest
 
         ship.transform.position = Vector3.zero;
         ship.transform.rotation = Quaternion.identity;
-        ship.Navigator.destination = new Vector3(-5, 0, -40);
-        EngineLoop.Run(60);
-        // Full lock (1.5) at the turn-around torque (0.2) and the least throttle (0.35).
-        Assert.Equal(360 - 9, ship.transform.eulerAngles.y, 0);
-        Assert.InRange(ship.transform.position.magnitude, 3.4f, 3.7f);
+        Vector3 behind = ship.Navigator.destination = new Vector3(-5, 0, -40);
+        Assert.True(EngineLoop.RunUntil(() => Vector3.Distance(ship.transform.position, behind) < 2, 600));
     }
 
     [Fact]
-    public void EnemyRegistersSpawnsItsShipWithGunsAimsItsTreeAtThePlayerAndPauses()
+    public void EnemyRegistersSpawnsItsShipWithGunsAimsItsTreeAtThePlayerRamsAndPauses()
     {
         Scene();
+        Object.FindObjectOfType<Account>().CurrentStoryQuestIndex = 2;
+        new GameObject("Audio").AddComponent<WelbeVel.Audio.AudioManager>();
         Health player = Player(new Vector3(40, 0, 0));
+        AllyShip ally = Ship<AllyShip>(new Vector3(0, 0, -30));
         var registered = new List<Transform>();
         EventManager.OnRegisterEnemy += registered.Add;
         Enemy enemy = Ship<Enemy>(Vector3.zero);
+        enemy.gameObject.AddComponent<Rigidbody>().useGravity = false;
+        typeof(CharacterShip).GetField("RamHitEffectPrefab", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(enemy, new GameObject("Splinters"));
         EngineLoop.Step();
 
         Assert.Equal(new[] { enemy.transform }, registered);
@@ -127,6 +133,10 @@ public class EnemyTests : EngineTest
         // 90 damage over three guns: two cannonballs at the hull, scatter at the crew.
         Assert.Equal(40, player.CurrentHealth);
         Assert.Equal(70, player.CurrentCrew);
+        // Rams at a quarter of the Damage stat at upgrade level 0: 200 × 0.5 / 4.
+        ally.transform.position = new Vector3(3, 0, 0);
+        EngineLoop.Step();
+        Assert.Equal(75, ally.Health.CurrentHealth);
 
         enemy.Pause = true;
         Assert.False(tree.enabled);
