@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using WelbeVel;
 using WelbeVel.Audio;
@@ -17,12 +16,6 @@ public class BattleTests : EngineTest
     GameObject gun;
 
     static int Layer(string name) { return LayerMask.NameToLayer(name); }
-
-    /// <summary>Sets a field that the scene or the player's input would set.</summary>
-    static void Set(Type type, object target, string field, object value)
-    {
-        type.GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
-    }
 
     static T[] All<T>() where T : Object { return Object.FindObjectsOfType<T>(); }
 
@@ -128,7 +121,7 @@ public class BattleTests : EngineTest
         SpecialFireable torpedo = Child<SpecialFireable>(ship, "Torpedo");
         torpedo.SpecialPowerType = SpecialType.Torpedo;
         Mount(torpedo, Vector3.zero);
-        Set(typeof(Fireable), torpedo, "shell", Shell<StraightShell>("Torpedo").gameObject);
+        Set(torpedo, "shell", Shell<StraightShell>("Torpedo").gameObject);
         int statsChanged = 0;
         float hull = 1;
         ship.OnShipStatsChanged += () => statsChanged++;
@@ -157,7 +150,7 @@ public class BattleTests : EngineTest
         Assert.Equal(2 * 4 * damage, ship.totalDPS, 3);
 
         ship.Health.TakeDamage(50, ProjectileType.Cannonball);
-        Set(typeof(Ship), ship, "throttleInput", 1f);
+        Set(ship, "throttleInput", 1f);
         EngineLoop.Run(60);
         Assert.Equal(0.5f, hull);
         Assert.Equal(8, ship.transform.position.z, 1);
@@ -174,14 +167,14 @@ public class BattleTests : EngineTest
         Scene();
         PlayerShip ram = Player(Vector3.zero), other = Player(new Vector3(0, 0, 20));
         GameObject splinters = Asset(new GameObject("Splinters").transform).gameObject;
-        Set(typeof(CharacterShip), ram, "RamHitEffectPrefab", splinters);
-        Set(typeof(CharacterShip), other, "RamHitEffectPrefab", splinters);
+        Set(ram, "RamHitEffectPrefab", splinters);
+        Set(other, "RamHitEffectPrefab", splinters);
         EngineLoop.Step();
         float damage = ram.CalcUpgrade(UpgradeSlotType.Damage) / 4;
 
-        Set(typeof(Ship), ram, "throttleInput", 1f);
+        Set(ram, "throttleInput", 1f);
         Assert.True(EngineLoop.RunUntil(() => other.Health.CurrentHealth < 100, 200));
-        Set(typeof(Ship), ram, "throttleInput", 0f);
+        Set(ram, "throttleInput", 0f);
         Assert.Equal(100 - damage, other.Health.CurrentHealth);
         Assert.Equal(100 - damage, ram.Health.CurrentHealth);
 
@@ -199,7 +192,7 @@ public class BattleTests : EngineTest
     {
         Scene();
         PlayerShip ship = Player(Vector3.zero);
-        Set(typeof(Ship), ship, "throttleInput", 1f);
+        Set(ship, "throttleInput", 1f);
         EngineLoop.Run(60);
         Assert.Equal(10, ship.transform.position.z, 1);
 
@@ -372,7 +365,7 @@ public class BattleTests : EngineTest
             SpecialFireable special = new GameObject(type.ToString()).AddComponent<SpecialFireable>();
             special.SpecialPowerType = type;
             Mount(special, Vector3.zero);
-            Set(typeof(Fireable), special, "shell", torpedoShell.gameObject);
+            Set(special, "shell", torpedoShell.gameObject);
             specials[type] = special;
         }
         Health target = Target("Target", new Vector3(0, 0, 60));

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using UnityEngine;
 using WelbeVel.Serialize;
 using WelbeVel.Tools;
@@ -7,22 +6,6 @@ using Xunit;
 
 public class DataTests : EngineTest
 {
-    static string Log(Action action)
-    {
-        TextWriter console = Console.Out;
-        StringWriter log = new StringWriter();
-        Console.SetOut(log);
-        try
-        {
-            action();
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-        return log.ToString();
-    }
-
     [Fact]
     public void CatalogueFindsEntriesAndLoadsThemOnFirstUse()
     {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using BehaviorDesigner.Runtime;
 using UnityEngine;
 using UnityEngine.AI;
@@ -115,7 +114,7 @@ public class EnemyTests : EngineTest
         EventManager.OnRegisterEnemy += registered.Add;
         Enemy enemy = Ship<Enemy>(Vector3.zero);
         enemy.gameObject.AddComponent<Rigidbody>().useGravity = false;
-        typeof(CharacterShip).GetField("RamHitEffectPrefab", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(enemy, new GameObject("Splinters"));
+        Set(enemy, "RamHitEffectPrefab", new GameObject("Splinters"));
         EngineLoop.Step();
 
         Assert.Equal(new[] { enemy.transform }, registered);

@@ -111,22 +111,15 @@ public class LoadingTests : EngineTest
         StartLoadingScene();
         EngineLoop.Step(startTime);
         SceneManager.RegisterScene("FakeLoading", () => new GameObject("Fake").AddComponent<StartFakeLoading>());
-        System.IO.TextWriter console = Console.Out;
-        System.IO.StringWriter log = new System.IO.StringWriter();
-        Console.SetOut(log);
-        try
+        string log = Log(() =>
         {
             SceneManager.LoadScene("FakeLoading", LoadSceneMode.Additive);
             Assert.True(SceneManager.GetSceneByName("FakeLoading").isLoaded);
 
             EngineLoop.Run(30);
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
+        });
 
-        Assert.Single(log.ToString().Split('\n'), line => line.Trim() == "StartFakeLoading - UnLoadLevel");
+        Assert.Single(log.Split('\n'), line => line.Trim() == "StartFakeLoading - UnLoadLevel");
         Assert.False(SceneManager.GetSceneByName("FakeLoading").isLoaded);
         Assert.False(loadingScreen.OverLay.activeSelf);
         Assert.False(loadingScreen.BlackOverLay.activeSelf);

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Reflection;
@@ -64,22 +63,6 @@ public class MissionMapTests : EngineTest, IDisposable
     static Quest NewQuest(QuestType type, LocationID location, StoryQuestID story = StoryQuestID.None)
     {
         return new Quest(type, 1, default(FactionType), ItemType.None, location, 10, ItemType.None, 0, InventoryType.HubInventory, 0, MainQuestID.None, story);
-    }
-
-    static string Log(Action action)
-    {
-        TextWriter console = Console.Out;
-        StringWriter log = new StringWriter();
-        Console.SetOut(log);
-        try
-        {
-            action();
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-        return log.ToString();
     }
 
     /// <summary>A map camera showing 1066 x 600 world units at zoom 0.2, a 800 x 600 canvas, the icon layer on it and the player's ship.</summary>

@@ -360,11 +360,6 @@ public class QuestTests : EngineTest, IDisposable
 
     const BindingFlags Fields = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
 
-    static void Set(object target, string field, object value)
-    {
-        target.GetType().GetField(field, Fields).SetValue(target, value);
-    }
-
     static T Get<T>(object target, string field)
     {
         return (T)target.GetType().GetField(field, Fields).GetValue(target);

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using SA.Android.Notifications;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -255,11 +254,6 @@ public class TreasuryTests : EngineTest
         Assert.Equal(10, Scheduled.Count);
         Assert.Empty(Scheduled.Select(n => n.Id).Intersect(first));
         Assert.Contains("<int>" + Scheduled[9].Id + "</int>", PlayerPrefs.GetString("DailyPushNotification"));
-    }
-
-    static void Set(object target, string field, object value)
-    {
-        target.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
     }
 
     static Sprite Picture()
