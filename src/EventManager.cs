@@ -144,15 +144,19 @@ public static class EventManager
 	public static void AmmoUsed(ProjectileType type, int amount) { if (OnAmmoUsed != null) OnAmmoUsed(type, amount); }
 
 	public static event GenericDoubleDelegate<Transform, float> OnShipInFiringRange;
+	public static void ShipInFiringRange(Transform ship, float size) { if (OnShipInFiringRange != null) OnShipInFiringRange(ship, size); }
 
 	public static event Event OnNoShipInFiringRange;
+	public static void NoShipInFiringRange() { if (OnNoShipInFiringRange != null) OnNoShipInFiringRange(); }
 
 	public static event GenericDelegate<Transform> OnTargetChanged;
+	public static void TargetChanged(Transform target) { if (OnTargetChanged != null) OnTargetChanged(target); }
 
 	public static event Event OnFireInput;
 	public static void FireInput() { if (OnFireInput != null) OnFireInput(); }
 
 	public static event GenericDelegate<float> OnCameraYawChanged;
+	public static void CameraYawChanged(float yaw) { if (OnCameraYawChanged != null) OnCameraYawChanged(yaw); }
 
 	public static event GenericDoubleDelegate<SpecialType, int> OnSpecialUsed;
 	public static void SpecialUsed(SpecialType type, int amount) { if (OnSpecialUsed != null) OnSpecialUsed(type, amount); }

@@ -6,7 +6,7 @@ namespace MissionMap
     /// <summary>
     /// Answers the settlement boards' request for offers: each settlement gets six new settlement
     /// offers on its first request and the same ones after that, for as long as the map holds this.
-    /// The board itself hides the ones accepted.
+    /// An accepted offer is emptied, so later requests leave its slot empty.
     /// </summary>
     public class SettlementQuests : MonoBehaviour
     {
@@ -15,11 +15,13 @@ namespace MissionMap
         private void OnEnable()
         {
             MissionMapEvents.OnRequestSettlementQuests += OnRequestSettlementQuests;
+            MissionMapEvents.OnAcceptQuest += OnAcceptQuest;
         }
 
         private void OnDisable()
         {
             MissionMapEvents.OnRequestSettlementQuests -= OnRequestSettlementQuests;
+            MissionMapEvents.OnAcceptQuest -= OnAcceptQuest;
         }
 
         private Quest[] OnRequestSettlementQuests(LocationID settlementID)
@@ -33,6 +35,14 @@ namespace MissionMap
                 offers.Add(settlementID, quests);
             }
             return quests;
+        }
+
+        private void OnAcceptQuest(int questID)
+        {
+            foreach (Quest[] quests in offers.Values)
+                for (int i = 0; i < quests.Length; i++)
+                    if (quests[i] != null && quests[i].QuestID == questID)
+                        quests[i] = null;
         }
     }
 }

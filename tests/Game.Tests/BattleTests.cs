@@ -148,6 +148,20 @@ public class BattleTests : EngineTest
         EventManager.FireInput();
         Assert.Equal(3, Array.FindAll(All<StraightShell>(), s => s.gameObject.layer == Layer("PlayerFire")).Length);
         Assert.Equal(2 * 4 * damage, ship.totalDPS, 3);
+        Health enemy = Target("Enemy", new Vector3(30, 0, 30));
+        EventManager.TargetChanged(enemy.transform);
+        EngineLoop.Run(240);
+        EventManager.FireInput();
+        EngineLoop.Run(300);
+        Assert.Equal(100 - 3 * damage, enemy.CurrentHealth, 3);
+        EventManager.NoShipInFiringRange();
+        EventManager.FireInput();
+        EngineLoop.Run(300);
+        Assert.Equal(100 - 3 * damage, enemy.CurrentHealth, 3);
+        Assert.Equal(3, Array.FindAll(All<StraightShell>(), s => Mathf.Abs(s.transform.position.x) < 2 && s.transform.position.z > 60).Length);
+        EventManager.CameraYawChanged(60);
+        EngineLoop.Run(30);
+        Assert.Equal(new[] { 60f, 270f, 60f }, Array.ConvertAll(new[] { starboard, batteries[0].Guns[1], batteries[1].Guns[0] }, g => Mathf.Round(g.transform.localEulerAngles.y)));
 
         ship.Health.TakeDamage(50, ProjectileType.Cannonball);
         Set(ship, "throttleInput", 1f);

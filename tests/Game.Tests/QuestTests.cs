@@ -141,16 +141,22 @@ public class QuestTests : EngineTest, IDisposable
         board.SetLocationID(Port, market);
         Quest[] offers = MissionMapEvents.RequestSettlementQuests(Port);
         QuestObjectiveUI[] slots = Get<QuestObjectiveUI[]>(board, "QuestSlots");
+        Quest accepted = offers[3];
         slots[3].AcceptQuest();
         board.gameObject.SetActive(false);
         board.gameObject.SetActive(true);
+        bool[] reopened = slots.Select(slot => slot.gameObject.activeSelf).ToArray();
+        board.SetLocationID(Port, market);
+        Assert.Equal(reopened, slots.Select(slot => slot.gameObject.activeSelf));
+        slots[3].AcceptQuest();
 
-        Assert.Equal(offers.Take(4), kept.Take(4));
-        Assert.Equal(offers.Take(4), slots.Take(4).Select(slot => slot.OldQuest));
+        Assert.Equal(offers.Take(3), kept.Take(3));
+        Assert.Same(accepted, kept[3]);
+        Assert.Equal(offers.Take(3), slots.Take(3).Select(slot => slot.OldQuest));
         Assert.Equal(2, kept.Skip(4).Except(offers).Count());
         Assert.Empty(other.GetQuests().Take(4).Intersect(offers));
         Assert.Equal(new[] { true, true, true, false, false, false }, slots.Select(slot => slot.gameObject.activeSelf));
-        Assert.Same(offers[3], QuestManager.Quests.Single());
+        Assert.Same(accepted, QuestManager.Quests.Single());
     }
 
     [Fact]
