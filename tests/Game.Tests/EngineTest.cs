@@ -2,6 +2,8 @@ using System;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.UI;
+using WelbeVel.UI;
 using Xunit;
 
 // The engine stand-in and the game keep static state, so tests run one at a time.
@@ -55,5 +57,13 @@ public abstract class EngineTest : IDisposable
         GameObject go = new GameObject(name ?? typeof(T).Name);
         go.transform.SetParent(parent == null ? null : parent.transform);
         return go.AddComponent<T>();
+    }
+
+    /// <summary>A button with its label, as the UI prefabs hold it.</summary>
+    protected static UIButton Button(Component parent)
+    {
+        UIButton button = Child<UIButton>(parent);
+        button.Text = Child<Text>(button);
+        return button;
     }
 }

@@ -15,13 +15,6 @@ public class GemMineTests : EngineTest
     IAPManager iap;
     GemMineUI mine;
 
-    static UIButton Button(Component parent)
-    {
-        UIButton button = Child<UIButton>(parent);
-        button.Text = Child<Text>(button);
-        return button;
-    }
-
     /// <summary>A mine of 4 gems worth 1 each over 8 hours, in a building at level 2.</summary>
     void Open()
     {

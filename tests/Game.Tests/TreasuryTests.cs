@@ -17,10 +17,9 @@ public class TreasuryTests : EngineTest
     TreasuryItemsData data;
     TreasureInventoryUI ui;
 
-    static UIButton Button(Component parent)
+    static new UIButton Button(Component parent)
     {
-        UIButton button = Child<UIButton>(parent);
-        button.Text = Child<Text>(button);
+        UIButton button = EngineTest.Button(parent);
         button.gameObject.SetActive(false);
         return button;
     }
