@@ -1,6 +1,5 @@
 using System.Linq;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using WelbeVel.Hub;
 using WelbeVel.IAP;
@@ -135,15 +134,8 @@ public class GemMineTests : EngineTest
     [Fact]
     public void APurchasedMineEarnsTreasuresThatOpenIntoTheChestAnimation()
     {
-        SceneManager.RegisterScene("OpenTreasure", () => new GameObject("ChestSet"));
+        OpenTreasureAnimation animation = TreasuryTests.OpeningMenu();
         Make<TreasureSceneLoaderUI>();
-        MenuManager menus = Make<MenuManager>();
-        OpenTreasureAnimation animation = Child<OpenTreasureAnimation>(null, "OpenTreasureAnimation");
-        animation.ChestParent = animation.transform;
-        animation.ChestNameText = Child<Text>(animation);
-        animation.RewardsText = Child<Text>(animation);
-        animation.gameObject.SetActive(false);
-        menus.Menus = new[] { animation.gameObject };
         Open();
         Buy();
         EngineLoop.Step();

@@ -189,8 +189,8 @@ public class TreasuryTests : EngineTest
         Assert.InRange(notification.Time, 4 * 3600 - 1, 4 * 3600);
     }
 
-    [Fact]
-    public void OpeningGivesTheRewardsRemovesTheChestAndPlaysTheOpening()
+    /// <summary>The chest opening as the hub's menus hold it, hidden, with its scene to load.</summary>
+    internal static OpenTreasureAnimation OpeningMenu()
     {
         SceneManager.RegisterScene("OpenTreasure", () => new GameObject("ChestSet"));
         MenuManager menus = Make<MenuManager>();
@@ -200,6 +200,13 @@ public class TreasuryTests : EngineTest
         animation.RewardsText = Child<Text>(animation);
         animation.gameObject.SetActive(false);
         menus.Menus = new[] { animation.gameObject };
+        return animation;
+    }
+
+    [Fact]
+    public void OpeningGivesTheRewardsRemovesTheChestAndPlaysTheOpening()
+    {
+        OpenTreasureAnimation animation = OpeningMenu();
         I2.Loc.LocalizationManager.AddTerm("English", "TreasureChest/Coins", "Coins");
 
         Open(Info(1, false), Info(0));
