@@ -78,7 +78,7 @@ public class CharacterShip : Ship
             // through CalcUpgrade.
             if (IsPlayerController) Load();
             InstantiateShip(ship.Prefab);
-            InitializeShip(shipObj);
+            if (shipObj != null) InitializeShip(shipObj);
         }
         else
         {

@@ -50,8 +50,8 @@ public class DestroyTargetsCondition : ObjectiveCondition
 			if(_destructibles[i] is ConvoyObjective)
 			{
 				ConvoyObjective convoyObjective = _destructibles[i] as ConvoyObjective;
-				// The convoy event is subscribed in the constructor and never removed, so it fires
-				// even before Begin and after Stop.
+				// The convoy event is subscribed in the constructor; arrivals count only while the
+				// condition is active, and Stop removes it.
 				convoyObjective.TargetsReachedDestinationChanged += TargetsReachedDestination;
 			}
 			
@@ -103,13 +103,18 @@ public class DestroyTargetsCondition : ObjectiveCondition
 	public override void Stop()
 	{
 		EventManager.OnEnemyKilled -= OnTargetKilled;
+		for (int i = 0; i < destructibles.Length; i++)
+		{
+			ConvoyObjective convoyObjective = destructibles[i] as ConvoyObjective;
+			if (convoyObjective != null) convoyObjective.TargetsReachedDestinationChanged -= TargetsReachedDestination;
+		}
 		base.Stop();
 	}
 
 	private void TargetsReachedDestination(Transform target)
 	{
-		// Only transforms belonging to this objective count toward failure.
-		if (Array.Find(targets, x => x == target) == null) return;
+		// Only transforms belonging to this objective count toward failure, and only while active.
+		if (!_active || Array.Find(targets, x => x == target) == null) return;
 
 		destinationReachedTargets++;
 
@@ -131,8 +136,8 @@ public class DestroyTargetsCondition : ObjectiveCondition
 
 				for (int i = 0; i < destructibles.Length; i++)
 				{
-					// Assumes every group has DestructibleItems here, unlike the constructor's
-					// null check.
+					// A group without DestructibleItems is skipped, as in the constructor.
+					if (destructibles[i].DestructibleItems == null) continue;
 					for (int j = 0; j < destructibles[i].DestructibleItems.Length; j++)
 					{
 						if (targetTransform == destructibles[i].DestructibleItems[j])

@@ -49,8 +49,9 @@ public class GroundEnemy : CharacterShip
         if (health.IsAlive())
         {
             FireCommand(slotType);
-            // Started by name so that StopCoroutine(string) in OnTakenDamage can stop it; each
-            // entry into the cone adds another loop.
+            // Started by name so that StopCoroutine(string) in OnTakenDamage can stop it; a new
+            // entry into the cone replaces the loop of the last one.
+            StopCoroutine("RepeatingFireCommand");
             StartCoroutine("RepeatingFireCommand");
         }
     }

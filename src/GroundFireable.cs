@@ -22,13 +22,19 @@ public class GroundFireable : Fireable
     }
 
     /// <summary>
-    /// Looks the detector up as a child, so it must still be parented here when this component is
-    /// disabled.
+    /// Looks the detector up as a child, active or not, so it must still be parented here when this
+    /// component is enabled or disabled; before Start there is none yet.
     /// </summary>
+    void OnEnable()
+    {
+        EnemyDetection detection = GetComponentInChildren<EnemyDetection>(true);
+        if (detection != null) detection.FireOnEnemy.AddListener(AutomaticFireOnTarget);
+    }
+
     void OnDisable()
     {
-        EnemyDetection detection = GetComponentInChildren<EnemyDetection>();
-        detection.FireOnEnemy.RemoveListener(AutomaticFireOnTarget);
+        EnemyDetection detection = GetComponentInChildren<EnemyDetection>(true);
+        if (detection != null) detection.FireOnEnemy.RemoveListener(AutomaticFireOnTarget);
     }
 
     void AutomaticFireOnTarget(Transform target)

@@ -99,9 +99,9 @@ public class Gun : MonoBehaviour
     {
         startY = transform.localEulerAngles.y;
 
-        // A rest angle of zero would give a negative lower bound, so it is moved up by 360; for
-        // example limit (-60, 60) at 0 gives (300, 60), which is inverted.
-        float xValue = startY > -0.01f && startY < 0.01f ? 360f + limit.x : startY + limit.x;
+        // A negative lower bound is moved up by 360; for example limit (-60, 60) at 0 gives
+        // (300, 60), which is inverted.
+        float xValue = startY + limit.x < 0f ? 360f + startY + limit.x : startY + limit.x;
 
         RotationLimit = new Vector2(xValue , startY + limit.y);
 

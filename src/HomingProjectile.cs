@@ -88,6 +88,7 @@ public class HomingProjectile : Projectile
 			if(targetHealth != null && !targetHealth.IsAlive())
 			{
 				FindTarget();
+				if (target == null) return;
 			}
 
 			if (startSpeed * 2 != Speed) {
@@ -126,9 +127,9 @@ public class HomingProjectile : Projectile
 		}
 		else 
 		{
-			// This throws if there is no Enemy in the scene, because FindObjectOfType returns
-			// null.
-			SetTarget(FindObjectOfType<Enemy>().transform);
+			// With no Enemy in the scene the missile keeps no target.
+			Enemy enemy = FindObjectOfType<Enemy>();
+			if (enemy != null) SetTarget(enemy.transform);
 		}
 	}
 

@@ -50,6 +50,13 @@ public class SailFX : MonoBehaviour {
 		if (_health != null)
         {
 			_health.OnHit -= OnHealthChange;
+			_health.OnDeath -= OnDeath;
+		}
+
+		if (_characterShip != null)
+		{
+			_characterShip.OnShipInitialize -= OnShipInitialize;
+			_characterShip.OnShipStatsChanged -= OnShipStatsChanged;
 		}
 
 		if (SailDamageMat != null)

@@ -91,9 +91,9 @@ public class SpecialFireableMortar : Fireable
         if (lr == null) return;
         if (IsActive)
         {
-            // The arc is only rebuilt when the aim point moves, or when the ship has moved on both
-            // x and z since the last rebuild.
-            if (lastPostion != target || (transform.position.x != lastShipPosition.x && transform.position.z != lastShipPosition.z))
+            // The arc is only rebuilt when the aim point moves, or when the ship has moved on x or z
+            // since the last rebuild.
+            if (lastPostion != target || (transform.position.x != lastShipPosition.x || transform.position.z != lastShipPosition.z))
             {
                 if (!MortarFireZone.activeSelf)
                     MortarFireZone.SetActive(true);
@@ -150,9 +150,9 @@ public class SpecialFireableMortar : Fireable
         {
             for (int n = 0; n < (ArcWaypointsAmountTotal + 2); n++)
             {
-                //B4xx calculation of the path timeline
-                float t = TimeOfFlight / ArcWaypointsAmountTotal * n;
-                GetArc(t, n, ArcWaypointsAmountTotal);
+                //B4xx calculation of the path timeline: the last waypoint lands at the time of flight
+                float t = TimeOfFlight / (ArcWaypointsAmountTotal + 1) * n;
+                GetArc(t, n, ArcWaypointsAmountTotal + 1);
             }
         }
         else
@@ -211,8 +211,8 @@ public class SpecialFireableMortar : Fireable
 
     private void GetArc(float t, int index, int maxIndex)
     {
-        // Set default value for arc waypoint availability
-        canReachLocation = true;
+        // Set default value for arc waypoint availability at the first waypoint
+        if (index == 0) canReachLocation = true;
 
         float ProjectileX = Velocity * Mathf.Cos(RadianAngle) * t;
         float ProjectileY = ProjectileX * Mathf.Tan(Mathf.Abs(RadianAngle)) - Gravity * ProjectileX * ProjectileX / (2 * Velocity * Velocity * Mathf.Cos(RadianAngle) * Mathf.Cos(RadianAngle)) + SpecialCannonGun.FirePositions[0].transform.position.y;
@@ -331,10 +331,10 @@ public class SpecialFireableMortar : Fireable
     }
 
     /// <summary>
-    /// This activates the mortar for any item passed, whatever its type.
+    /// This activates the mortar only when the special weapon used is the mortar.
     /// </summary>
     private void OnUseSpecialWeapon(ProjectileType item)
     {
-        IsActive = true;
+        IsActive = item == ProjectileType.MortarBall;
     }
 }

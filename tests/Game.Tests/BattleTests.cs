@@ -360,12 +360,28 @@ public class BattleTests : EngineTest
         Mount(turret, Vector3.zero);
         Health ship = Target("Ship", new Vector3(0, 0, 60));
         ship.gameObject.AddComponent<Rigidbody>().useGravity = false;
+        // Turned off before its Start, when it has no detector yet.
+        string log = Log(() => { turret.enabled = false; turret.enabled = true; });
         EngineLoop.Run(10);
         Assert.Empty(All<StraightShell>());
 
         ship.transform.position = new Vector3(0, 0, 20);
         Assert.True(EngineLoop.RunUntil(() => ship.CurrentHealth < 100, 100));
         Assert.Equal(90, ship.CurrentHealth);
+
+        // Disabled or deactivated and back, it fires on the next ship to enter.
+        log += Log(() =>
+        {
+            turret.enabled = false;
+            turret.enabled = true;
+            turret.gameObject.SetActive(false);
+            turret.gameObject.SetActive(true);
+        });
+        Assert.DoesNotContain("Exception", log);
+        ship.transform.position = new Vector3(0, 0, 60);
+        EngineLoop.Run(120);
+        ship.transform.position = new Vector3(0, 0, 20);
+        Assert.True(EngineLoop.RunUntil(() => ship.CurrentHealth < 90, 100));
     }
 
     [Fact]
@@ -427,6 +443,7 @@ public class BattleTests : EngineTest
             Assert.Equal(12 + Mathf.CeilToInt(x / 10), line.positionCount);
             Assert.Equal(x < 125 ? Color.green : Color.red, line.material.color);
             Assert.Equal(line.material.color, mortar.FireZoneRenderer.material.color);
+            if (x < 125) Assert.Equal(x, mortar.ArcArray[mortar.ArcArray.Length - 1].x, 0);
         }
     }
 

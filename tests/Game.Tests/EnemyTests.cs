@@ -305,5 +305,21 @@ public class EnemyTests : EngineTest
         Assert.True(EngineLoop.RunUntil(() => { if (missile != null) top = Mathf.Max(top, missile.transform.position.y); return missile == null; }, 600));
         Assert.InRange(top, 124f, 130f);
         Assert.Equal(75, enemy.Health.CurrentHealth);
+
+        // A target that dies with no other Enemy left ends the missile; with no Enemy at all it climbs and keeps no target.
+        foreach (bool alive in new[] { true, false })
+        {
+            missile = EventManager.RequestSpawnProjectile(prefab.gameObject);
+            missile.GetComponent<HomingProjectile>().SetProjectile(launcher, Vector3.zero, 25, false);
+            string log = Log(() =>
+            {
+                EngineLoop.Run(140);
+                if (alive) enemy.Health.TakeDamage(100, ProjectileType.Cannonball);
+                EngineLoop.Step();
+            });
+            Assert.DoesNotContain("Exception", log);
+            Assert.Equal(alive, missile == null);
+            enemy.gameObject.SetActive(false);
+        }
     }
 }

@@ -114,8 +114,10 @@ public class MissionTests : EngineTest
     {
         MissionDestructibles escorts = Group(false, "Escort1", "Escort2");
         MissionDestructibles freighters = Group(false, "Freighter");
+        MissionDestructibles none = Group(false);
+        none.DestructibleItems = null;
         EventManager.EnemyKilled(escorts.DestructibleItems[0]);
-        DestroyTargetsCondition condition = new DestroyTargetsCondition(new[] { escorts, freighters }, 0, true, new uint[] { 2, 1 });
+        DestroyTargetsCondition condition = new DestroyTargetsCondition(new[] { escorts, freighters, none }, 0, true, new uint[] { 2, 1, 0 });
         List<int> updated = new List<int>();
         condition.SetConditionUpdatedCallback(updated.Add, 4);
         int successes = 0;
@@ -123,13 +125,13 @@ public class MissionTests : EngineTest
 
         condition.Begin();
         EventManager.EnemyKilled(freighters.DestructibleItems[0]);
-        Assert.Equal(new List<string> { "<color=orange>1/2</color>", "<color=green>1/1</color>" }, condition.GetSuffix());
+        Assert.Equal(new List<string> { "<color=orange>1/2</color>", "<color=green>1/1</color>", "<color=green>0/0</color>" }, condition.GetSuffix());
         Assert.Equal(0, successes);
         EventManager.EnemyKilled(escorts.DestructibleItems[1]);
 
         Assert.Equal(1, successes);
         Assert.Equal(new[] { 4, 4 }, updated);
-        Assert.Equal(new List<string> { "<color=green>2/2</color>", "<color=green>1/1</color>" }, condition.GetSuffix());
+        Assert.Equal(new List<string> { "<color=green>2/2</color>", "<color=green>1/1</color>", "<color=green>0/0</color>" }, condition.GetSuffix());
         condition.Stop();
         escorts.gameObject.SetActive(false);
         freighters.gameObject.SetActive(false);
@@ -138,12 +140,15 @@ public class MissionTests : EngineTest
     [Fact]
     public void EnoughConvoyArrivalsFailDestroyTargets()
     {
-        ConvoyObjective convoy = (ConvoyObjective)Group(true, "Ship1", "Ship2");
+        ConvoyObjective convoy = (ConvoyObjective)Group(true, "Ship1", "Ship2", "Early");
         convoy.Destination = new GameObject("Harbour").transform;
         convoy.Destination.position = new Vector3(100, 0, 0);
         DestroyTargetsCondition condition = new DestroyTargetsCondition(new MissionDestructibles[] { convoy }, 2, false, new uint[0]);
         int fails = 0;
         condition.ConditionFail = () => fails++;
+        // An arrival before Begin does not count.
+        convoy.DestructibleItems[2].position = convoy.Destination.position;
+        EngineLoop.Step();
         condition.Begin();
 
         convoy.DestructibleItems[0].position = new Vector3(95, 0, 0);

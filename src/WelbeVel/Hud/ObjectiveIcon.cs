@@ -12,8 +12,8 @@ namespace WelbeVel.Hud
         public Image UIIconPrefab;
         protected Image _UIIcon;
         /// <summary>
-        /// Created lazily on first read, so any read (even from OnDestroy) instantiates the icon if
-        /// it does not exist yet.
+        /// Created lazily on first read, so any read instantiates the icon if it does not exist yet;
+        /// OnDestroy reads the field instead.
         /// </summary>
         public Image UIIcon
         {
@@ -166,9 +166,9 @@ namespace WelbeVel.Hud
                 HudObjective.Instance.RemoveIcon(this);
             }
 
-            if (UIIcon != null)
+            if (_UIIcon != null)
             {
-                Destroy(UIIcon.gameObject);
+                Destroy(_UIIcon.gameObject);
             }
         }
 
