@@ -100,6 +100,9 @@ public class QuestGiver : QuestPage {
         }
 
         EventManager.OnLanguageChanged -= OnLanguageChanged;
+        if (_menuData != null) {
+            _menuData.OnDataChange -= UpdateMenu;
+        }
     }
 
     protected virtual void AcceptQuest (QuestObjectiveUI quest) {

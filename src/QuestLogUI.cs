@@ -144,6 +144,7 @@ public class QuestLogUI : MonoBehaviour
                     ReachLevelMainQuestText.text = I2.Loc.ScriptLocalization.Get("Quests/Next Main Quest");
                     MissionMap.MissionMapEvents.NewMainQuestAvailible(true);
                 }
+                mainQuestUI.gameObject.SetActive(false);
                 ReachLevelMainQuestText.gameObject.SetActive(true);
             }
             else
@@ -155,6 +156,7 @@ public class QuestLogUI : MonoBehaviour
         }
         else
         {
+            mainQuestUI.gameObject.SetActive(false);
             //The main quest is ongoing but not currently active, use the level as the criteria
             if(Account.Instance.CurrentMainQuestIndex < Database.Instance.MainQuestline.MainQuestLineProperties.Length)
             {
@@ -163,6 +165,7 @@ public class QuestLogUI : MonoBehaviour
                 {
                     ReachLevelMainQuestText.text = I2.Loc.ScriptLocalization.Get("Quests/Next Main Quest");
                     MissionMap.MissionMapEvents.NewMainQuestAvailible(true);
+                    ReachLevelMainQuestText.gameObject.SetActive(true);
                 }
             }
         }
@@ -213,15 +216,17 @@ public class QuestLogUI : MonoBehaviour
     }
 
     /// <summary>
-    /// Indexes slots by quest count without a bounds check, so more than four quests would index
-    /// past the slot array.
+    /// Only the first four quests have slots, as in UpdateQuests.
     /// </summary>
     private void OnTutorialDisableAbandonQuest()
     {
         int questIndex = 0;
         foreach (Quest q in QuestManager.Quests)
         {
-            questsUI[questIndex].TutorialDisableAbandonQuest();
+            if (questIndex < questsUI.Length)
+            {
+                questsUI[questIndex].TutorialDisableAbandonQuest();
+            }
             questIndex++;
         }
     }

@@ -108,8 +108,8 @@ public class QuestObjectiveUI : MonoBehaviour
         // Nothing to claim: the slot is cleared and hidden instead.
         if (quest == null || quest.RewardClaimed)
         {
-            ResetQuest();
             UnsubscribeQuest();
+            ResetQuest();
             gameObject.SetActive(false);
             return;
         }
@@ -231,6 +231,7 @@ public class QuestObjectiveUI : MonoBehaviour
 
         // Main quests show the questline log text instead of a progress bar, overriding the
         // description set above.
+        questProgressBar.transform.parent.gameObject.SetActive(true);
         if (quest.MainQuestID != MainQuestID.None)
         {
             questProgressBar.transform.parent.gameObject.SetActive(false);

@@ -121,7 +121,7 @@ namespace MissionMap {
 
 		private void HubEvents_OnQuestListUpdated() {
 			for(int i = mapIcons.Count, i2 = 0; i2 < i; i2++) {
-				mapIcons[i2].QuestRect.gameObject.SetActive(QuestManager.IsLocationRequiredByQuest(mapIcons[i2].LocationID));
+				mapIcons[i2].QuestRect.gameObject.SetActive(QuestManager.IsLocationRequiredByQuest(mapIcons[i2].LocationID) || (mainQuestAvailable && mapIcons[i2].LocationType == LocationType.Hub));
 			}
 		}
 
@@ -210,7 +210,7 @@ namespace MissionMap {
 			image.preserveAspect = true;
 			// Visibility is set from quest state now and refreshed by the quest and inventory
 			// handlers.
-			questIcon.SetActive(QuestManager.IsLocationRequiredByQuest(location.LocationID));
+			questIcon.SetActive(QuestManager.IsLocationRequiredByQuest(location.LocationID) || (mainQuestAvailable && location.LocationType == LocationType.Hub));
 			mapIcons[index].QuestRect = rect;
 		}
 
@@ -218,8 +218,9 @@ namespace MissionMap {
 			// Only the first icon matching the transform is removed.
 			int iconIndex = mapIcons.FindIndex(x => x.Target == iconTransform);
 			if(iconIndex != -1) {
-				// The GameObject is hidden, not destroyed, so it stays in the hierarchy.
+				// The GameObject is hidden now and destroyed at the end of the frame.
 				mapIcons[iconIndex].Rect.gameObject.SetActive(false);
+				Destroy(mapIcons[iconIndex].Rect.gameObject);
 				mapIcons.RemoveAt(iconIndex);
 			}
 		}
@@ -261,16 +262,17 @@ namespace MissionMap {
 
 		private void OnNewMainQuestAvailible(bool questAvailible) {
 			mainQuestAvailable = questAvailible;
-			// Only the first Hub icon gets the main quest marker.
+			// Only the first Hub icon gets the main quest marker here; the quest refreshes mark every
+			// Hub icon from mainQuestAvailable.
 			int mainQuestIconIndex = mapIcons.FindIndex(x => x.LocationType == LocationType.Hub);
 			if(mainQuestIconIndex != -1) {
-				mapIcons[mainQuestIconIndex].QuestRect.gameObject.SetActive(questAvailible);
+				mapIcons[mainQuestIconIndex].QuestRect.gameObject.SetActive(questAvailible || QuestManager.IsLocationRequiredByQuest(mapIcons[mainQuestIconIndex].LocationID));
 			}
 		}
 
 		private void OnInventoryUpated() {
 			for(int i = 0; i < mapIcons.Count; i++) {
-				mapIcons[i].QuestRect.gameObject.SetActive(QuestManager.IsLocationRequiredByQuest(mapIcons[i].LocationID));
+				mapIcons[i].QuestRect.gameObject.SetActive(QuestManager.IsLocationRequiredByQuest(mapIcons[i].LocationID) || (mainQuestAvailable && mapIcons[i].LocationType == LocationType.Hub));
 			}
 		}
 	}

@@ -174,10 +174,11 @@ public class MissionMapTests : EngineTest, IDisposable
     public void QuestMarkersFollowTheQuestLogAndTheMainQuestMarksTheHub()
     {
         MissionMapIcons icons = Icons();
-        Location(LocationID.Hub, Vector3.zero);
+        MapLocation hub = Location(LocationID.Hub, Vector3.zero);
         Location(Port, Vector3.zero);
         Transform[] roots = IconRoots(icons);
         QuestManager.CreateQuest(NewQuest(QuestType.ReachLocation, LocationID.Hub));
+        MissionMapEvents.NewMainQuestAvailible(false);
         Assert.True(QuestMarker(roots[0]).activeSelf);
         Assert.False(QuestMarker(roots[1]).activeSelf);
         QuestManager.CreateQuest(NewQuest(QuestType.Kill, Port));
@@ -189,6 +190,13 @@ public class MissionMapTests : EngineTest, IDisposable
         MissionMapEvents.NewMainQuestAvailible(true);
         Assert.True(QuestMarker(roots[0]).activeSelf);
         Assert.False(QuestMarker(roots[1]).activeSelf);
+        QuestManager.CreateQuest(NewQuest(QuestType.Kill, Port));
+        Assert.True(QuestMarker(roots[0]).activeSelf);
+        HubEvents.InventoryUpdated();
+        Assert.True(QuestMarker(roots[0]).activeSelf);
+        hub.gameObject.SetActive(false);
+        hub.gameObject.SetActive(true);
+        Assert.True(QuestMarker(IconRoots(icons).Last()).activeSelf);
     }
 
     [Fact]

@@ -40,6 +40,7 @@ public class QuestTests : EngineTest, IDisposable
         {
             new MainQuestProperties { ID = MainQuestID.MainQuest1, LevelRequired = 5 },
             new MainQuestProperties { ID = MainQuestID.MainQuest2, LevelRequired = 10 },
+            new MainQuestProperties { ID = MainQuestID.MainQuest3, LevelRequired = 15 },
         };
         Account account = Make<Account>();
         account.HubInventory.Capacity = 100;
@@ -184,6 +185,9 @@ public class QuestTests : EngineTest, IDisposable
         Assert.True(Get<GameObject>(slot, "questLogFull").activeSelf);
         slot.SetReceivableQuest(collect, false, false);
         Assert.False(Get<GameObject[]>(slot, "inventoryFullUI")[0].activeSelf);
+        slot.SetQuest(new Quest(QuestType.Kill, 1, Pirates, ItemType.None, Port, 50, Gold, 20, InventoryType.HubInventory, 0, MainQuestID.MainQuest1), false, false);
+        slot.SetQuest(collect, true, false);
+        Assert.True(Get<Image>(slot, "questProgressBar").gameObject.activeInHierarchy);
     }
 
     [Fact]
@@ -254,7 +258,11 @@ public class QuestTests : EngineTest, IDisposable
         Input.PressKey(KeyCode.Escape);
         EngineLoop.Step();
         MissionMapEvents.OnNewMainQuestAvailible -= available.Add;
+        for (int i = 0; i < 4; i++)
+            Account.Instance.Quests.Add(Kill());
+        MissionMapEvents.TutorialDisableAbandonQuest();
 
+        Assert.False(Get<UIButton>(slots[0], "abandonQuestButton").gameObject.activeSelf);
         Assert.Same(kill, slots[0].Quest);
         Assert.False(slots[1].gameObject.activeSelf);
         Assert.Equal("Reach level 6 for the next main quest", log.ReachLevelMainQuestText.text);
@@ -294,6 +302,19 @@ public class QuestTests : EngineTest, IDisposable
         Assert.Equal(MainQuestID.MainQuest2, QuestManager.MainQuest.MainQuestID);
         Assert.Equal("Reach level 11 for the next main quest", log.ReachLevelMainQuestText.text);
         Assert.False(mainSlot.gameObject.activeSelf);
+
+        // Claimed while the log is off, to a waiting step and then past the last step.
+        Make<EscapeHandler>();
+        foreach (MainQuestID id in new[] { MainQuestID.MainQuest2, MainQuestID.MainQuest3 })
+        {
+            Quest next = QuestManager.CreateQuest(new Quest(QuestType.Kill, 1, Pirates, ItemType.None, Port, 50, Gold, 20, InventoryType.HubInventory, 0, id));
+            Assert.True(mainSlot.gameObject.activeSelf);
+            log.gameObject.SetActive(false);
+            QuestManager.ClaimQuest(next.QuestID, Vector3.zero);
+            log.gameObject.SetActive(true);
+            log.ToggleQuestLog();
+            Assert.False(mainSlot.gameObject.activeSelf);
+        }
     }
 
     [Fact]
