@@ -75,7 +75,7 @@ public class LoadingTests : EngineTest
     }
 
     [Fact]
-    public void WithoutAnAdComponentTheSceneShowsWithoutTheBlackOverlay()
+    public void WithoutAnAdComponentTheSceneShowsWithoutTheBlackOverlayAndAFakeLoadRunsItsCallback()
     {
         Scenes.Register();
         SceneManager.RegisterScene("NoAd", () =>
@@ -100,6 +100,16 @@ public class LoadingTests : EngineTest
 
         Assert.Equal(Scenes.Hub, SceneManager.GetActiveScene().name);
         Assert.False(blackShown);
+        Assert.False(loadingScreen.OverLay.activeSelf);
+
+        int fakeLoadsDone = 0;
+        loadingScreen.LoadFake(() => fakeLoadsDone++, true);
+        EngineLoop.Run(60, 0.1f);
+        Assert.Equal(1, fakeLoadsDone);
+        EngineLoop.Step(181f);
+        loadingScreen.LoadFake(() => fakeLoadsDone++);
+        EngineLoop.Run(60, 0.1f);
+        Assert.Equal(2, fakeLoadsDone);
         Assert.False(loadingScreen.OverLay.activeSelf);
     }
 

@@ -164,11 +164,11 @@ public class SlotAndKeyTests : EngineTest
     }
 
     [Fact]
-    public void TapLeavesTheKeyAndTheDragStartsPastTheDistanceOrFrameThreshold()
+    public void TapLeavesTheKeyAndTheDragStartsPastTheDistanceOrFrameThresholdAndDropsOnAKeysSlot()
     {
         Menu();
-        SlotDrag<KeyItem> start = Slot(0, 1);
-        Food key = Key(start);
+        SlotDrag<KeyItem> start = Slot(0, 1), other = Slot(600, 2);
+        Food key = Key(start), resident = Key(other);
         EngineLoop.Run(20);
         int drags = 0;
         key.onDrag = new UnityEvent();
@@ -211,6 +211,13 @@ public class SlotAndKeyTests : EngineTest
         EngineLoop.Step();
         Assert.Equal(KeyState.Dragging, key.GetKeyState());
         Assert.Equal(2, drags);
+
+        // Dragged over a key whose slot has room, it is let go into that slot.
+        key.EnteringKey(resident);
+        key.OnPointerUp(pointer);
+        EngineLoop.Run(20);
+        Assert.Same(other, key.CurSlot);
+        Assert.Equal(new List<KeyDrag<KeyItem>> { resident, key }, other.GetKeys());
     }
 
     [Fact]
@@ -231,7 +238,7 @@ public class SlotAndKeyTests : EngineTest
     }
 
     [Fact]
-    public void KeyWithoutASlotGoesBackToItsStartAndWithoutDragControlsStays()
+    public void KeyWithoutASlotGoesBackToItsStartAndWithoutDragControlsStaysAndOneWithoutASpriteIsSetUp()
     {
         Menu();
         var go = new GameObject("Food");
@@ -251,6 +258,13 @@ public class SlotAndKeyTests : EngineTest
         Drag(key, 400);
         Assert.Equal(new Vector3(100, 0, 0), key.transform.position);
         Assert.Equal(KeyState.Idle, key.GetKeyState());
+
+        // A key whose image has no sprite yet is set up all the same.
+        var bare = new GameObject("Bare");
+        bare.AddComponent<Image>();
+        Food bareKey = bare.AddComponent<Food>();
+        Assert.Same(bare.transform, bareKey.Target);
+        Assert.Same(bare.GetComponent<Image>(), bareKey.itemImage);
     }
 
     static void AssertShows(SliderKeyScroll list, List<KeyItem> items, int first)

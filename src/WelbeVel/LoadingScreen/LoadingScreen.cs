@@ -45,6 +45,9 @@ namespace WelbeVel.LoadingScreen
 		
 		float lastAd;
 
+		// The callback of a fake load with no ad component, whose callbacks would carry it.
+		Action fakeLoadCallBack;
+
 		/// <summary>
 		/// Initialize LoadingScreen.
 		/// </summary>
@@ -191,8 +194,8 @@ namespace WelbeVel.LoadingScreen
 				}
 				else
 				{
-					// With no ad component, the overlays close after 0.1 seconds of real time.
-					UnscaledInvoke("SafetyClose",0.1f);
+					// With no ad component, the fake load closes after 0.1 seconds of real time.
+					UnscaledInvoke("OnFakeLoadClose",0.1f);
 				}
 
 				SetAdCooldown();
@@ -201,11 +204,12 @@ namespace WelbeVel.LoadingScreen
 			{
 				// While the cooldown runs no ad shows, but a pending scene load still has to show its
 				// scene (ShowScene closes the overlays as well), and a fake load ends as it does when
-				// no ad is shown: through the ad's close callbacks.
+				// no ad is shown: through the ad's close callbacks, or with no ad component through
+				// OnFakeLoadClose.
 				if (async == null && ad != null)
 					ad.InvokeClose();
 				else
-					UnscaledInvoke(async != null ? "ShowScene" : "SafetyClose", 0.1f);
+					UnscaledInvoke(async != null ? "ShowScene" : "OnFakeLoadClose", 0.1f);
 			}
 		}
 
@@ -268,6 +272,7 @@ namespace WelbeVel.LoadingScreen
 		/// <summary>
 		/// cb is subscribed to both close and fail. With forceAd and an ad present, the fake
 		/// progress is skipped and ShowAdInvoked runs at once, still subject to the cooldown.
+		/// With no ad component, cb runs when the fake load closes.
 		/// </summary>
 		public void LoadFake(Action cb, bool forceAd = false)
         {
@@ -284,6 +289,8 @@ namespace WelbeVel.LoadingScreen
 				ad.OnCloseCallBack += OnFakeLoadClose;
 				ad.OnFailCallBack += OnFakeLoadClose;
 			}
+			else
+				fakeLoadCallBack = cb;
 
 			OverLay.SetActive(true);
 
@@ -322,6 +329,11 @@ namespace WelbeVel.LoadingScreen
 		void OnFakeLoadClose()
 		{
 			isFakeLoading = false;
+
+			Action cb = fakeLoadCallBack;
+			fakeLoadCallBack = null;
+			if (cb != null)
+				cb();
 
 			if (OnAdClosedEvent != null)
 				OnAdClosedEvent.Invoke();

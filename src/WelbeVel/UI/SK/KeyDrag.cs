@@ -78,7 +78,7 @@ namespace WelbeVel.UI.SK
 			// The sprite is read from Graphic before base.Awake runs, and InitKey runs only after
 			// it.
 			keySprite = ((Image)Graphic).sprite;
-			Debug.Log("The key image stored is: " + keySprite.name);
+			Debug.Log("The key image stored is: " + (keySprite != null ? keySprite.name : "none"));
 			base.Awake();
 			InitKey();
 		}
@@ -324,6 +324,7 @@ namespace WelbeVel.UI.SK
 			HasLeftStartArea = false;
 			myColl.enabled = true;
 			exclude = true;
+			curDragable = this;
 			// myColl is enabled only for the length of a drag, so collisions are gathered only
 			// while the tile is held.
 			EventManager.KeyDrag(DragMenuID, true);
