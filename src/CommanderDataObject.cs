@@ -62,7 +62,7 @@ public class CommanderDataObject : ScriptableObject
     }
 
     /// <summary>
-    /// An empty Boost array divides by zero and returns NaN, which then flows into Rank.
+    /// An empty Boost array averages to the default boost value, 1.
     /// </summary>
     public float GetAverageBoosts()
     {
@@ -74,6 +74,6 @@ public class CommanderDataObject : ScriptableObject
 			val += boost.Value;
 		}
 
-		return val/totalBoosts;
+		return totalBoosts == 0 ? 1 : val/totalBoosts;
     }
 }

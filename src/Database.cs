@@ -344,8 +344,8 @@ public class Database : Singleton<Database>
     }
 
     /// <summary>
-    /// Ship lookups fall back to the first ship for an empty ID; an unknown ID is logged and then
-    /// InitShip dereferences null.
+    /// Ship lookups fall back to the first ship for an empty ID; an unknown ID is logged and gives
+    /// null.
     /// </summary>
     public Ship GetShip(string ID)
     {
@@ -368,6 +368,7 @@ public class Database : Singleton<Database>
         if (s == null)
         {
             Debug.LogError("Unable to find Ship: " + ID);
+            return null;
         }
 
         InitShip(s);
@@ -400,9 +401,8 @@ public class Database : Singleton<Database>
         else
         i = Mathf.Max(Ships.FindIndex(x => x.ID == ID), 0);
 
-        // In shop mode i is a shop-only position but is used to index the full list, so the ship
-        // initialised can differ from the one found.
-        InitShip(Ships[i]);
+        // In shop mode i is a shop-only position, so the ship to initialise is found by its ID.
+        InitShip(ShopIndex ? Ships.Find(x => x.ID == ID) ?? Ships[0] : Ships[i]);
         return i;
     }
 
@@ -412,6 +412,7 @@ public class Database : Singleton<Database>
         if (eq == null)
         {
             Debug.LogError("Unable to find Ship: " + ID);
+            return null;
         }
 
         InitShipEquipment(eq);
@@ -456,6 +457,7 @@ public class Database : Singleton<Database>
         if (l == null)
         {
             Debug.LogError("Unable to find Location!");
+            return null;
         }
 
         InitLocation(l);
@@ -467,6 +469,7 @@ public class Database : Singleton<Database>
         if (l == null)
         {
             Debug.LogError("Unable to find Location!");
+            return null;
         }
 
         InitLocation(l);
@@ -493,6 +496,7 @@ public class Database : Singleton<Database>
         if (c == null)
         {
             Debug.LogError("Unable to find Enemy!");
+            return null;
         }
 
         InitEnemy(c);
@@ -517,6 +521,7 @@ public class Database : Singleton<Database>
         if (c == null)
         {
             Debug.LogError("Unable to find Pickup!");
+            return null;
         }
 
         InitPickup(c);
@@ -528,6 +533,7 @@ public class Database : Singleton<Database>
         if (c == null)
         {
             Debug.LogError("Unable to find Powerup!");
+            return null;
         }
 
         InitPowerUp(c);
@@ -540,6 +546,7 @@ public class Database : Singleton<Database>
         if (c == null)
         {
             Debug.LogError("Unable to find inventroy object!");
+            return null;
         }
 
         InitItem(c);
@@ -553,6 +560,7 @@ public class Database : Singleton<Database>
         if (c == null)
         {
             Debug.LogError("Unable to find Faction object!");
+            return null;
         }
 
         InitFaction(c);
@@ -623,6 +631,7 @@ public class Database : Singleton<Database>
         if (c == null)
         {
             Debug.LogError("No Faction Sail found!");
+            return null;
         }
 
         InitFactionSail(c);
@@ -647,11 +656,10 @@ public class Database : Singleton<Database>
         if (c == null)
         {
             Debug.LogError("No QuestIcon found!");
+            return null;
         }
 
         InitQuestIcon(c);
-        // A missing icon is logged, but the null entry is still dereferenced here and in
-        // InitQuestIcon.
         return c.Icon;
     }
 

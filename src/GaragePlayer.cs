@@ -248,7 +248,10 @@ public class GaragePlayer : CharacterShip, IGarageItem
             {
                 Database.Skin skin = Singleton<Database>.Instance.GetSkin(ShipSaveStats.SkinId);
 
-                ShipInfo.MeshRenderer.sharedMaterial = skin.Material;
+                if (skin != null)
+                {
+                    ShipInfo.MeshRenderer.sharedMaterial = skin.Material;
+                }
             }
 
         }

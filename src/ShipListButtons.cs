@@ -79,7 +79,7 @@ public class ShipListButtons : MonoBehaviour
 			// On a partial last page this stops early. For example with 9 products, page 3 stops
 			// after one item.
 			if(!EvenAmount && current > amountOfProducts){
-				if(current - i == amountOfProducts){
+				if(rowFronCurrent + i == amountOfProducts){
 					break;
 				}
 			}

@@ -55,6 +55,7 @@ public class DataTests : EngineTest
         Assert.Same(database.Missions[1], database.GetMission(2));
 
         Assert.Contains("Unable to find Gun: Cannon", Log(() => Assert.Null(database.GetGun("Cannon"))));
+        Assert.Contains("Unable to find Ship: Sloop", Log(() => Assert.Null(database.GetShip("Sloop"))));
         Assert.Contains("Unable to find TreasureQuest", Log(() => Assert.Null(database.GetTreasureQuest((TreasureID)5))));
     }
 

@@ -17,7 +17,7 @@ public class GarageTests : EngineTest
     /// The catalogue with both ships in the shop (Galleon first), each with a hull model; the
     /// Frigate carries two US_A1 guns, a flag and a sail (the Jolly flag and the Red sail are in the database). The player's ship is the Frigate.
     /// </summary>
-    GarageMenu OpenGarage(bool clamp = false)
+    GarageMenu OpenGarage(bool clamp = false, bool start = true)
     {
         database = Catalogue.Build();
         database.Ships[0].ShopItem = true;
@@ -64,7 +64,8 @@ public class GarageTests : EngineTest
         menu.NextButton = Make<UIButton>();
         menu.PreviousButton = Make<UIButton>();
         garage.SetActive(true);
-        EngineLoop.Step();
+        if (start)
+            EngineLoop.Step();
         return menu;
     }
 
@@ -76,7 +77,10 @@ public class GarageTests : EngineTest
     [Fact]
     public void ShowroomStepsThroughTheShopShipsShowingOnlyTheCurrentOne()
     {
-        GarageMenu menu = OpenGarage();
+        GarageMenu menu = OpenGarage(false, false);
+        menu.MenuOpen();
+        Assert.True(menu.Items[0].gameObject.activeSelf);
+        EngineLoop.Step();
         int changes = 0;
         menu.OnItemChanged += () => changes++;
 
@@ -116,6 +120,7 @@ public class GarageTests : EngineTest
     public void ShownShipBuildsItsModelOnceWithGunsAndSavedSkin()
     {
         PlayerPrefs.SetString("Frigate_Stats", "<ShipStats><SkinId>Gold</SkinId></ShipStats>");
+        PlayerPrefs.SetString("Galleon_Stats", "<ShipStats><SkinId>Removed</SkinId></ShipStats>");
         GarageMenu menu = OpenGarage();
         GaragePlayer frigate = menu.CurrentItem;
 
@@ -124,7 +129,8 @@ public class GarageTests : EngineTest
         Assert.Equal(2, frigate.GetComponent<Fireable>().Guns.Count);
         Assert.Same(goldSkin, frigate.ShipInfo.MeshRenderer.sharedMaterial);
 
-        menu.NextButton.onClick.Invoke();
+        Assert.DoesNotContain("Error", Log(() => menu.NextButton.onClick.Invoke()));
+        Assert.Same(hullMaterial, menu.Items[0].ShipInfo.MeshRenderer.sharedMaterial);
         menu.NextButton.onClick.Invoke();
         Assert.Equal(1, Models(frigate));
         Assert.Equal(1, Models(menu.Items[0]));

@@ -23,11 +23,12 @@ public class HubShopTests : EngineTest
 
     /// <summary>
     /// The catalogue, the Frigate (with a hull) in the garage "Shop" as the player's ship, and a
-    /// building at the given level with the flag, sail and skin tabs.
+    /// building at the given level with the flag, sail and skin tabs; the Galleon too, before it, if asked.
     /// </summary>
-    MenuBaseData Hub(int level)
+    MenuBaseData Hub(int level, bool galleon = false)
     {
         database = Catalogue.Build();
+        database.Ships[0].ShopItem = galleon;
         GameObject model = new GameObject("Hull");
         model.transform.SetParent(database.GetShip("Frigate").Prefab.transform);
         model.AddComponent<ShipInfo>().MeshRenderer = model.AddComponent<MeshRenderer>();
@@ -195,14 +196,23 @@ public class HubShopTests : EngineTest
         HubEvents.OnOpenUpgradePage -= onUpgradePage;
     }
 
+    class SkinPicker : SkinsCustomize
+    {
+        public string Sent;
+        protected override void AnalyticsEvent(string eventID) { Sent = eventID; }
+    }
+
     [Fact]
     public void SkinPickerPreviewsTheShipClassSkinsEquipsAndRestoresOnLeaving()
     {
-        MenuBaseData building = Hub(0);
+        SkinsCustomize alone = Page<SkinsCustomize>(null);
+        alone.gameObject.SetActive(true);
+        Assert.DoesNotContain("Error", Log(() => alone.gameObject.SetActive(false)));
+        MenuBaseData building = Hub(0, true);
         database.Skins.Add(new Database.Skin { ID = "Gold", Material = gold });
         database.Skins.Add(new Database.Skin { ID = "Alien", ShipClass = (ShipClass)1 });
-        PlayerPrefs.SetString("SkinUnlocks", "<ArrayOfString><string>Gold</string><string>Alien</string></ArrayOfString>");
-        SkinsCustomize page = Page<SkinsCustomize>(building);
+        PlayerPrefs.SetString("SkinUnlocks", "<ArrayOfString><string>Gold</string><string>Removed</string><string>Alien</string></ArrayOfString>");
+        SkinPicker page = Page<SkinPicker>(building);
         page.NextButton = Make<UIButton>();
         page.PreviousButton = Make<UIButton>();
         page.EquipButton = Make<UIButton>();
@@ -224,10 +234,19 @@ public class HubShopTests : EngineTest
         page.NextButton.onClick.Invoke();
         page.EquipButton.onClick.Invoke();
         Assert.Contains("<SkinId>Gold</SkinId>", Saved("Frigate_Stats"));
+        Assert.Equal("Gold", page.Sent);
         page.NextButton.onClick.Invoke();
         Assert.Same(hull, model.sharedMaterial);
         page.gameObject.SetActive(false);
         Assert.Equal("Gold", Frigate.ShipSaveStats.SkinId);
         Assert.Same(gold, model.sharedMaterial);
+
+        page.gameObject.SetActive(true);
+        Catalogue.Galleon.ShipClass = (ShipClass)2;
+        GarageMenu garage = (GarageMenu)ItemSelect<GaragePlayer>.GetInstance("Shop");
+        garage.ShowNextItem();
+        Assert.DoesNotContain("Error", Log(() => page.gameObject.SetActive(false)));
+        Assert.Equal("Default", garage.CurrentItem.ShipSaveStats.SkinId);
+        Assert.Equal("Gold", garage.Items[1].ShipSaveStats.SkinId);
     }
 }

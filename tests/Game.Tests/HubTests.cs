@@ -145,5 +145,15 @@ public class HubTests : EngineTest
         list.LeftButton();
         Assert.Equal("2/3", list.PageNumText.text);
         Assert.True(list.Products[4].activeSelf);
+
+        ShipListButtons seven = Make<ShipListButtons>();
+        seven.PageNumText = list.PageNumText;
+        seven.IAPPos = list.IAPPos;
+        seven.Products = list.Products.GetRange(0, 7);
+        EngineLoop.Step();
+        seven.RightButton();
+        Assert.Equal("2/2", seven.PageNumText.text);
+        Assert.True(seven.Products[6].activeSelf);
+        Assert.Equal(new Vector3(2, 0, 0), seven.Products[6].transform.position);
     }
 }

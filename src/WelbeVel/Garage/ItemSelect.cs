@@ -74,8 +74,8 @@ namespace WelbeVel.Garage
 
         protected virtual void Awake()
         {
-            // Awake registers only if the ID is free, but OnDestroy removes by ID regardless, so a
-            // duplicate's destruction unregisters the first.
+            // Awake registers only if the ID is free, and OnDestroy removes only its own entry, so a
+            // duplicate's destruction leaves the first registered.
             if (_instances != null && !_instances.ContainsKey(ID))
             {
                 _instances.Add(ID, this);
@@ -101,7 +101,7 @@ namespace WelbeVel.Garage
 
         protected virtual void OnDestroy()
         {
-            if (_instances != null)
+            if (_instances != null && GetInstance(ID) == this)
             {
                 _instances.Remove(ID);
             }
@@ -274,8 +274,9 @@ namespace WelbeVel.Garage
 
         public virtual void MenuOpen()
         {
-            // Reapplies the current index so item visibility matches after reopening.
-            ShowItem(CurrentItemIndex);
+            // Reapplies the current index so item visibility matches after reopening; -1 (nothing
+            // shown yet) shows the first item.
+            ShowItem(Mathf.Clamp(CurrentItemIndex, 0, Items.Count - 1));
 
             if (ResetFocusPoint)
             {

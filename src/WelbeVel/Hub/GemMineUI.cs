@@ -470,7 +470,7 @@ namespace WelbeVel.Hub
                     }
                 }
             }
-            else
+            else if (NextTreasureText != null)
                 NextTreasureText.text = "<Color=#B40000FF> - </Color>";
 
             int pulseUsed = -1;

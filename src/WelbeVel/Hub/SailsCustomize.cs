@@ -28,8 +28,7 @@ namespace WelbeVel.Hub {
         }
 
         protected override void AnalyticsEvent (string eventID) {
-            // The event category says flags, although this class handles sails.
-            AnalyticsManager.CreateEvent ("Set Flags/Flags Customization", eventID);
+            AnalyticsManager.CreateEvent ("Set Flags/Sails Customization", eventID);
         }
 
         protected override void SetID (string ID) {

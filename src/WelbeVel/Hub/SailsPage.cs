@@ -37,8 +37,7 @@ namespace WelbeVel.Hub {
                 o.effectColor = s.effectColor = new Color (.152f, .0667f, .0275f, .6275f);
                 o.effectDistance = s.effectDistance = new Vector2 (1, -1);
             }
-            // Ends up holding the last item filled in, and that is what the analytics event on
-            // select reports.
+            // Ends up holding the last item filled in.
             item = ShopItem.ID;
             ListItem.Select = false;
 
@@ -68,7 +67,7 @@ namespace WelbeVel.Hub {
             // Saves straight away, so a selection lasts without a separate equip step.
             _garagePlayer.Save ();
             UpdateList ();
-            AnalyticsManager.CreateEvent ("Set Flags/Sails Customization", item);
+            AnalyticsManager.CreateEvent ("Set Flags/Sails Customization", ShopList[index].ID);
         }
     }
 }

@@ -93,7 +93,7 @@ namespace WelbeVel.Hub {
                 // Saves after UpdateList, so the list reflects the new state before the unlock is
                 // stored.
                 Save ();
-                AnalyticsManager.CreateEvent ("Bought Sails", item);
+                AnalyticsManager.CreateEvent ("Bought Sails", ShopList[index].name);
             }
         }
 

@@ -106,6 +106,10 @@ namespace WelbeVel.Hub {
                 EquipButton.onClick.RemoveListener(EquipItem);
             }
 
+            if (GarageMenu == null) {
+                return;
+            }
+
             //Set the old skin back when exiting the customize menu without equipping
             if (GarageMenu.CurrentItem != null && _unlockedSkins != null && _unlockedSkins.Count > 0 && equippedItem != -1) {
                 SetID(_unlockedSkins[equippedItem].ID);
@@ -116,9 +120,10 @@ namespace WelbeVel.Hub {
         }
 
         protected void OnItemChanged() {
-            // Rebuilds only the skin list. index and equippedItem keep their old values and can
-            // point past the new list.
+            // Rebuilds the skin list and finds the new ship's equipped skin in it.
             SetUnlockedSkinList();
+            equippedItem = GetIndex();
+            index = equippedItem;
         }
 
         protected override void MenuUpdate() {
@@ -160,8 +165,7 @@ namespace WelbeVel.Hub {
             equippedItem = index;
 
             EquipButton.gameObject.SetActive(false);
-            // item is never assigned in this class, so the event sends an empty id.
-            AnalyticsEvent(item);
+            AnalyticsEvent(_unlockedSkins[index].ID);
         }
 
         protected virtual void AnalyticsEvent(string eventID) {
@@ -191,9 +195,8 @@ namespace WelbeVel.Hub {
                 }
 
                 var skin = Database.Instance.GetSkin(_unLockedItem[i]);
-                // Keeps only skins for the current ship class. This throws if GetSkin returns null
-                // for an unknown id.
-                if (GarageMenu.CurrentItem.PlayerShipData.ShipClass == skin.ShipClass) { 
+                // Keeps only skins for the current ship class; an id the database lacks is skipped.
+                if (skin != null && GarageMenu.CurrentItem.PlayerShipData.ShipClass == skin.ShipClass) { 
                     _unlockedSkins.Add(skin);
                 }
             }

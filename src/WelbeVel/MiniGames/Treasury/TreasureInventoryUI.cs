@@ -892,9 +892,9 @@ namespace WelbeVel.MiniGames.Treasury
             // no reminder is left behind for a changed end time.
             CurrentTreasureInfo.RemainingTime -= TimeSpan.FromHours(1).Ticks;
             PushNotification.RemoveLocalNotifications(CurrentTreasureInfo.PushNotificationId);
-            // A result at or below zero is set to -1, the marker this class uses for a finished
+            // An end time at or before now is set to -1, the marker this class uses for a finished
             // timer.
-            if (CurrentTreasureInfo.RemainingTime <= 0)
+            if (CurrentTreasureInfo.RemainingTime <= ProtectedTime.GetUTCTime().Ticks)
             {
                 CurrentTreasureInfo.RemainingTime = -1;
             }
