@@ -121,7 +121,7 @@ namespace MissionMap {
 
 		private void HubEvents_OnQuestListUpdated() {
 			for(int i = mapIcons.Count, i2 = 0; i2 < i; i2++) {
-				mapIcons[i2].QuestRect.gameObject.SetActive(QuestManager.IsLocationRequiredByQuest(mapIcons[i2].LocationID) || (mainQuestAvailable && mapIcons[i2].LocationType == LocationType.Hub));
+				mapIcons[i2].QuestRect.gameObject.SetActive(HasQuestMarker(mapIcons[i2]));
 			}
 		}
 
@@ -210,7 +210,7 @@ namespace MissionMap {
 			image.preserveAspect = true;
 			// Visibility is set from quest state now and refreshed by the quest and inventory
 			// handlers.
-			questIcon.SetActive(QuestManager.IsLocationRequiredByQuest(location.LocationID) || (mainQuestAvailable && location.LocationType == LocationType.Hub));
+			questIcon.SetActive(HasQuestMarker(mapIcons[index]));
 			mapIcons[index].QuestRect = rect;
 		}
 
@@ -266,13 +266,20 @@ namespace MissionMap {
 			// Hub icon from mainQuestAvailable.
 			int mainQuestIconIndex = mapIcons.FindIndex(x => x.LocationType == LocationType.Hub);
 			if(mainQuestIconIndex != -1) {
-				mapIcons[mainQuestIconIndex].QuestRect.gameObject.SetActive(questAvailible || QuestManager.IsLocationRequiredByQuest(mapIcons[mainQuestIconIndex].LocationID));
+				mapIcons[mainQuestIconIndex].QuestRect.gameObject.SetActive(HasQuestMarker(mapIcons[mainQuestIconIndex]));
 			}
+		}
+
+		/// <summary>
+		/// A location needed by a quest is marked, and so is the Hub while a main quest waits.
+		/// </summary>
+		private bool HasQuestMarker(Icon icon) {
+			return QuestManager.IsLocationRequiredByQuest(icon.LocationID) || (mainQuestAvailable && icon.LocationType == LocationType.Hub);
 		}
 
 		private void OnInventoryUpated() {
 			for(int i = 0; i < mapIcons.Count; i++) {
-				mapIcons[i].QuestRect.gameObject.SetActive(QuestManager.IsLocationRequiredByQuest(mapIcons[i].LocationID) || (mainQuestAvailable && mapIcons[i].LocationType == LocationType.Hub));
+				mapIcons[i].QuestRect.gameObject.SetActive(HasQuestMarker(mapIcons[i]));
 			}
 		}
 	}
