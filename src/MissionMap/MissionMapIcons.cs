@@ -126,6 +126,8 @@ namespace MissionMap {
 		}
 
 		private void OnRegisterMapIcon(Transform iconLocation, Location location, Vector2 offset) {
+			// A location that the database lacks (GetLocation has logged it) gets no icon.
+			if(location == null) return;
 			// The icon is created even when its sprite is null, so the name and quest marker still
 			// have a parent.
 			GameObject newIconRoot = new GameObject("MapIcon", typeof(RectTransform), typeof(Image));

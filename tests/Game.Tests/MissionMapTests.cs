@@ -138,6 +138,7 @@ public class MissionMapTests : EngineTest, IDisposable
         MapLocation hub = Location(LocationID.Hub, new Vector3(0, 150, 0), new Vector2(0, 20));
         Location(Port, new Vector3(266.6667f, -150, 0));
         Location(Isle, new Vector3(-266.6667f, 0, 0));
+        Assert.Equal("Error: Unable to find Location!", Log(() => Location((LocationID)99, Vector3.zero)).Trim());
         string log = Log(() => EngineLoop.Run(2, 1f));
 
         Transform[] roots = IconRoots(icons);
