@@ -65,14 +65,13 @@ public class Enemy : EnemyShip
         EventManager.RegisterEnemy(this.transform);
         SpawnShip(ShipType.ToString());
 
-        //BT B101 Sets the behaviour tree's target based on the player target      
+        //Sets the behaviour tree's target based on the player target
         SharedGameObject shared = new SharedGameObject();
         shared.Value = GameObject.FindGameObjectWithTag("Player");
         if (behaviorTree != null)
         {
             behaviorTree.SetVariable("Target", shared);
         }
-        //BT EndB101 
     }
 
     protected override void InitializeShip(ShipObject obj)

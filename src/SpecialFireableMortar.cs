@@ -36,17 +36,14 @@ public class SpecialFireableMortar : Fireable
 
     private GameObject SpecialCannon;
 
-    //B1xx Targeted Ship
+    //Targeted Ship
     private bool hasShipTarget;
     private Transform targetedShip;
-    //EndB1xx
 
     private float maxDistance;
 
-    //C4xx
     private bool canReachLocation;
     private bool useableAngle;
-    //EndC4xx
 
     protected override void Start()
     {
@@ -108,13 +105,12 @@ public class SpecialFireableMortar : Fireable
                 lastShipPosition = transform.position;
             }
 
-            //B1xx Targeted ship algorithm
+            //Targeted ship algorithm
             if (hasShipTarget)
             {
                 target = new Vector3(targetedShip.transform.position.x, 0.5f, targetedShip.transform.position.z);
                 AimSpecial();
             }
-            //EndB1xx 
         }
         else
         {
@@ -135,7 +131,7 @@ public class SpecialFireableMortar : Fireable
         startPos = SpecialCannonGun.FirePositions[0].transform.localPosition;
         RadianAngle = ElevationAngle(MortarFireZone.transform.localPosition);
 
-        //C4xx Calculation to check the maximum distance of the cannonball
+        //Calculation to check the maximum distance of the cannonball
         maxDistance = Velocity * Velocity * Mathf.Sin(2 * RadianAngle) / Gravity;
         TimeOfFlight = Mathf.Abs(2 * Velocity * Mathf.Sin(RadianAngle) / Gravity);
         
@@ -150,7 +146,7 @@ public class SpecialFireableMortar : Fireable
         {
             for (int n = 0; n < (ArcWaypointsAmountTotal + 2); n++)
             {
-                //B4xx calculation of the path timeline: the last waypoint lands at the time of flight
+                //Calculation of the path timeline: the last waypoint lands at the time of flight
                 float t = TimeOfFlight / (ArcWaypointsAmountTotal + 1) * n;
                 GetArc(t, n, ArcWaypointsAmountTotal + 1);
             }
@@ -289,26 +285,23 @@ public class SpecialFireableMortar : Fireable
             Ray ray = Camera.main.ScreenPointToRay(pos);
             RaycastHit hit;
 
-            //B114 Issues #4671, Changed so the ship detects through the waves
+            //The ship detects through the waves
             if (Physics.Raycast(ray, out hit))
             {
                 target = hit.point;
-                //EndB114
 
-                //B104 Assigns the ship targeted
+                //Assigns the ship targeted
                 if (hit.transform.tag == "Enemy")
                 {
                     targetedShip = hit.transform;
                     hasShipTarget = true;
                 }
-                //End B104
-                //B105 Clears ship targeted
+                //Clears ship targeted
                 else if (hasShipTarget)
                 {
                     targetedShip = null;
                     hasShipTarget = false;
                 }
-                //EndB105
             }
         }
     }
