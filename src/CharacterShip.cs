@@ -287,11 +287,11 @@ public class CharacterShip : Ship
     protected virtual void InstantiateShip(GameObject ship)
     {
         Transform _parent = SpawnParent != null ? SpawnParent : _transform;
-        GameObject ret = UnityEngine.Object.Instantiate<GameObject>(ship, _parent);
-        Transform retTransform = ret.transform;
-        retTransform.localPosition = Vector3.zero;
-        retTransform.localEulerAngles = Vector3.zero;
-        SetShipLayer(ret);
+        GameObject instance = UnityEngine.Object.Instantiate<GameObject>(ship, _parent);
+        Transform instanceTransform = instance.transform;
+        instanceTransform.localPosition = Vector3.zero;
+        instanceTransform.localEulerAngles = Vector3.zero;
+        SetShipLayer(instance);
     }
 
     protected virtual void GetGunValues(int gunCount, out float damage, out float fireRate, out float range)

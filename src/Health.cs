@@ -83,9 +83,9 @@ public class Health : MonoBehaviour, IDamageable
         OnCrewChanged();
     }
 
-    public virtual void SetHealth(float peek)
+    public virtual void SetHealth(float health)
     {
-        currentHealth = Mathf.Clamp(peek, 0, StartHealth);
+        currentHealth = Mathf.Clamp(health, 0, StartHealth);
         OnHealthChanged();
     }
 

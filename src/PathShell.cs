@@ -49,13 +49,12 @@ public class PathShell : Projectile
         float arc_start = 0.015f;
 		float arc_start_max = 0.02f;
 
-		// dmg_distance is time since firing in seconds, not distance.
-		float dmg_distance = Time.time - startTime;
-		dmg_distance = Mathf.Max(dmg_distance - arc_start, 0);
+		float flightTime = Time.time - startTime;
+		flightTime = Mathf.Max(flightTime - arc_start, 0);
 
 		// Damage falls linearly by up to half between 0.015 s and 0.02 s of flight. Any later hit
 		// deals 50%, so 100 becomes 50.
-		damage -= damage * (Mathf.Clamp01(dmg_distance / (arc_start_max - arc_start)) * 0.5f);
+		damage -= damage * (Mathf.Clamp01(flightTime / (arc_start_max - arc_start)) * 0.5f);
 
 		if (FiredByPlayer)
 		{

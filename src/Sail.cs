@@ -9,13 +9,13 @@ public class Sail : Flag
         if (characterShip != null && !(characterShip is Enemy))
         {
 
-            string save = characterShip.ShipSaveStats.SailId;
+            string sailId = characterShip.ShipSaveStats.SailId;
 
             // A "Default" or empty id uses the default texture instead of a database lookup.
-            if (save == "Default" || string.IsNullOrEmpty(save))
+            if (sailId == "Default" || string.IsNullOrEmpty(sailId))
                 mat.mainTexture = Default;
             else
-                mat.mainTexture = Singleton<Database>.Instance.GetSail(save).Texture;
+                mat.mainTexture = Singleton<Database>.Instance.GetSail(sailId).Texture;
 
             rend.material = mat;
         }

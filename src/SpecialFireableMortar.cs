@@ -219,7 +219,7 @@ public class SpecialFireableMortar : Fireable
         float ShellAngleRad = Mathf.Atan(ClampUp / Clamp);
         float ShellAngleDeg = ShellAngleRad * (180 / Mathf.PI);
         
-        float moXYZ;
+        float depth;
         Vector3 worldPointUpdate;
 
         // This mirrors the arc to the ship's left side when the local target lies at negative x.
@@ -236,8 +236,8 @@ public class SpecialFireableMortar : Fireable
         {
             // Depth is spread linearly from 0 to targetLocal.z across the waypoints; index 0 keeps
             // depth 0.
-            moXYZ = targetLocal.z / maxIndex * index;
-            worldPointUpdate = transform.TransformPoint(new Vector3(ProjectileX, ProjectileY, moXYZ));
+            depth = targetLocal.z / maxIndex * index;
+            worldPointUpdate = transform.TransformPoint(new Vector3(ProjectileX, ProjectileY, depth));
         }
 
         // A world point with any coordinate exactly zero counts as unreachable, except the first
