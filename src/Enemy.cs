@@ -153,7 +153,6 @@ public class Enemy : EnemyShip
 
     protected override GameObject GetGunForSlot(SlotType slot, bool belowDeck)
     {
-        GameObject ret = null;
         string id = string.Empty;
         switch (slot)
         {
@@ -207,8 +206,7 @@ public class Enemy : EnemyShip
 
         // Unmapped slots fall through with an empty ID, and the lookup result is used without a
         // null check.
-        ret = Singleton<Database>.Instance.GetGun(id).Prefab;
-        return ret;
+        return Singleton<Database>.Instance.GetGun(id).Prefab;
     }
 
     protected override ProjectileType GetProjectileForSlot(SlotType slot)

@@ -122,10 +122,7 @@ public class GroundEnemy : CharacterShip
 
     protected override ProjectileType GetProjectileForSlot(SlotType slot)
     {
-        ProjectileType projectile = ProjectileType.Cannonball;
-        
-       
-        return projectile;
+        return ProjectileType.Cannonball;
     }
     #endregion
 

@@ -21,7 +21,7 @@ namespace WelbeVel.Hud
             {
                 if (_UIIcon == null)
                 {
-                    _UIIcon = Instantiate(UIIconPrefab, transform) as Image;
+                    _UIIcon = Instantiate(UIIconPrefab, transform);
                 }
                 return _UIIcon;
             }
