@@ -440,14 +440,12 @@ public class Database : Singleton<Database>
     /// </summary>
     public PlayerShipData GetShipData(string id)
     {
-        var s = GetShip(id);
-        return (PlayerShipData)s.Prefab.GetComponent<ShipObject>().ShipData;
+        return (PlayerShipData)GetShip(id).Prefab.GetComponent<ShipObject>().ShipData;
     }
 
     public PlayerShipData GetShipData(int index)
     {
-        var s = GetShip(index);
-        return (PlayerShipData)s.Prefab.GetComponent<ShipObject>().ShipData;
+        return (PlayerShipData)GetShip(index).Prefab.GetComponent<ShipObject>().ShipData;
     }
 
 
@@ -511,8 +509,7 @@ public class Database : Singleton<Database>
     }
     public SpecialPowerData GetSpecialPower(SpecialType type)
     {
-        SpecialPowerData c = SpecialPowers.Find(x => x.Type == type);
-        return c;
+        return SpecialPowers.Find(x => x.Type == type);
     }
 
     public Pickup GetPickup(PickupType type)

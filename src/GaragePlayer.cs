@@ -290,9 +290,7 @@ public class GaragePlayer : CharacterShip, IGarageItem
 	{
         foreach (Fireable comp in fireables)
         {
-            List<Gun> list = comp.Guns;
-
-            foreach (Gun gun in list)
+            foreach (Gun gun in comp.Guns)
             {
                 if (gun != null)
                 {
@@ -331,12 +329,9 @@ public class GaragePlayer : CharacterShip, IGarageItem
     }
     public void ResetAllMaterials()
     {
-        Fireable[] arr = GetComponents<Fireable>();
-        foreach (Fireable comp in arr)
+        foreach (Fireable comp in GetComponents<Fireable>())
         {
-            List<Gun> list = comp.Guns;
-            
-            foreach (Gun gun in list)
+            foreach (Gun gun in comp.Guns)
             {
                 // Only the first gun's material is taken, once per spawn. Reading .material gives
                 // that renderer its own instance.
@@ -460,7 +455,6 @@ public class GaragePlayer : CharacterShip, IGarageItem
     /// <summary>The gun prefab the garage shows in a slot of the ship; the battle's player ship takes the same.</summary>
     public static GameObject GetGunForSlot(SlotType slot, PlayerShipData data)
     {
-		GameObject prefab = null;
 		ShipDataObject.GunSlot gunSlot = data.GunSlots.Find(x => x.SlotType == slot);
         int index = 0;
         string str = string.Empty;
@@ -595,8 +589,6 @@ public class GaragePlayer : CharacterShip, IGarageItem
 		}
         Debug.LogError("SET GUN BASED ON UPGRADE");
         // An unmatched slot leaves str empty, and that name is still looked up.
-        prefab = Singleton<Database>.Instance.GetGun(str).Prefab;
-
-        return prefab;
+        return Singleton<Database>.Instance.GetGun(str).Prefab;
     }
 }

@@ -76,9 +76,7 @@ public class GlobalStats : ScriptableObject
 		if (ShipStats == null || ShipStats.Length == 0)
 			return null;
 		
-		ShipStatistics item = System.Array.Find(ShipStats, (ShipStatistics a) => { return a.Type == type; });
-		
-		return item;
+		return System.Array.Find(ShipStats, (ShipStatistics a) => { return a.Type == type; });
 	}
 
     /// <summary>
