@@ -457,7 +457,7 @@ public class GaragePlayer : CharacterShip, IGarageItem
     {
 		ShipDataObject.GunSlot gunSlot = data.GunSlots.Find(x => x.SlotType == slot);
         int index = 0;
-        string str = string.Empty;
+        string gunName = string.Empty;
         // Golden ships use the Gold variants for Japanese slots other than A2. Index is always 0
         // here, so the first variant name is chosen.
         bool golden =  data.Ability == PlayerShipData.SpecialAbility.Golden;
@@ -467,31 +467,31 @@ public class GaragePlayer : CharacterShip, IGarageItem
 			
 			case SlotType.US_A1:
 			{
-                str = index == 0 ? "US_A1" : (index == 1 ? "US_A2" : "US_A3");
+                gunName = index == 0 ? "US_A1" : (index == 1 ? "US_A2" : "US_A3");
                
 			}
 			break;
             case SlotType.US_A2:
                 {
-                    str = index == 0 ? "US_A1_V2" : (index == 1 ? "US_A2_V2" : "US_A3_V2");
+                    gunName = index == 0 ? "US_A1_V2" : (index == 1 ? "US_A2_V2" : "US_A3_V2");
                 }
                 break;
             case SlotType.US_B:
 			{
-                str = index == 0 ? "US_B1" : (index == 1 ? "US_B2" : "US_B3");
+                gunName = index == 0 ? "US_B1" : (index == 1 ? "US_B2" : "US_B3");
 			}
 			break;
 				
 			case SlotType.US_C:
 			{
-                str = index == 0 ? "US_C1" : (index == 1 ? "US_C2" : "US_C3");
+                gunName = index == 0 ? "US_C1" : (index == 1 ? "US_C2" : "US_C3");
 
             }
             break;
 			
 			case SlotType.US_D:
 			{
-                str = "US_D";
+                gunName = "US_D";
 
             }
             break;
@@ -500,29 +500,29 @@ public class GaragePlayer : CharacterShip, IGarageItem
 			{
                 if (!golden)
                 {
-                    str = index == 0 ? "Jap_A1" : (index == 1 ? "Jap_A2" : "Jap_A3");
+                    gunName = index == 0 ? "Jap_A1" : (index == 1 ? "Jap_A2" : "Jap_A3");
                 }
                 else
                 {
-                    str = "Jap_A1_Gold";
+                    gunName = "Jap_A1_Gold";
                 }
                 
 			}
 			break;
             case SlotType.Jap_A2:
                 {
-                    str = index == 0 ? "Jap_A1_V2" : (index == 1 ? "Jap_A2_V2" : "Jap_A3_V2");
+                    gunName = index == 0 ? "Jap_A1_V2" : (index == 1 ? "Jap_A2_V2" : "Jap_A3_V2");
                 }
 				break;
             case SlotType.Jap_B1:
 			{
                     if (!golden)
                     {
-                        str = index == 0 ? "Jap_B1" : (index == 1 ? "Jap_B2" : "Jap_B3");
+                        gunName = index == 0 ? "Jap_B1" : (index == 1 ? "Jap_B2" : "Jap_B3");
                     }
                     else
                     {
-                        str = "Jap_B1_Gold";
+                        gunName = "Jap_B1_Gold";
                     }
                 }
                 break;
@@ -530,11 +530,11 @@ public class GaragePlayer : CharacterShip, IGarageItem
 			    {
                     if (!golden)
                     {
-                        str = index == 0 ? "Jap_B1_V2" : (index == 1 ? "Jap_B2_V2" : "Jap_B3_V2");
+                        gunName = index == 0 ? "Jap_B1_V2" : (index == 1 ? "Jap_B2_V2" : "Jap_B3_V2");
                     }
                     else
                     {
-                        str = "Jap_B2_Gold";
+                        gunName = "Jap_B2_Gold";
                     }
                 }
 				break;
@@ -542,11 +542,11 @@ public class GaragePlayer : CharacterShip, IGarageItem
 			{
                     if (!golden)
                     {
-                        str = index == 0 ? "Jap_C1" : (index == 1 ? "Jap_C2" : "Jap_C3");
+                        gunName = index == 0 ? "Jap_C1" : (index == 1 ? "Jap_C2" : "Jap_C3");
                     }
                     else
                     {
-                        str = "Jap_C1_Gold";
+                        gunName = "Jap_C1_Gold";
                     }
                 }
                 break;
@@ -555,32 +555,32 @@ public class GaragePlayer : CharacterShip, IGarageItem
 			{
                     if (!golden)
                     {
-                        str = "Jap_D";
+                        gunName = "Jap_D";
                     }
                     else
                     {
-                        str = "Jap_D_Gold";
+                        gunName = "Jap_D_Gold";
                     }
                 }
                 break;
 			
 			case SlotType.Ger_A:
 			{
-                 str = "Ger_A";
+                 gunName = "Ger_A";
 			}
 			break;
 			
             
 			case SlotType.Ger_B:
 			{
-                str = "Ger_B";
+                gunName = "Ger_B";
 			}
 			break;
 				
 			
 			case SlotType.Ger_C:
 			{
-                str = "Ger_C";
+                gunName = "Ger_C";
 			}
 			break;
 				
@@ -588,7 +588,7 @@ public class GaragePlayer : CharacterShip, IGarageItem
 				break;
 		}
         Debug.LogError("SET GUN BASED ON UPGRADE");
-        // An unmatched slot leaves str empty, and that name is still looked up.
-        return Singleton<Database>.Instance.GetGun(str).Prefab;
+        // An unmatched slot leaves gunName empty, and that name is still looked up.
+        return Singleton<Database>.Instance.GetGun(gunName).Prefab;
     }
 }
