@@ -638,7 +638,7 @@ public class Database : Singleton<Database>
     /// <summary>
     /// With mainQuest set, the quest type is ignored and the first main-quest icon is used.
     /// </summary>
-    public Sprite GetQuestIcon(QuestType ID, bool mainQuest = false)
+    public Sprite GetQuestIcon(QuestType type, bool mainQuest = false)
     {
         QuestIcon c;
         if (mainQuest)
@@ -647,7 +647,7 @@ public class Database : Singleton<Database>
         }
         else
         {
-            c = QuestIcons.Find(x => x.QuestType == ID && !x.MainQuest);
+            c = QuestIcons.Find(x => x.QuestType == type && !x.MainQuest);
         }
 
         if (c == null)
