@@ -386,10 +386,10 @@ namespace WelbeVel.Hub
                     {
                         // Index of the next gem boundary. With 24 h, 6 gems and 30 % elapsed,
                         // floor(1.8) + 1 = 2, so the next gem falls at 8 h into the run.
-                        double invNormalized = (Math.Floor(_timeInfo.NormalizedTimeInvert * MaxGems) + 1);
+                        double nextGemIndex = (Math.Floor(_timeInfo.NormalizedTimeInvert * MaxGems) + 1);
                         // Remaining time minus the full run gives negative elapsed time; adding
                         // the boundary hour gives the time until that boundary.
-                        TimeSpan nextGemTimeSpan = _timeInfo.TimeSpan - TimeSpan.FromHours(MaxHours) + TimeSpan.FromHours((double)MaxHours / MaxGems * invNormalized);
+                        TimeSpan nextGemTimeSpan = _timeInfo.TimeSpan - TimeSpan.FromHours(MaxHours) + TimeSpan.FromHours((double)MaxHours / MaxGems * nextGemIndex);
 
                         NextGemTimeText.text = DrawTime(nextGemTimeSpan);
                     }
