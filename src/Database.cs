@@ -440,14 +440,12 @@ public class Database : Singleton<Database>
     /// </summary>
     public PlayerShipData GetShipData(string id)
     {
-        var s = GetShip(id);
-        return (PlayerShipData)s.Prefab.GetComponent<ShipObject>().ShipData;
+        return (PlayerShipData)GetShip(id).Prefab.GetComponent<ShipObject>().ShipData;
     }
 
     public PlayerShipData GetShipData(int index)
     {
-        var s = GetShip(index);
-        return (PlayerShipData)s.Prefab.GetComponent<ShipObject>().ShipData;
+        return (PlayerShipData)GetShip(index).Prefab.GetComponent<ShipObject>().ShipData;
     }
 
 
@@ -511,8 +509,7 @@ public class Database : Singleton<Database>
     }
     public SpecialPowerData GetSpecialPower(SpecialType type)
     {
-        SpecialPowerData c = SpecialPowers.Find(x => x.Type == type);
-        return c;
+        return SpecialPowers.Find(x => x.Type == type);
     }
 
     public Pickup GetPickup(PickupType type)
@@ -641,7 +638,7 @@ public class Database : Singleton<Database>
     /// <summary>
     /// With mainQuest set, the quest type is ignored and the first main-quest icon is used.
     /// </summary>
-    public Sprite GetQuestIcon(QuestType ID, bool mainQuest = false)
+    public Sprite GetQuestIcon(QuestType type, bool mainQuest = false)
     {
         QuestIcon c;
         if (mainQuest)
@@ -650,7 +647,7 @@ public class Database : Singleton<Database>
         }
         else
         {
-            c = QuestIcons.Find(x => x.QuestType == ID && !x.MainQuest);
+            c = QuestIcons.Find(x => x.QuestType == type && !x.MainQuest);
         }
 
         if (c == null)
