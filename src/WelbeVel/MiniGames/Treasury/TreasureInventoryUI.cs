@@ -352,13 +352,13 @@ namespace WelbeVel.MiniGames.Treasury
         {
 			// True when some saved treasures are not slot-only; slots are then filled straight
 			// from the save list by position instead of through _slotOnlyTreasureIndex.
-			bool over3 = _slotOnlyTreasureIndex.Count < Data.TreasureSaveData.Count;
+			bool hasNonSlotTreasures = _slotOnlyTreasureIndex.Count < Data.TreasureSaveData.Count;
 			TreasuryItemsData.TreasureInfo info = null;
             for (int i = 0; i < SlotItems.Length; i++)
             {
                 TreasurySlotItem slot = SlotItems[i];
 
-				if (over3)
+				if (hasNonSlotTreasures)
                 {
 					if (i < Data.TreasureSaveData.Count)
 					{
@@ -502,32 +502,32 @@ namespace WelbeVel.MiniGames.Treasury
 
             int dir = 1;
             int spinCount = 0;
-            int checker = 0;
+            int chosenSteps = 0;
 
             // Three candidate step counts: the direct difference, the difference wrapped backward,
             // and a mirrored variant. The smallest non-zero one that wraps back to the target is
             // used, and its sign gives the direction.
-            int sadda1 = index - _currentIndex;
-            int sadda2 = index - _currentIndex - MaxTreasureItems();
-            int sadda3 = MaxTreasureItems() - _currentIndex - index;
+            int directSteps = index - _currentIndex;
+            int wrappedSteps = index - _currentIndex - MaxTreasureItems();
+            int mirroredSteps = MaxTreasureItems() - _currentIndex - index;
 
-            int[] wellings = { sadda1, sadda2, sadda3 };
+            int[] candidates = { directSteps, wrappedSteps, mirroredSteps };
 
-            int currentHighest = int.MaxValue;
+            int currentLowest = int.MaxValue;
 
-            foreach (var sadda in wellings)
+            foreach (var steps in candidates)
             {
-                int absSadda = Math.Abs(sadda);
-                int saddaAtIndex = (int)Mathf.Repeat(_currentIndex + sadda, MaxTreasureItems());
-                if (absSadda < currentHighest && absSadda != 0 && saddaAtIndex == index)
+                int absSteps = Math.Abs(steps);
+                int landingIndex = (int)Mathf.Repeat(_currentIndex + steps, MaxTreasureItems());
+                if (absSteps < currentLowest && absSteps != 0 && landingIndex == index)
                 {
-                    checker = sadda;
-                    currentHighest = absSadda;
+                    chosenSteps = steps;
+                    currentLowest = absSteps;
                 }
             }
 
-            spinCount = Math.Abs(checker);
-            dir = Math.Sign(checker);
+            spinCount = Math.Abs(chosenSteps);
+            dir = Math.Sign(chosenSteps);
 
             int count = 0;
 
@@ -653,23 +653,23 @@ namespace WelbeVel.MiniGames.Treasury
 
         protected virtual void SetTreasureInfoText()
         {
-            TreasureChest TreasureData = Data.GetTreasureChest(CurrentTreasureInfo);
+            TreasureChest chest = Data.GetTreasureChest(CurrentTreasureInfo);
 
-            if (TreasureData != null)
+            if (chest != null)
             {
                 if (TreasureIconImage != null)
                 {
-                    TreasureIconImage.sprite = TreasureData.Icon;
+                    TreasureIconImage.sprite = chest.Icon;
                 }
 
                 if (ItemNameInfoText != null)
                 {
-                    ItemNameInfoText.text = TreasureData.ItemName;
+                    ItemNameInfoText.text = chest.ItemName;
                 }
 
                 if (TreasureContainsText != null)
                 {
-                    TreasureContainsText.text = GetTreasureContainsList(TreasureData.SupportedTypes);
+                    TreasureContainsText.text = GetTreasureContainsList(chest.SupportedTypes);
                 }
             }
             else
@@ -862,22 +862,22 @@ namespace WelbeVel.MiniGames.Treasury
 
             if (!Application.isEditor && !IAPManager.Instance.TestMode)
             {
-                string str = "";
+                string chestRarity = "";
                 // Chest type indices 0 and 1 are named Normal and Epic for analytics; every other
                 // index is reported as Legendary.
                 switch (curInfo.TreasureChestIndex)
                 {
                     case 0:
-                        str = "Normal";
+                        chestRarity = "Normal";
                         break;
                     case 1:
-                        str = "Epic";
+                        chestRarity = "Epic";
                         break;
                     default:
-                        str = "Legendary";
+                        chestRarity = "Legendary";
                         break;
                 }
-                AnalyticsManager.CreateEvent("TreasureChests", AnalyticsFacilitator.IAPLocation + ": Opened " + str);
+                AnalyticsManager.CreateEvent("TreasureChests", AnalyticsFacilitator.IAPLocation + ": Opened " + chestRarity);
             }
         }
 
@@ -913,20 +913,20 @@ namespace WelbeVel.MiniGames.Treasury
 
             if (!Application.isEditor && !IAPManager.Instance.TestMode)
             {
-                string str = "";
+                string chestRarity = "";
                 switch (CurrentTreasureInfo.TreasureChestIndex)
                 {
                     case 0:
-                        str = "Normal";
+                        chestRarity = "Normal";
                         break;
                     case 1:
-                        str = "Epic";
+                        chestRarity = "Epic";
                         break;
                     default:
-                        str = "Legendary";
+                        chestRarity = "Legendary";
                         break;
                 }
-                AnalyticsManager.CreateEvent("TreasureChests", AnalyticsFacilitator.IAPLocation + ": Reduce time for " + str);
+                AnalyticsManager.CreateEvent("TreasureChests", AnalyticsFacilitator.IAPLocation + ": Reduce time for " + chestRarity);
             }
         }
 
@@ -989,21 +989,21 @@ namespace WelbeVel.MiniGames.Treasury
 
                 if (!Application.isEditor && !IAPManager.Instance.TestMode)
                 {
-                    string str = "";
+                    string chestRarity = "";
                     switch (info.TreasureChestIndex)
                     {
                         case 0:
-                            str = "Normal";
+                            chestRarity = "Normal";
                             break;
                         case 1:
-                            str = "Epic";
+                            chestRarity = "Epic";
                             break;
                         default:
-                            str = "Legendary";
+                            chestRarity = "Legendary";
                             break;
                     }
-                    string ad1 = ad ? "Ad" : "Gem";
-                    AnalyticsManager.CreateEvent("TreasureChests", AnalyticsFacilitator.IAPLocation + ": " + ad1 + " Unlocked " + str + " in slots");
+                    string unlockedWith = ad ? "Ad" : "Gem";
+                    AnalyticsManager.CreateEvent("TreasureChests", AnalyticsFacilitator.IAPLocation + ": " + unlockedWith + " Unlocked " + chestRarity + " in slots");
                 }
             }
         }
