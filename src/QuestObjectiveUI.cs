@@ -365,22 +365,22 @@ public class QuestObjectiveUI : MonoBehaviour
 
                 int space;
                 bool hasSpace = true;
-                bool p = Singleton<PowerUpsManager>.Instance.HasActivePowerUp(PowerUpType.DoubleResources);
+                bool doubleRew = Singleton<PowerUpsManager>.Instance.HasActivePowerUp(PowerUpType.DoubleResources);
 
                 // Non-deliver rewards may go to the hub or, failing that, the ship; deliver
                 // rewards only to the ship.
                 if (quest.QuestType != QuestType.Deliver)
                 {
-                    hasSpace = Singleton<Account>.Instance.InventoryHasSpace(InventoryType.HubInventory, quest.RewardType, (int)((long)quest.Reward * (p ? 2 : 1)), out space);
+                    hasSpace = Singleton<Account>.Instance.InventoryHasSpace(InventoryType.HubInventory, quest.RewardType, (int)((long)quest.Reward * (doubleRew ? 2 : 1)), out space);
 
                     if (!hasSpace)
                     {
-                        hasSpace = Singleton<Account>.Instance.InventoryHasSpace(InventoryType.ShipInventory, quest.RewardType, (int)((long)quest.Reward * (p ? 2 : 1)), out space);
+                        hasSpace = Singleton<Account>.Instance.InventoryHasSpace(InventoryType.ShipInventory, quest.RewardType, (int)((long)quest.Reward * (doubleRew ? 2 : 1)), out space);
                     }
                 }
                 else
                 {
-                    hasSpace = Singleton<Account>.Instance.InventoryHasSpace(InventoryType.ShipInventory, quest.RewardType,  (int)((long)quest.Reward * (p ? 2 : 1)), out space);
+                    hasSpace = Singleton<Account>.Instance.InventoryHasSpace(InventoryType.ShipInventory, quest.RewardType,  (int)((long)quest.Reward * (doubleRew ? 2 : 1)), out space);
                 }
 
                 for (int i = 0; i < inventoryFullUI.Length; i++)

@@ -120,8 +120,8 @@ namespace MissionMap {
 		}
 
 		private void HubEvents_OnQuestListUpdated() {
-			for(int i = mapIcons.Count, i2 = 0; i2 < i; i2++) {
-				mapIcons[i2].QuestRect.gameObject.SetActive(HasQuestMarker(mapIcons[i2]));
+			for(int count = mapIcons.Count, i = 0; i < count; i++) {
+				mapIcons[i].QuestRect.gameObject.SetActive(HasQuestMarker(mapIcons[i]));
 			}
 		}
 
