@@ -31,7 +31,7 @@ public class QuestLogUI : MonoBehaviour
         QuestManager.Initialise();
 
         //Setup the Player's Quest Log
-        questsUI = new QuestObjectiveUI[4];
+        questsUI = new QuestObjectiveUI[QuestManager.MaxQuests];
 
         // Slots are created once and reused; quests beyond the fourth are never shown.
         for (int i = 0; i < questsUI.Length; i++)
@@ -103,7 +103,7 @@ public class QuestLogUI : MonoBehaviour
         }
 
         //Disable the Remaining
-        for (; questIndex < 4; questIndex++)
+        for (; questIndex < QuestManager.MaxQuests; questIndex++)
         {
             if (questIndex < questsUI.Length)
             {

@@ -248,7 +248,7 @@ public class QuestObjectiveUI : MonoBehaviour
         bool shouldShowQuestLogFull = false;
         // The log-full notice shows only for a quest not yet in the log while the log holds 4
         // quests.
-        if (QuestManager.Quests.Count == 4 && quest != null && QuestManager.GetQuestByID(quest.QuestID) ==  null)
+        if (QuestManager.Quests.Count == QuestManager.MaxQuests && quest != null && QuestManager.GetQuestByID(quest.QuestID) ==  null)
             shouldShowQuestLogFull = true;
         questLogFull.SetActive(shouldShowQuestLogFull);
         this.shouldShowQuestLogFull = shouldShowQuestLogFull;
