@@ -184,7 +184,7 @@ public class QuestGiver : QuestPage {
                     if (LockedQuests[i] == null) {
                         // Placeholders are made on first use and then reused. The array index
                         // matches the slot index.
-                        Transform newLockedQuest = ((GameObject) Instantiate (LockedQuestObject)).transform;
+                        Transform newLockedQuest = Instantiate (LockedQuestObject).transform;
                         newLockedQuest.SetParent (questHolder.transform);
                         newLockedQuest.localPosition = Containers[i].localPosition;
                         newLockedQuest.localScale = Vector3.one;

@@ -41,7 +41,7 @@ public class QuestPage : MonoBehaviour, IMenuData {
         // entries.
         for (int i = 0; i < 6; i++) {
             if (QuestSlots[i] == null) {
-                Transform newQuest = ((GameObject) Instantiate (questObject)).transform;
+                Transform newQuest = Instantiate (questObject).transform;
                 newQuest.SetParent (questHolder.transform);
                 newQuest.localPosition = Containers[i].localPosition;
                 newQuest.localScale = Vector3.one;
