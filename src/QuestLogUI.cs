@@ -36,8 +36,7 @@ public class QuestLogUI : MonoBehaviour
         // Slots are created once and reused; quests beyond the fourth are never shown.
         for (int i = 0; i < questsUI.Length; i++)
         {
-            QuestObjectiveUI questUI = Instantiate(QuestUIPrefab, QuestContent, false).GetComponent<QuestObjectiveUI>();
-            questsUI[i] = questUI;
+            questsUI[i] = Instantiate(QuestUIPrefab, QuestContent, false).GetComponent<QuestObjectiveUI>();
             questsUI[i].gameObject.SetActive(false);
         }
 

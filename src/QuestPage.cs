@@ -45,8 +45,7 @@ public class QuestPage : MonoBehaviour, IMenuData {
                 newQuest.SetParent (questHolder.transform);
                 newQuest.localPosition = Containers[i].localPosition;
                 newQuest.localScale = Vector3.one;
-                QuestObjectiveUI QuestUI = newQuest.GetComponent<QuestObjectiveUI> ();
-                QuestSlots[i] = QuestUI;
+                QuestSlots[i] = newQuest.GetComponent<QuestObjectiveUI> ();
 
                 QuestSlots[i].OnAccept += OnQuestAccepted;
             }
