@@ -41,12 +41,11 @@ public class QuestPage : MonoBehaviour, IMenuData {
         // entries.
         for (int i = 0; i < 6; i++) {
             if (QuestSlots[i] == null) {
-                Transform newQuest = ((GameObject) Instantiate (questObject)).transform;
+                Transform newQuest = Instantiate (questObject).transform;
                 newQuest.SetParent (questHolder.transform);
                 newQuest.localPosition = Containers[i].localPosition;
                 newQuest.localScale = Vector3.one;
-                QuestObjectiveUI QuestUI = newQuest.GetComponent<QuestObjectiveUI> ();
-                QuestSlots[i] = QuestUI;
+                QuestSlots[i] = newQuest.GetComponent<QuestObjectiveUI> ();
 
                 QuestSlots[i].OnAccept += OnQuestAccepted;
             }
