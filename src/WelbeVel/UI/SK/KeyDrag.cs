@@ -151,10 +151,10 @@ namespace WelbeVel.UI.SK
 				// With one existing box, the new box takes whichever role is still free. An
 				// existing box smaller in area than the tenth-size box is kept as the detection
 				// box, and the new one gets the full size.
-				bool boolCheck = boxCollider2Ds[0].size.x * boxCollider2Ds[0].size.y < middleSize.x * middleSize.y;
-				notYetDefined.size = boolCheck ? standardSize : middleSize;
-				myColl = boolCheck ? notYetDefined : boxCollider2Ds[0];
-				incomeDetectionColl = boolCheck ? boxCollider2Ds[0] : notYetDefined;
+				bool existingIsSmaller = boxCollider2Ds[0].size.x * boxCollider2Ds[0].size.y < middleSize.x * middleSize.y;
+				notYetDefined.size = existingIsSmaller ? standardSize : middleSize;
+				myColl = existingIsSmaller ? notYetDefined : boxCollider2Ds[0];
+				incomeDetectionColl = existingIsSmaller ? boxCollider2Ds[0] : notYetDefined;
 			}
 			else if (boxCollider2Ds.Length == 2)
 			{
@@ -163,9 +163,9 @@ namespace WelbeVel.UI.SK
 				}
 				// With two existing boxes, the one with the larger area is myColl. When the areas
 				// are equal, index 0 becomes myColl.
-				bool boolCheck = boxCollider2Ds[0].size.x * boxCollider2Ds[0].size.y < boxCollider2Ds[1].size.x * boxCollider2Ds[1].size.y; 
-				myColl = boxCollider2Ds[boolCheck ? 1 : 0];				
-				incomeDetectionColl = boxCollider2Ds[boolCheck ? 0 : 1];
+				bool firstIsSmaller = boxCollider2Ds[0].size.x * boxCollider2Ds[0].size.y < boxCollider2Ds[1].size.x * boxCollider2Ds[1].size.y; 
+				myColl = boxCollider2Ds[firstIsSmaller ? 1 : 0];				
+				incomeDetectionColl = boxCollider2Ds[firstIsSmaller ? 0 : 1];
 			}
 			
 
