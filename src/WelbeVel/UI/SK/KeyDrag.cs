@@ -1112,9 +1112,9 @@ namespace WelbeVel.UI.SK
 
 		#region visuals
 
-		public void ChangeKeyEnabled(bool p_bool)
+		public void ChangeKeyEnabled(bool p_enabled)
 		{
-			itemImage.enabled = p_bool;
+			itemImage.enabled = p_enabled;
 		}
 
 		#endregion
@@ -1287,12 +1287,12 @@ namespace WelbeVel.UI.SK
 			// becomes Graphic.
 			if (!ReplaceKeyImage)
 			{
-				var obj = new GameObject();
-				obj.name = name + "ImageHolder";
-				obj.transform.position = transform.position;
-				itemImage = obj.AddComponent<Image>();
-				imageHolder = obj.transform;
-				obj.transform.SetParent(Target);
+				var holder = new GameObject();
+				holder.name = name + "ImageHolder";
+				holder.transform.position = transform.position;
+				itemImage = holder.AddComponent<Image>();
+				imageHolder = holder.transform;
+				holder.transform.SetParent(Target);
 				Graphic = itemImage;
 			}
 			else
