@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine (Unity engine): Color (floats 0..1) and Color32 (bytes).
+// Stand-in for UnityEngine (Unity engine): Color (floats 0..1).
 using System;
 using System.Globalization;
 

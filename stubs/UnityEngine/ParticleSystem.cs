@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine (Unity engine): ParticleSystem, reduced to its play state and a particle count.
+// Stand-in for UnityEngine (Unity engine): ParticleSystem, reduced to its play state.
 // Nothing is simulated: a system plays from Play until Stop.
 namespace UnityEngine
 {

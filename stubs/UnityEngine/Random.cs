@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine (Unity engine): Random, a seedable pseudo-random source (System.Random inside).
+// Stand-in for UnityEngine (Unity engine): Random, a pseudo-random source (System.Random inside).
 
 namespace UnityEngine
 {

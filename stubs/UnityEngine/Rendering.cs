@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine (Unity engine): Shader, Material, Texture, Sprite, Mesh and the renderers.
+// Stand-in for UnityEngine (Unity engine): Shader, Material, Texture, Sprite and the renderers.
 // They hold their state only; nothing is drawn.
 using System;
 using System.Collections.Generic;
